@@ -1,7 +1,7 @@
 using SimpleJSON;
 using System;
 
-public class BattleIOProxyFake : IBattleIOProxy
+public partial class BattleIOProxyFake : IBattleIOProxy
 {
     public void SendWinRequest(string DungeonEnterID, JSONClass aDrop, JSONArray aBag, JSONArray aBattle, JSONNode survivedArmy, Action<JSONNode> cb)
     {

@@ -1,0 +1,100 @@
+// The scene table: the root objects and components each scene holds, standing for the scenes the
+// editor would hold. Fields that the scene data would fill are filled by the engine stand-in with
+// child objects named after them; buttons wired in the inspector are wired here.
+using System;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public static void Build(string name)
+        {
+            switch (name)
+            {
+                case "Login":
+                    Login();
+                    break;
+                case "Main":
+                    MainScene();
+                    break;
+                case "Restart":
+                    Restart();
+                    break;
+                default:
+                    Debug.LogError("No scene " + name);
+                    break;
+            }
+        }
+
+        // An inactive root carrying the components, filled; Activate wakes it when it is built.
+        static GameObject Root(string name, params Type[] components)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            foreach (Type type in components) Prefabs.AddFilled(go, type);
+            return go;
+        }
+
+        static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            Transform found = parent.transform.Find(name);
+            GameObject go = found != null ? found.gameObject : new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            foreach (Type type in components) Prefabs.AddFilled(go, type);
+            return go;
+        }
+
+        // A button whose onClick calls the method on the script, as wired in the inspector.
+        static void Wire(GameObject button, MonoBehaviour target, string method)
+        {
+            UIButton b = button.GetComponent<UIButton>() ?? (UIButton)Prefabs.AddFilled(button, typeof(UIButton));
+            b.onClick.Add(new EventDelegate(target, method));
+        }
+
+        // The game's persistent objects, made by the first scene and kept across loads.
+        static void Persistent()
+        {
+            if (GameManager.instance == null)
+            {
+                GameObject gm = Root("GameManager", typeof(GameManager), typeof(SceneController), typeof(SoundManager));
+                Child(gm, "LoadingPanel", typeof(LoadingPanel));
+                Child(gm, "MessageBoxPanel", typeof(MessageBoxPanel));
+                gm.SetActive(true);
+            }
+            if (ConfigGame.instance == null)
+                Root("ConfigGame", typeof(ConfigGame), typeof(MyAppsFlyer)).SetActive(true);
+        }
+
+        static void Login()
+        {
+            Persistent();
+            GameObject ui = Root("UI Root", typeof(UIRoot));
+            GameObject size = Child(ui, "SizeReference");
+            size.tag = "SizeReference";
+            Child(size, "Screen");
+            GameObject panel = Child(ui, "LoginPanel", typeof(UIPanel));
+            LoginPanel login = (LoginPanel)Prefabs.AddFilled(panel, typeof(LoginPanel));
+            Wire(login.FacebookLoginButton, login, "FacebookLogin");
+            Wire(login.GuestLoginButton, login, "GuestLogin");
+            login.Input.transform.SetParent(login.FormContainer.transform, false);
+            Wire(Child(login.FormContainer, "SubmitButton"), login, "SubmitButton");
+            Wire(Child(login.FormContainer, "ResetButton"), login, "ResetButton");
+            Wire(Child(login.FormContainer, "BackButton"), login, "BackFromGuestLogin");
+            ui.SetActive(true);
+        }
+
+        static void MainScene()
+        {
+            Persistent();
+            Root("UI Root", typeof(UIRoot)).SetActive(true);
+        }
+
+        // The application starts over: every object goes, kept ones too, and Login loads.
+        static void Restart()
+        {
+            foreach (GameObject root in Engine.Roots()) UnityEngine.Object.DestroyImmediate(root);
+            Engine.LoadSceneNow("Login");
+        }
+    }
+}

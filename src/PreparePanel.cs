@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The battle preparation screen.
+/// </summary>
+public class PreparePanel : MonoBehaviour
+{
+    /// <summary>
+    /// The kind of dungeon being entered; it picks the enter, win, lose and revive paths.
+    /// </summary>
+    public enum DungeonType
+    {
+        QUEST,
+        EVENT,
+        EVENT_SP,
+        DAMAGE_CONTEST,
+        UNIT_QUEST
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using SimpleJSON;
+
+/// <summary>
+/// Posts a request to the game server at ConfigGame.SiteUrl + path: the post data's fields go as
+/// the form (callers put the JSON text in the field "json"; without post data "json" is "{}"). A reply holding "error"
+/// is shown in the message box and the callback is not run; otherwise the parsed reply is handed
+/// to the callback.
+/// </summary>
+public class RequestHelper
+{
+    public static void sendRequest(string url)
+    {
+        sendRequest(url, null, null);
+    }
+
+    public static void sendRequest(string url, Action<JSONNode> callback)
+    {
+        sendRequest(url, callback, null);
+    }
+
+    public static void sendRequest(string url, Action<JSONNode> callback, JSONClass postData)
+    {
+        GameManager.instance.StartCoroutine(send(url, callback, postData));
+    }
+
+    static IEnumerator send(string url, Action<JSONNode> callback, JSONClass postData)
+    {
+        WWWForm form = new WWWForm();
+        if (postData == null)
+            form.AddField("json", "{}");
+        else
+            foreach (string key in postData.Keys)
+                form.AddField(key, postData[key].AsString);
+        WWW www = new WWW(ConfigGame.SiteUrl + url, form);
+        yield return www;
+
+        JSONNode reply = null;
+        string error = www.error;
+        if (string.IsNullOrEmpty(error))
+        {
+            try
+            {
+                reply = JSONNode.Parse(www.text);
+                error = reply["error"] != null ? reply["error"].AsString : null;
+            }
+            catch (Exception)
+            {
+                error = Localization.Get("error_server_reply");
+            }
+        }
+
+        if (!string.IsNullOrEmpty(error))
+        {
+            LoadingPanel.instance.Hide();
+            MessageBoxPanel.instance.Show(Localization.Get("error"), error);
+            yield break;
+        }
+
+        if (callback != null)
+            callback(reply);
+    }
+}
