@@ -60,6 +60,10 @@ public class RequestHelper
             yield break;
         }
 
+        // A reply's "user" holds the parts of the player's data that the request changed.
+        if (reply["user"] != null && GameManager.instance.UserObj != null)
+            GameManager.instance.UserObj.Update(reply["user"]);
+
         if (callback != null)
             callback(reply);
     }

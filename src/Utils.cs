@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 
@@ -58,6 +59,26 @@ public class Utils
     public static void SendErrorToServer(string message)
     {
         RequestHelper.sendRequest(ConfigUrl.ErrorLog, null, new JSONClass() { { "json", new JSONClass() { { "message", message } }.ToString() } });
+    }
+
+    /// <summary>
+    /// Seconds since 1970-01-01 UTC, the clock the server's timestamps use.
+    /// </summary>
+    public static double Timestamp()
+    {
+        return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+    }
+
+    /// <summary>
+    /// The array's elements read as numbers; a missing array gives an empty list.
+    /// </summary>
+    public static List<int> ParseJSONToListInt(JSONArray data)
+    {
+        List<int> list = new List<int>();
+        if (data != null)
+            foreach (JSONNode node in data)
+                list.Add(node.AsInt);
+        return list;
     }
 
     /// <summary>
