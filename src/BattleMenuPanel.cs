@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// The menu opened by the battle's menu button.
+/// </summary>
+public class BattleMenuPanel : MonoBehaviour
+{
+    public static BattleMenuPanel instance;
+
+    [HideInInspector] public bool isShowing;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void Show()
+    {
+        isShowing = true;
+        Utils.Show(gameObject);
+    }
+
+    public void Hide()
+    {
+        isShowing = false;
+        Utils.Hide(gameObject);
+    }
+}
