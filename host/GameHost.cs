@@ -163,6 +163,8 @@ namespace Host
         {
             if (!go.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(go.name);
+            UIRect rect = go.GetComponent<UIRect>();
+            if (rect != null && rect.alpha < 0.01f) sb.Append(" (transparent)");
             UILabel label = go.GetComponent<UILabel>();
             if (label != null) sb.Append(" \"").Append(label.text).Append('"').Append(label.color != Color.white ? " " + label.color : "");
             UISprite sprite = go.GetComponent<UISprite>();

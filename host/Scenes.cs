@@ -84,10 +84,30 @@ namespace Host
             ui.SetActive(true);
         }
 
+        // The main pages' scene: the header and footer with the menu bar, the navigation bar, the
+        // page animator, and the panels that stay in the scene; pages are loaded into the UI root.
         static void MainScene()
         {
             Persistent();
-            Root("UI Root", typeof(UIRoot)).SetActive(true);
+            GameObject ui = Root("UI Root", typeof(UIRoot));
+            ((PageController)Prefabs.AddFilled(Child(ui, "PageController"), typeof(PageController))).AnimationTime = 0.3f;
+            GameObject header = Child(ui, "HeaderFooterPanel", typeof(UIPanel));
+            HeaderFooterPanel headerFooter = (HeaderFooterPanel)Prefabs.AddFilled(header, typeof(HeaderFooterPanel));
+            MenuBarController menuBar = headerFooter.MenuBar;
+            Prefabs.AddFilled(menuBar.gameObject, typeof(UIWidget));
+            foreach (string page in new[] { "Home", "Unit", "Town", "Summon", "Friend", "Shop" })
+                Child(Child(menuBar.Grid.gameObject, page, typeof(UISprite)), "Pointer");
+            menuBar.UnitCursor.transform.SetParent(menuBar.Grid.transform.Find("Unit"), false);
+            menuBar.TownCursor.transform.SetParent(menuBar.Grid.transform.Find("Town"), false);
+            menuBar.FriendNotificationLabel.transform.SetParent(menuBar.Grid.transform.Find("Friend"), false);
+            Navigation navigation = (Navigation)Prefabs.AddFilled(Child(ui, "Navigation", typeof(UIPanel)), typeof(Navigation));
+            Prefabs.AddFilled(navigation.Container, typeof(UIWidget));
+            Child(Child(navigation.Container, "BackButton"), "Label", typeof(UILabel));
+            navigation.Label.transform.SetParent(navigation.Container.transform, false);
+            Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));
+            Child(ui, "GiftPanel", typeof(UIPanel), typeof(GiftPanel));
+            Root("ParticleCameraForword").SetActive(true);
+            ui.SetActive(true);
         }
 
         // The application starts over: every object goes, kept ones too, and Login loads.

@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 
@@ -52,5 +55,141 @@ public class GameManager : MonoBehaviour
             UserObj = new User(data["user"]);
             SceneController.instance.LoadLevel("Main");
         });
+    }
+
+    /// <summary>
+    /// The main scene's UI root, which the main pages and popups are put under, and the camera
+    /// that draws particles in front of the UI.
+    /// </summary>
+    [HideInInspector] public GameObject UIRoot;
+    [HideInInspector] public GameObject ParticleCameraForword;
+
+    // The Android back buttons of the open panels, newest first.
+    [HideInInspector] public List<AndroidBackButton> AndroidBackButtonList = new List<AndroidBackButton>();
+
+    // Run once after the next load of the home screen, the unit screen, the character info and
+    // the town.
+    [HideInInspector] public List<Action> AfterLoadHome = new List<Action>();
+    [HideInInspector] public Action AfterLoadUnitPanel;
+    [HideInInspector] public Action AfterLoadCharacterInfo;
+    [HideInInspector] public Action AfterLoadTownPanel;
+
+    // Set when the ads popup has been asked for, cleared once the home screen shows it.
+    [HideInInspector] public bool IsShowPopupAds = true;
+
+    /// <summary>
+    /// How much taller than 16:9 the screen is: grids of the main pages stretch by it.
+    /// </summary>
+    public float getGridScaleY
+    {
+        get { return (Screen.height / (float)Screen.width) / (720f / 1280f); }
+    }
+
+    // After scene Main loads, the page the last scene asked for opens, the home screen otherwise.
+    void OnLevelWasLoaded(int level)
+    {
+        if (Application.loadedLevelName != "Main")
+            return;
+        UIRoot = GameObject.Find("UI Root");
+        ParticleCameraForword = GameObject.Find("ParticleCameraForword");
+        switch (SceneController.instance.LevelArgument)
+        {
+            default:
+                LoadHomePanel();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Shows the home screen: the other main pages close, the panel loads its figures
+    /// (HomePanel._loadImage) behind the page animation, then AfterLoadHome runs once.
+    /// </summary>
+    public void LoadHomePanel()
+    {
+        HideAllMainPanel("home");
+        HomePanel home = InstantiatePanel("Main/HomePanel").GetComponent<HomePanel>();
+        PageController.instance.AnimateMainPage(home.gameObject);
+        home.Show();
+        StartCoroutine(loadHome(home));
+    }
+
+    IEnumerator loadHome(HomePanel home)
+    {
+        yield return StartCoroutine(home._loadImage());
+        PageController.instance.PageLoadCompleted();
+        List<Action> after = new List<Action>(AfterLoadHome);
+        AfterLoadHome.Clear();
+        foreach (Action action in after)
+            action();
+    }
+
+    GameObject InstantiatePanel(string path)
+    {
+        GameObject panel = Instantiate(Resources.Load<GameObject>(path));
+        panel.transform.parent = UIRoot.transform;
+        panel.transform.localScale = Vector3.one;
+        return panel;
+    }
+
+    // Closes every main page but the one named.
+    public void HideAllMainPanel(string except)
+    {
+        if (except != "home" && HomePanel.instance != null)
+            HomePanel.instance.Hide();
+    }
+
+    public void LoadPanel(string path)
+    {
+        LoadPanel(path, null);
+    }
+
+    // A popup panel over the current page.
+    public void LoadPanel(string path, Action callback)
+    {
+        InstantiatePanel(path);
+        if (callback != null)
+            callback();
+    }
+
+    public void LoadPopupOffer()
+    {
+        LoadPanel("Main/PopupOfferPanel");
+    }
+
+    public void LoadPopupDeal()
+    {
+        LoadPanel("Main/PopupDealPanel");
+    }
+
+    // The review request: HomePanel asks at most three times, three days apart.
+    public void LoadReviewPanel()
+    {
+        PlayerPrefs.SetInt("reviewAppCount", PlayerPrefs.GetInt("reviewAppCount") + 1);
+        PlayerPrefs.SetString("lastReviewPanel", ((long)Utils.Timestamp()).ToString());
+        LoadPanel("Main/ReviewPanel");
+    }
+
+    public void LoadApWarningPanel(GameObject parent)
+    {
+        Utils.InstantiateEasy(parent, "Main/ApWarningPanel");
+    }
+
+    public void UpdateMoney(int zeny)
+    {
+        UserObj.Money.Zeny = zeny;
+        HeaderFooterPanel.instance.StatusBar.UpdateZeny();
+    }
+
+    public void UpdateKarma(int karma)
+    {
+        UserObj.Money.Karma = karma;
+        HeaderFooterPanel.instance.StatusBar.UpdateKarma();
+    }
+
+    // The badge progress from user/badge_progress goes to the Play Games achievements.
+    public void UpdateGameCenter(JSONNode data)
+    {
+        foreach (string id in data.AsObject.Keys)
+            Social.ReportProgress(id, data[id].AsDouble, null);
     }
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Loading overlay on the persistent game object: a full cover with a label, or a small icon;
-/// either one blocks taps while it shows.
+/// Loading overlay on the persistent game object: a full cover with a label, a small icon, or a
+/// bare block that only stops taps.
 /// </summary>
 public class LoadingPanel : MonoBehaviour
 {
@@ -11,11 +11,21 @@ public class LoadingPanel : MonoBehaviour
     public UIWidget Cover;
     public UILabel Label;
     public GameObject SmallIcon;
+    public GameObject Blocker;
+
+    [HideInInspector] public bool isShowing;
+    [HideInInspector] public bool isBlocking;
+
+    /// <summary>
+    /// How many of the coming Hide calls the overlay outlasts: a screen that loads in two steps
+    /// raises it so the first step's Hide leaves the overlay up. Each such Hide lowers it.
+    /// </summary>
+    [HideInInspector] public int stayCount;
 
     void Awake()
     {
         instance = this;
-        Hide();
+        Utils.Hide(Cover.gameObject, Label.gameObject, SmallIcon, Blocker);
     }
 
     /// <summary>
@@ -23,9 +33,21 @@ public class LoadingPanel : MonoBehaviour
     /// </summary>
     public void Show(float alpha)
     {
+        isShowing = true;
         Cover.alpha = alpha;
-        Utils.Show(gameObject, Cover.gameObject, Label.gameObject);
+        Utils.Show(Cover.gameObject, Label.gameObject);
         Utils.Hide(SmallIcon);
+    }
+
+    // The loading screen between scenes.
+    public void ShowSceneLoad(float alpha)
+    {
+        Show(alpha);
+    }
+
+    public void ShowSmall()
+    {
+        ShowSmall(true);
     }
 
     /// <summary>
@@ -33,19 +55,30 @@ public class LoadingPanel : MonoBehaviour
     /// </summary>
     public void ShowSmall(bool withCover)
     {
+        isShowing = true;
         Label.text = string.Empty;
-        Utils.Show(gameObject, SmallIcon);
+        Utils.Show(SmallIcon);
         Utils.Hide(Label.gameObject);
-        if (withCover)
-            Utils.Show(Cover.gameObject);
-        else
-            Utils.Hide(Cover.gameObject);
+        Utils.SetActive(Cover.gameObject, withCover);
     }
 
     public void Hide()
     {
+        if (stayCount > 0)
+        {
+            stayCount--;
+            return;
+        }
+        isShowing = false;
         Label.text = string.Empty;
-        Utils.Hide(gameObject);
+        Utils.Hide(Cover.gameObject, Label.gameObject, SmallIcon);
+    }
+
+    // Stops taps without showing anything.
+    public void Block(bool block)
+    {
+        isBlocking = block;
+        Utils.SetActive(Blocker, block);
     }
 
     public void LabelSet(string text)

@@ -50,6 +50,7 @@ public class MessageBoxPanel : MonoBehaviour
     {
         Title.text = title;
         Text.text = text;
+        Text.alignment = NGUIText.Alignment.Center;
         OnOK = callback;
         OnNo = null;
         Utils.Show(gameObject);
@@ -63,6 +64,25 @@ public class MessageBoxPanel : MonoBehaviour
             Utils.Hide(OKButton);
             Utils.Show(YesButton, NoButton);
         }
+    }
+
+    /// <summary>
+    /// The fuller form: a callback for Yes (or OK) and one for No; with leftAligned the text
+    /// reads from the left, for lists.
+    /// </summary>
+    public void Show(string title, string text, Type type, Action onYes, Action onNo, bool leftAligned)
+    {
+        Show(title, text, type, onYes);
+        OnNo = onNo;
+        Text.alignment = leftAligned ? NGUIText.Alignment.Left : NGUIText.Alignment.Center;
+    }
+
+    /// <summary>
+    /// Rare units among the chosen materials are asked about first: Yes goes on with the callback.
+    /// </summary>
+    public void CheckRarity(Action callback)
+    {
+        Show(string.Empty, Localization.Get("confirm_use_rare_unit"), Type.YesNo, callback);
     }
 
     void Close(Action callback)

@@ -63,4 +63,20 @@ public class RequestHelper
         if (callback != null)
             callback(reply);
     }
+
+    public static IEnumerator SimpleWWW(string url, Action<WWW> callback)
+    {
+        return SimpleWWW(url, callback, false, 0);
+    }
+
+    /// <summary>
+    /// Downloads a file (an image or an asset bundle) and hands the finished download on; a cached
+    /// download is asked for the given version.
+    /// </summary>
+    public static IEnumerator SimpleWWW(string url, Action<WWW> callback, bool cached, int version)
+    {
+        WWW www = new WWW(cached && version >= 0 ? url + "?v=" + version : url);
+        yield return www;
+        callback(www);
+    }
 }

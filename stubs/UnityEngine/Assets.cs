@@ -247,5 +247,11 @@ namespace UnityEngine
     public static class Social
     {
         public static void ShowAchievementsUI() { Debug.Log("Social: achievements shown"); }
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Debug.Log("Social: " + achievementID + " " + progress);
+            if (callback != null) callback(true);
+        }
     }
 }

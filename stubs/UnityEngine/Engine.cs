@@ -197,6 +197,10 @@ namespace UnityEngine
                 if (!root.keepOnLoad) DestroyNow(root);
             LoadedScene = name;
             if (SceneBuilder != null) SceneBuilder(name);
+            foreach (GameObject go in AllSceneObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components.ToArray())
+                        if (c is Behaviour && ((Behaviour)c).enabled) Invoke(c, "OnLevelWasLoaded", 0);
         }
 
         // One frame of 1/30 s: Start for new components, FixedUpdate, Update, coroutines, Invoke

@@ -177,3 +177,19 @@ namespace UnityEngine
         public static string systemCopyBuffer = "";
     }
 }
+
+// Namespaces the game's scripts import without using any of their types: one type each.
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser { }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour { }
+}
