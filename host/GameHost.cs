@@ -15,6 +15,7 @@ namespace Host
         {
             Engine.Reset();
             Engine.SceneBuilder = Scenes.Build;
+            Prefabs.PrefabBuilder = PrefabTable.Build;
             Engine.LoadSceneNow("Login");
             Engine.Step();
         }
@@ -163,6 +164,8 @@ namespace Host
         {
             if (!go.activeInHierarchy) return;
             sb.Append(' ', depth * 2).Append(go.name);
+            UIRect rect = go.GetComponent<UIRect>();
+            if (rect != null && rect.alpha < 0.01f) sb.Append(" (transparent)");
             UILabel label = go.GetComponent<UILabel>();
             if (label != null) sb.Append(" \"").Append(label.text).Append('"').Append(label.color != Color.white ? " " + label.color : "");
             UISprite sprite = go.GetComponent<UISprite>();

@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
 
@@ -85,5 +88,251 @@ public class GameManager : MonoBehaviour
         EventGroupData = new EventGroupTable(data["event_group_data"]);
         FairyGiftData = new DataTable<FairyGift>(data["fairy_gift_data"], node => new FairyGift(node));
         TownObj = new Town(data["town"]);
+    }
+
+    /// <summary>
+    /// The main scene's UI root, which the main pages and popups are put under, and the camera
+    /// that draws particles in front of the UI.
+    /// </summary>
+    [HideInInspector] public GameObject UIRoot;
+    [HideInInspector] public GameObject ParticleCameraForword;
+
+    // The Android back buttons of the open panels, newest first.
+    [HideInInspector] public List<AndroidBackButton> AndroidBackButtonList = new List<AndroidBackButton>();
+
+    // Run once after the next load of the home screen, the unit screen, the character info and
+    // the town.
+    [HideInInspector] public List<Action> AfterLoadHome = new List<Action>();
+    [HideInInspector] public Action AfterLoadUnitPanel;
+    [HideInInspector] public Action AfterLoadCharacterInfo;
+    [HideInInspector] public Action AfterLoadTownPanel;
+
+    // Set when the ads popup has been asked for, cleared once the home screen shows it.
+    [HideInInspector] public bool IsShowPopupAds = true;
+
+    /// <summary>
+    /// How much taller than 16:9 the screen is: grids of the main pages stretch by it.
+    /// </summary>
+    public float getGridScaleY
+    {
+        get { return (Screen.height / (float)Screen.width) / (720f / 1280f); }
+    }
+
+    // After scene Main loads, the page the last scene asked for opens, the home screen otherwise.
+    void OnLevelWasLoaded(int level)
+    {
+        if (Application.loadedLevelName != "Main")
+            return;
+        UIRoot = GameObject.Find("UI Root");
+        ParticleCameraForword = GameObject.Find("ParticleCameraForword");
+        switch (SceneController.instance.LevelArgument)
+        {
+            default:
+                LoadHomePanel();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Shows the home screen: the other main pages close, the panel loads its figures
+    /// (HomePanel._loadImage) behind the page animation, then AfterLoadHome runs once.
+    /// </summary>
+    public void LoadHomePanel()
+    {
+        HideAllMainPanel("home");
+        HomePanel home = InstantiatePanel("Main/HomePanel").GetComponent<HomePanel>();
+        PageController.instance.AnimateMainPage(home.gameObject);
+        home.Show();
+        StartCoroutine(loadHome(home));
+    }
+
+    IEnumerator loadHome(HomePanel home)
+    {
+        yield return StartCoroutine(home._loadImage());
+        PageController.instance.PageLoadCompleted();
+        List<Action> after = new List<Action>(AfterLoadHome);
+        AfterLoadHome.Clear();
+        foreach (Action action in after)
+            action();
+    }
+
+    GameObject InstantiatePanel(string path)
+    {
+        GameObject panel = Instantiate(Resources.Load<GameObject>(path));
+        panel.transform.parent = UIRoot.transform;
+        panel.transform.localScale = Vector3.one;
+        return panel;
+    }
+
+    // Closes every main page but the one named.
+    public void HideAllMainPanel(string except)
+    {
+        if (except != "home" && HomePanel.instance != null)
+            HomePanel.instance.Hide();
+    }
+
+    public void LoadPanel(string path)
+    {
+        LoadPanel(path, null);
+    }
+
+    // A popup panel over the current page.
+    public void LoadPanel(string path, Action callback)
+    {
+        InstantiatePanel(path);
+        if (callback != null)
+            callback();
+    }
+
+    public void LoadPopupOffer()
+    {
+        LoadPanel("Main/PopupOfferPanel");
+    }
+
+    public void LoadPopupDeal()
+    {
+        LoadPanel("Main/PopupDealPanel");
+    }
+
+    // The review request: HomePanel asks at most three times, three days apart.
+    public void LoadReviewPanel()
+    {
+        PlayerPrefs.SetInt("reviewAppCount", PlayerPrefs.GetInt("reviewAppCount") + 1);
+        PlayerPrefs.SetString("lastReviewPanel", ((long)Utils.Timestamp()).ToString());
+        LoadPanel("Main/ReviewPanel");
+    }
+
+    public void LoadApWarningPanel(GameObject parent)
+    {
+        Utils.InstantiateEasy(parent, "Main/ApWarningPanel");
+    }
+
+    public void UpdateMoney(int zeny)
+    {
+        UserObj.Money.Zeny = zeny;
+        HeaderFooterPanel.instance.StatusBar.UpdateZeny();
+    }
+
+    public void UpdateKarma(int karma)
+    {
+        UserObj.Money.Karma = karma;
+        HeaderFooterPanel.instance.StatusBar.UpdateKarma();
+    }
+
+    // The badge progress from user/badge_progress goes to the Play Games achievements.
+    public void UpdateGameCenter(JSONNode data)
+    {
+        foreach (string id in data.AsObject.Keys)
+            Social.ReportProgress(id, data[id].AsDouble, null);
+    }
+
+    // The event group's key last opened on the vortex page.
+    [HideInInspector] public string lastEventKey;
+
+    // The friend or guest who fought beside the player in the last battle.
+    [HideInInspector] public long? PartnerID;
+    [HideInInspector] public bool PartnerIsGuest;
+
+    // Set when the bags changed and must be posted.
+    [HideInInspector] public bool BagChanged;
+
+    /// <summary>
+    /// The slot being filled and the teams being edited: the team screen's while it is open, the
+    /// unit screen's otherwise.
+    /// </summary>
+    public int SwitchUnitSelecting
+    {
+        get { return TeamPanelOpen ? TeamPanel.instance.UnitSelecting : UnitPanel.instance.UnitSelecting; }
+    }
+
+    public TeamController SwitchTeamManage
+    {
+        get { return TeamPanelOpen ? TeamPanel.instance.TeamManage : UnitPanel.instance.TeamController; }
+    }
+
+    bool TeamPanelOpen
+    {
+        get { return TeamPanel.instance != null && TeamPanel.instance.gameObject.activeInHierarchy; }
+    }
+
+    public void LoadBattle()
+    {
+        SceneController.instance.LoadLevel("Battle");
+    }
+
+    public void LoadTownPanel()
+    {
+        HideAllMainPanel("town");
+        TownPanel town = InstantiatePanel("Main/TownPanel").GetComponent<TownPanel>();
+        PageController.instance.AnimateMainPage(town.gameObject);
+        town.Show();
+        PageController.instance.PageLoadCompleted();
+        if (AfterLoadTownPanel != null)
+        {
+            Action after = AfterLoadTownPanel;
+            AfterLoadTownPanel = null;
+            after();
+        }
+    }
+
+    // SKELETON
+    public void PostBagData()
+    {
+    }
+
+    // SKELETON
+    public void LoadUnitPanel()
+    {
+    }
+
+    // SKELETON
+    public void LoadUnitPanelInBackground()
+    {
+    }
+
+    public void LoadUnitInfo(int storageId)
+    {
+        LoadUnitInfo(storageId, "storage");
+    }
+
+    // SKELETON
+    public void LoadUnitInfo(int id, string kind)
+    {
+    }
+
+    // SKELETON
+    public void LoadCharacterInfo()
+    {
+    }
+
+    public void PostUnitUpdate()
+    {
+        PostUnitUpdate(null);
+    }
+
+    // SKELETON
+    public void PostUnitUpdate(Action<JSONNode> callback)
+    {
+    }
+
+    public void LoadQuestPanel()
+    {
+        StartCoroutine(loadQuestPanel());
+    }
+
+    // SKELETON
+    public IEnumerator loadQuestPanel()
+    {
+        yield break;
+    }
+
+    // SKELETON
+    public void LoadVortextPanel()
+    {
+    }
+
+    // SKELETON
+    public void LoadSummonPanel()
+    {
     }
 }

@@ -124,6 +124,17 @@ public class OUnit
         return Quests.Values.Count(q => q.CurrentTier < q.MaxTier);
     }
 
+    public Team Team(int teamId)
+    {
+        return new Team(teams[teamId]);
+    }
+
+    // The player's active team.
+    public Team CurrentTeam
+    {
+        get { return Team(GameManager.instance.UserObj.ActiveTeamID); }
+    }
+
     public bool mountedToTeam(int storageId)
     {
         foreach (JSONNode team in teams.Values)

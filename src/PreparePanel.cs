@@ -5,6 +5,23 @@ using UnityEngine;
 /// </summary>
 public class PreparePanel : MonoBehaviour
 {
+    public static PreparePanel instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    // SKELETON
+    public void Enter(DungeonType type, int ap)
+    {
+    }
+
+    public void Hide()
+    {
+        Destroy(gameObject);
+    }
+
     /// <summary>
     /// The kind of dungeon being entered; it picks the enter, win, lose and revive paths.
     /// </summary>

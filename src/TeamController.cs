@@ -15,6 +15,11 @@ public class TeamController : MonoBehaviour
     [HideInInspector] public Dictionary<string, GameObject> Teams = new Dictionary<string, GameObject>();
 
     /// <summary>
+    /// The two reserve icons of the active team.
+    /// </summary>
+    [HideInInspector] public List<GameObject> Reserves = new List<GameObject>();
+
+    /// <summary>
     /// Whether the team can be changed now.
     /// </summary>
     [HideInInspector] public bool CanChange;

@@ -18,7 +18,7 @@ public class LoginTests : GameTest
         Assert.True(bgm.isPlaying);
         Assert.Equal("Sound/BGM/Intro", bgm.clip.name);
         Run("wait 0.1");
-        Assert.False(Visible("GameManager/LoadingPanel"));
+        Assert.False(LoadingPanel.instance.isShowing);
         Assert.False(Visible("FormContainer"));
         Assert.True(Visible("GuestLoginButton"));
     }
@@ -122,7 +122,7 @@ public class LoginTests : GameTest
         Run("click FacebookLoginButton", "wait 0.2");
         Assert.Empty(Server.GameServer.Log);
         Assert.False(Visible("MessageBoxPanel"));
-        Assert.False(Visible("LoadingPanel"));
+        Assert.False(LoadingPanel.instance.isShowing);
         Assert.True(Visible("GuestLoginButton"));
     }
 
@@ -132,7 +132,7 @@ public class LoginTests : GameTest
         Reply("main/register", "{\"error\":\"maintenance\"}");
         Run("click GuestLoginButton", "wait 0.1");
         Assert.Equal("maintenance", Text("MessageBoxPanel/Text"));
-        Assert.False(Visible("LoadingPanel"));
+        Assert.False(LoadingPanel.instance.isShowing);
         Assert.Equal("Login", Engine.LoadedScene);
     }
 }

@@ -14,6 +14,10 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> cache = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
 
+        // Adds the prefab data the editor would hold (components and children the scripts find by
+        // name) to a placeholder prefab, by its Resources path; the host hands in its table.
+        public static Action<string, GameObject> PrefabBuilder;
+
         internal static void Clear() { cache.Clear(); }
 
         // The game's (or a library's) component class of that name, if there is one.
@@ -41,6 +45,7 @@ namespace UnityEngine
             prefab = new GameObject(last, true);
             Type type = ComponentType(last);
             if (type != null) AddFilled(prefab, type);
+            if (PrefabBuilder != null) PrefabBuilder(path, prefab);
             cache[path] = prefab;
             return prefab;
         }
