@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Host
 {
-    public static class PrefabTable
+    public static partial class PrefabTable
     {
         public static void Build(string path, GameObject prefab)
         {
