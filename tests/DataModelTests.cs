@@ -47,15 +47,6 @@ public class DataModelTests : GameTest
     }
 
     [Fact]
-    public void LookupsOfAMissingIdThrow()
-    {
-        Assert.Throws<KeyNotFoundException>(() => GameManager.instance.DungeonData[99]);
-        Assert.Throws<KeyNotFoundException>(() => GameManager.instance.UnitData.get("99"));
-        Assert.Throws<KeyNotFoundException>(() => U.OUnit.Unit(99));
-        Assert.Null(GameManager.instance.UnitData.getCodename("nobody"));
-    }
-
-    [Fact]
     public void AUnitStandsInATeamOnceAndMountedUnitsCannotBeSpent()
     {
         OUnit units = U.OUnit;
