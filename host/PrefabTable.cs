@@ -16,6 +16,15 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Main/Friend/FriendRequestRow":
+                    FriendRequestRow(prefab.GetComponent<FriendRequestRow>());
+                    break;
+                case "Main/Friend/FriendInviteMini":
+                    FriendInviteMini(prefab);
+                    break;
+                case "Main/Friend/FriendListRow":
+                    FriendListRow(prefab);
+                    break;
             }
         }
 

@@ -106,6 +106,7 @@ namespace Host
             navigation.Label.transform.SetParent(navigation.Container.transform, false);
             Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));
             Child(ui, "GiftPanel", typeof(UIPanel), typeof(GiftPanel));
+            PrefabTable.FriendScreen(ui);
             Root("ParticleCameraForword").SetActive(true);
             ui.SetActive(true);
         }

@@ -162,11 +162,11 @@ public class FriendPanel : MonoBehaviour {
     {
         Utils.Show(this.Container);
         Navigation.instance.Current = Navigation.GamePage.Friend;
-        Navigation.instance.setLabel();
 
         // "Menu" matches no case in SetState, so it takes the default branch: the state becomes
         // MENU and the badges refresh.
         this.SetState("Menu");
+        Navigation.instance.setLabel();
 
         PageController.instance.AnimateMainPage(
             this.gameObject,

@@ -169,6 +169,8 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        if (except != "friend" && FriendPanel.instance != null && FriendPanel.instance.Container.activeSelf)
+            FriendPanel.instance.Hide();
     }
 
     public void LoadPanel(string path)

@@ -76,6 +76,7 @@ public class InviteFriendContainer : MonoBehaviour {
             }
         }
 
+		LoadingPanel.instance.Hide();
 		Utils.Show( this.WarningContainer );
 		WarningLabel.text = Localization.Get("you_did_not_sync_account");
 	}
@@ -117,6 +118,8 @@ public class InviteFriendContainer : MonoBehaviour {
 				}
 			);
 
+		} else {
+			LoadingPanel.instance.Hide();
 		}
 	}
 

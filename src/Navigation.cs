@@ -58,9 +58,10 @@ public class Navigation : MonoBehaviour
         Container.GetComponent<UIWidget>().alpha = 0f;
     }
 
+    // The friend page titles its sub-pages itself.
     public void setLabel()
     {
-        setLabel(Localization.Get(Current.ToString().ToLower()));
+        setLabel(Current == GamePage.Friend ? FriendPanel.instance.NavText : Localization.Get(Current.ToString().ToLower()));
     }
 
     public void setLabel(string text)
@@ -92,6 +93,14 @@ public class Navigation : MonoBehaviour
         SoundManager.SFX.Play(SoundManager.SFX.Cancel);
         switch (Current)
         {
+            case GamePage.Friend:
+                // A sub-page slides back to the one it was opened from; the friend menu leaves.
+                FriendPanel friend = FriendPanel.instance;
+                if (friend.CurrentState == FriendPanel.FriendState.MENU)
+                    CloseButton();
+                else
+                    friend.ShowChildByName(friend.CurrentState == FriendPanel.FriendState.WISHLIST_SET ? "RecieveGiftContainer" : "MenuContainer", "backword");
+                break;
             default:
                 CloseButton();
                 break;

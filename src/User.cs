@@ -162,11 +162,38 @@ public class User
         }
         if (has("mission")) Mission = data["mission"].AsObject ?? new JSONClass();
         if (has("offer")) Offer = new Offer(data["offer"]);
-        if (has("friend")) OFriend = new Friend(data["friend"]);
+        if (has("friend"))
+        {
+            if (all) OFriend = new Friend(data["friend"]);
+            else UpdateFriend(data["friend"]);
+        }
         if (has("item")) OItem = new OItem(data["item"]);
         if (has("unit")) OUnit = new OUnit(data["unit"]);
         if (has("wish_list")) WishList = Utils.ParseJSONToListInt(data["wish_list"].AsArray);
         if (has("vip_effect")) vipEffect = data["vip_effect"];
+    }
+
+    /// <summary>
+    /// A reply's friend section: each part it holds replaces the player's, and the friend page
+    /// redraws the lists that changed (now if they show, else when they show next).
+    /// </summary>
+    void UpdateFriend(JSONNode data)
+    {
+        Func<string, bool> has = key => data[key] != null;
+        if (has("i_slot_max")) OFriend.SlotMax = data["i_slot_max"].AsInt;
+        if (has("i_friend_invited")) OFriend.Invited = data["i_friend_invited"].AsInt;
+        if (has("i_friend_invited_unlock")) OFriend.InviteUnlocked = data["i_friend_invited_unlock"].AsInt;
+        if (has("a_friend")) OFriend.UpdateFriends(data["a_friend"]);
+        if (has("a_random")) OFriend.UpdateRandoms(data["a_random"]);
+        if (has("a_gift")) OFriend.UpdateGift(data["a_gift"]);
+        if (has("a_request")) OFriend.SetRequests(data["a_request"]);
+        if (has("a_invite")) OFriend.SetInvites(data["a_invite"]);
+        FriendPanel panel = FriendPanel.instance;
+        if (panel == null)
+            return;
+        if (has("a_friend")) panel.FriendListChanged();
+        if (has("a_request") || has("a_invite")) panel.FriendRequestChanged();
+        if (has("a_gift")) panel.recieveGiftContainer.RecieveChanged = true;
     }
 
     /// <summary>The dungeon being played (CurrentDungeonID's row).</summary>

@@ -3,7 +3,9 @@
 // "unit/evolve/12" finds "unit/evolve.json"), from the folder ReplyFolder names (the environment
 // variable GAME_SERVER_REPLIES, else the sample set in replies/). It prints one line a request:
 // method, path and form fields. An unknown path gets {"error": "..."}, the form RequestHelper
-// shows in its message box. Other addresses (images, bundles) answer empty.
+// shows in its message box. Facebook's Graph API (graph.facebook.com/me/<edge>?query) is answered
+// the same way from facebook/<edge>.json, its query printed as fields. Other addresses (images,
+// bundles) answer empty.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +18,8 @@ namespace Server
         public static string ReplyFolder = Environment.GetEnvironmentVariable("GAME_SERVER_REPLIES")
             ?? Path.Combine(AppContext.BaseDirectory, "replies");
 
+        const string GraphHost = "graph.facebook.com/";
+
         // Every request answered, in order, as "METHOD path fields".
         public static readonly List<string> Log = new List<string>();
 
@@ -23,6 +27,18 @@ namespace Server
         {
             error = null;
             int at = url.IndexOf("index.php/", StringComparison.Ordinal);
+            int graph = url.IndexOf(GraphHost, StringComparison.Ordinal);
+            if (at < 0 && graph >= 0)
+            {
+                string[] parts = url.Substring(graph).Split('?');
+                StringBuilder get = new StringBuilder("GET ").Append(parts[0]);
+                if (parts.Length > 1)
+                    foreach (string pair in parts[1].Split('&')) get.Append(' ').Append(pair);
+                Log.Add(get.ToString());
+                Console.WriteLine("server: " + get);
+                reply = Reply("facebook/" + parts[0].Substring(parts[0].LastIndexOf('/') + 1));
+                return;
+            }
             if (at < 0)
             {
                 reply = "";

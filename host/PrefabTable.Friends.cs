@@ -1,0 +1,125 @@
+// The friend screen's part of the prefab table: the FriendPanel that scene Main holds, with its
+// menu and sub-pages, and the rows its lists load.
+using System;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class PrefabTable
+    {
+        // The friend screen: the menu and the sub-pages under Container, all hidden until
+        // FriendPanel.Show; its buttons wired as in the inspector.
+        internal static void FriendScreen(GameObject ui)
+        {
+            GameObject root = Child(ui, "FriendPanel", typeof(UIPanel));
+            GameObject container = Child(root, "Container");
+            container.SetActive(false);
+            FriendPanel panel = root.AddComponent<FriendPanel>();
+            panel.Container = container;
+
+            GameObject menu = FriendPage(container, "MenuContainer");
+            GameObject scroll = Child(menu, "ScrollView", typeof(UIScrollView));
+            GameObject buttons = Child(scroll, "Menu", typeof(UIWidget));
+            panel.menuScrollView = (MenuScrollView)Prefabs.AddFilled(scroll, typeof(MenuScrollView));
+            GameObject list = FriendPage(container, "FriendListContainer", typeof(FriendList));
+            GameObject request = FriendPage(container, "FriendRequestContainer", typeof(FriendRequest));
+            GameObject sendGift = FriendPage(container, "SendGiftSelectFriendContainer", typeof(SendGiftSelectFriend));
+            GameObject gift = FriendPage(container, "RecieveGiftContainer", typeof(RecieveGiftContainer));
+            GameObject invite = FriendPage(container, "InviteFriendContainer", typeof(InviteFriendContainer));
+            panel.friendList = list.GetComponent<FriendList>();
+            panel.friendRequest = request.GetComponent<FriendRequest>();
+            panel.sendGiftSelectFriend = sendGift.GetComponent<SendGiftSelectFriend>();
+            panel.recieveGiftContainer = gift.GetComponent<RecieveGiftContainer>();
+            panel.inviteFriendContainer = invite.GetComponent<InviteFriendContainer>();
+
+            MenuScrollView badges = panel.menuScrollView;
+            string[] pages = { "FriendList", "FriendRequest", "RecieveGift", "InviteFriend" };
+            foreach (string page in pages)
+            {
+                UIButton button = (UIButton)Prefabs.AddFilled(Child(buttons, page + "Button"), typeof(UIButton));
+                EventDelegate show = new EventDelegate(panel, "ShowChildByName");
+                show.parameters[0].value = page + "Container";
+                show.parameters[1].value = "forword";
+                button.onClick.Add(show);
+            }
+            FriendMove(badges.FriendRequestNotice, buttons, "FriendRequestButton");
+            FriendMove(badges.FriendRequestNoticeLabel.gameObject, badges.FriendRequestNotice);
+            FriendMove(badges.RecieveGiftNotice, buttons, "RecieveGiftButton");
+            FriendMove(badges.RecieveGiftNoticeLabel.gameObject, badges.RecieveGiftNotice);
+            FriendMove(badges.MessageNoticeLabel.gameObject, badges.MessageNotice);
+
+            RecieveGiftContainer gifts = panel.recieveGiftContainer;
+            FriendMove(gifts.WishlistSetContainer, container);
+            Add(gifts.WishlistSetContainer.transform, typeof(UIWidget));
+            gifts.WishlistSetContainer.SetActive(false);
+            gifts.Wishlist2DSprites = new UI2DSprite[3];
+            gifts.WishlistSprites = new UISprite[3];
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject slot = Child(gift, "Wishlist" + i, typeof(UI2DSprite));
+                gifts.Wishlist2DSprites[i] = slot.GetComponent<UI2DSprite>();
+                gifts.WishlistSprites[i] = Child(slot, "Money", typeof(UISprite)).GetComponent<UISprite>();
+            }
+            FriendMove(gifts.Grid.gameObject, gifts.ScrollView.gameObject);
+            WireFriend(Child(gift, "RecieveAllButton"), gifts, "RecieveAll");
+            WireFriend(Child(gift, "WishlistButton"), gifts, "WishlistSet");
+
+            InviteFriendContainer invites = panel.inviteFriendContainer;
+            invites.ScrollView.panel.width = 640;
+            invites.ScrollView.panel.height = 700;
+            invites.Grid.arrangement = UIGrid.Arrangement.Vertical;
+            FriendMove(invites.Grid.gameObject, invites.ScrollView.gameObject);
+            Add(invites.InviteEventContainer.transform, typeof(UIWidget));
+            invites.InviteEventContainer.GetComponent<UIWidget>().height = 200;
+            invites.InviteEventContainer.SetActive(false);
+            foreach (Component part in new Component[] { invites.TimeLeftLabel, invites.InviteEventProgressBar, invites.InviteCountLabel,
+                invites.InviteEventCheck1.transform, invites.InviteEventCheck2.transform, invites.InviteEventCheck3.transform })
+                FriendMove(part.gameObject, invites.InviteEventContainer);
+            FriendMove(invites.WarningLabel.gameObject, invites.WarningContainer);
+            WireFriend(Child(invite, "SearchButton"), invites, "SearchButton");
+            WireFriend(Child(invite, "InviteButton"), invites, "Invite");
+            WireFriend(Child(invite, "InviteEventButton"), invites, "InviteEventButton");
+            WireFriend(invites.LeftButton.gameObject, invites, "PrevPage");
+            WireFriend(invites.RightButton.gameObject, invites, "NextPage");
+
+            panel.Children = new[] { menu, list, request, sendGift, gift, gifts.WishlistSetContainer, invite };
+        }
+
+        // A sub-page: a widget under the container, hidden, carrying its script, filled.
+        static GameObject FriendPage(GameObject container, string name, params Type[] components)
+        {
+            GameObject page = Child(container, name, typeof(UIWidget));
+            page.SetActive(false);
+            foreach (Type type in components) Prefabs.AddFilled(page, type);
+            return page;
+        }
+
+        static void FriendMove(GameObject go, GameObject parent, string child = null)
+        {
+            go.transform.SetParent(child == null ? parent.transform : parent.transform.Find(child), false);
+        }
+
+        static void WireFriend(GameObject button, MonoBehaviour target, string method)
+        {
+            ((UIButton)Prefabs.AddFilled(button, typeof(UIButton))).onClick.Add(new EventDelegate(target, method));
+        }
+
+        static void FriendRequestRow(FriendRequestRow row)
+        {
+            Add(row.RemoveButton.transform, typeof(UISprite));
+        }
+
+        static void FriendInviteMini(GameObject row)
+        {
+            Prefabs.AddFilled(row, typeof(UIWidget));
+        }
+
+        static void FriendListRow(GameObject row)
+        {
+            Child(row, "Border", typeof(UISprite));
+            Child(row, "LevelLabel", typeof(UILabel));
+            Child(row, "FlagIcon", typeof(UISprite));
+            Child(row, "InfoLabel", typeof(UILabel));
+        }
+    }
+}
