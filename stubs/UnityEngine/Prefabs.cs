@@ -94,6 +94,16 @@ namespace UnityEngine
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
+        // The kinds of value Unity serializes: a clone gets its own copy of these only; others
+        // (dictionaries, plain classes) start as the clone's field initializer makes them.
+        static bool SerializedType(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return SerializedType(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializedType(t.GetGenericArguments()[0]);
+            return t.Assembly != typeof(string).Assembly && t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
         static Transform Child(GameObject parent, string name)
         {
             Transform t = parent.transform.Find(name);
@@ -156,7 +166,7 @@ namespace UnityEngine
                     if (t == typeof(Behaviour) || t == typeof(Object)) continue;
                     // The library stand-ins keep their widget state in fields of any kind; the
                     // game's own classes copy what Unity serializes.
-                    if (f.IsInitOnly || (t.Assembly != typeof(Prefabs).Assembly && !IsSerialized(f) && !f.IsDefined(typeof(HideInInspector), false))) continue;
+                    if (f.IsInitOnly || (t.Assembly != typeof(Prefabs).Assembly && (!IsSerialized(f) && !f.IsDefined(typeof(HideInInspector), false) || !SerializedType(f.FieldType)))) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
@@ -171,13 +181,30 @@ namespace UnityEngine
                 Object mapped;
                 return map.TryGetValue(o, out mapped) ? mapped : o;
             }
+            Delegate d = value as Delegate;
+            if (d != null)
+            {
+                Object target = d.Target as Object;
+                Object mapped;
+                return !ReferenceEquals(target, null) && map.TryGetValue(target, out mapped) ? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d;
+            }
+            // A library stand-in's plain object (an event delegate, its parameters) is copied, so
+            // the clone's buttons call the clone.
+            if (value != null && value.GetType().IsClass && value.GetType().Assembly == typeof(Prefabs).Assembly && !(value is IList))
+            {
+                object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+                for (Type t = copy.GetType(); t != null; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(copy), map));
+                return copy;
+            }
             if (value is IList && value.GetType().IsGenericType)
             {
                 IList list = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in (IList)value) list.Add(Remap(item, map));
                 return list;
             }
-            if (value is Array && typeof(Object).IsAssignableFrom(value.GetType().GetElementType()))
+            if (value is Array && !value.GetType().GetElementType().IsValueType && value.GetType().GetElementType() != typeof(string))
             {
                 Array src = (Array)value;
                 Array arr = Array.CreateInstance(value.GetType().GetElementType(), src.Length);
