@@ -56,12 +56,17 @@ namespace Host
         }
 
         // A path from a root ("UI Root/LoginPanel"), or a bare name or the end of a path found
-        // among active objects.
+        // among active objects; "Unit(Clone)[2]" is the third of them in hierarchy order.
         public GameObject Find(string path)
         {
             path = path.Trim('"', '/');
+            int index = 0;
+            int open = path.LastIndexOf('[');
+            if (path.EndsWith("]") && open > 0 && int.TryParse(path.Substring(open + 1, path.Length - open - 2), out index))
+                path = path.Substring(0, open);
             foreach (GameObject root in Engine.Roots())
             {
+                if (index > 0) break;
                 if (root.name == path) return root;
                 if (path.StartsWith(root.name + "/"))
                 {
@@ -70,7 +75,7 @@ namespace Host
                 }
             }
             foreach (GameObject go in Engine.AllSceneObjects())
-                if (go.activeInHierarchy && (go.name == path || PathOf(go).EndsWith("/" + path))) return go;
+                if (go.activeInHierarchy && (go.name == path || PathOf(go).EndsWith("/" + path)) && index-- == 0) return go;
             return null;
         }
 

@@ -16,6 +16,19 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Main/UnitPanel":
+                    BuildUnitPanel(prefab.GetComponent<UnitPanel>());
+                    break;
+                case "Unit":
+                case "Battle/Unit":
+                    BuildUnitIcon((UnitIcon)Prefabs.AddFilled(prefab, typeof(UnitIcon)));
+                    break;
+                case "Character":
+                    BuildCharacterIcon((CharacterIcon)Prefabs.AddFilled(prefab, typeof(CharacterIcon)));
+                    break;
+                case "Main/UnitAndCharacterInfoPanel":
+                    BuildUnitInfo(prefab.GetComponent<UnitAndCharacterInfoPanel>());
+                    break;
             }
         }
 

@@ -112,7 +112,7 @@ public class EvolveController : MonoBehaviour {
 			condition.text = Localization.Get("error_not_enough_material");
 			condition.color = Color.red;
 			
-		} else if (GameManager.instance.UserObj.Money.Zeny < baseUnit.Data.EvolveCost) {
+		} else if (GameManager.instance.UserObj.Money.Zeny < CalVIPDiscount(baseUnit.Data.EvolveCost)) {
 			condition.text = Localization.Get("error_not_enough_zeny");
 			condition.color = Color.red;
 			

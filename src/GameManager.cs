@@ -169,6 +169,8 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        if (except != "unit" && UnitPanel.instance != null)
+            UnitPanel.instance.Hide();
     }
 
     public void LoadPanel(string path)
@@ -280,14 +282,41 @@ public class GameManager : MonoBehaviour
     {
     }
 
-    // SKELETON
+    /// <summary>
+    /// Shows the unit screen on its list: the other main pages close, the list renders behind the
+    /// page animation, then AfterLoadUnitPanel runs once.
+    /// </summary>
     public void LoadUnitPanel()
     {
+        HideAllMainPanel("unit");
+        StartCoroutine(loadUnitPanel(true));
     }
 
-    // SKELETON
+    // The unit screen without the page animation, behind a panel that covers it.
     public void LoadUnitPanelInBackground()
     {
+        HideAllMainPanel("unit");
+        StartCoroutine(loadUnitPanel(false));
+    }
+
+    IEnumerator loadUnitPanel(bool animate)
+    {
+        UnitPanel panel = UnitPanel.instance != null ? UnitPanel.instance : InstantiatePanel("Main/UnitPanel").GetComponent<UnitPanel>();
+        if (animate)
+            PageController.instance.AnimateMainPage(panel.gameObject);
+        HeaderFooterPanel.instance.MenuBar.StateSet("Unit");
+        bool rendered = false;
+        panel.Show(UnitPanel.UnitStage.NORMAL, () => rendered = true);
+        while (!rendered)
+            yield return null;
+        if (animate)
+            PageController.instance.PageLoadCompleted();
+        if (AfterLoadUnitPanel != null)
+        {
+            Action after = AfterLoadUnitPanel;
+            AfterLoadUnitPanel = null;
+            after();
+        }
     }
 
     public void LoadUnitInfo(int storageId)
@@ -295,14 +324,42 @@ public class GameManager : MonoBehaviour
         LoadUnitInfo(storageId, "storage");
     }
 
-    // SKELETON
+    /// <summary>
+    /// The info of a unit over the current page: kind "storage" is a unit the player owns, by
+    /// storage id; otherwise id is a unit table id, shown at level 1.
+    /// </summary>
     public void LoadUnitInfo(int id, string kind)
     {
+        Unit unit = kind == "storage" ? UserObj.OUnit.Unit(id) : new Unit(new JSONClass(), UnitData.get(id));
+        InstantiatePanel("Main/UnitAndCharacterInfoPanel").GetComponent<UnitAndCharacterInfoPanel>().Show(unit);
     }
 
-    // SKELETON
+    /// <summary>
+    /// The character's info over the current page, input blocked while its picture loads; then
+    /// AfterLoadCharacterInfo runs once.
+    /// </summary>
     public void LoadCharacterInfo()
     {
+        StartCoroutine(loadCharacterInfo());
+    }
+
+    IEnumerator loadCharacterInfo()
+    {
+        LoadingPanel.instance.ShowSmall(false);
+        LoadingPanel.instance.Block(true);
+        UnitAndCharacterInfoPanel info = InstantiatePanel("Main/UnitAndCharacterInfoPanel").GetComponent<UnitAndCharacterInfoPanel>();
+        yield return StartCoroutine(info.ShowCharacter());
+        LoadingPanel.instance.Hide();
+        if (AfterLoadCharacterInfo != null)
+        {
+            Action after = AfterLoadCharacterInfo;
+            AfterLoadCharacterInfo = null;
+            after();
+        }
+        else
+        {
+            LoadingPanel.instance.Block(false);
+        }
     }
 
     public void PostUnitUpdate()

@@ -22,28 +22,56 @@ public class ImageHelper : MonoBehaviour
     /// <summary>
     /// The picture named codename, from the bundle, on this object's sprite.
     /// </summary>
-    // SKELETON
     public void Load(string bundle, string codename)
     {
+        Load(bundle, codename, null);
     }
 
-    // SKELETON
     public void Load(string bundle, string codename, Action<Dictionary<string, Sprite>> cb)
     {
+        Load(bundle, new List<string> { codename }, gameObject, cb);
     }
 
     /// <summary>
     /// The named pictures of the bundle, for the given object; cb gets them by name.
     /// </summary>
-    // SKELETON
     public void Load(string bundle, List<string> names, GameObject target, Action<Dictionary<string, Sprite>> cb)
     {
+        StartCoroutine(DownloadAndCache(bundle, names, target, cb));
     }
 
-    // SKELETON
+    /// <summary>
+    /// Downloads the bundle and takes the named pictures out of it; the first goes on the target
+    /// (a unit icon's picture, or its sprite), then cb gets them all by name.
+    /// </summary>
     public IEnumerator DownloadAndCache(string bundle, List<string> names, GameObject target, Action<Dictionary<string, Sprite>> cb)
     {
-        yield break;
+        WWW www = null;
+        yield return RequestHelper.SimpleWWW(bundle, result => www = result);
+        Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
+        foreach (string name in names)
+        {
+            AssetBundleRequest request = www.assetBundle.LoadAssetAsync<Sprite>(name);
+            yield return request;
+            if (request.asset != null)
+                sprites[name] = request.asset as Sprite;
+        }
+        yield return Utils.WWWClean(www);
+        if (target != null && names.Count > 0 && sprites.ContainsKey(names[0]))
+        {
+            UnitIcon icon = target.GetComponent<UnitIcon>();
+            UI2DSprite sprite = target.GetComponent<UI2DSprite>();
+            if (icon != null)
+                icon.setImage(sprites[names[0]]);
+            else if (sprite != null)
+            {
+                sprite.sprite2D = sprites[names[0]];
+                if (MakePixelPerfect)
+                    sprite.MakePixelPerfect();
+            }
+        }
+        if (cb != null)
+            cb(sprites);
     }
 
     // SKELETON

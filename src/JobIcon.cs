@@ -5,8 +5,10 @@ using UnityEngine;
 /// </summary>
 public class JobIcon : MonoBehaviour
 {
-    // SKELETON
+    public UI2DSprite Image;
+
     public void setImage(Sprite image)
     {
+        Image.sprite2D = image;
     }
 }

@@ -92,6 +92,12 @@ public class Navigation : MonoBehaviour
         SoundManager.SFX.Play(SoundManager.SFX.Cancel);
         switch (Current)
         {
+            case GamePage.Unit:
+                if (UnitPanel.instance != null)
+                    UnitPanel.instance.BackButton();
+                else
+                    CloseButton();
+                break;
             default:
                 CloseButton();
                 break;

@@ -15,8 +15,8 @@ public class OUnit
     public List<int> EquipedList;
     /// <summary>Storage ids of every unit standing in a team; refreshed when a team changes.</summary>
     public List<int> UnitsMounted;
-    /// <summary>Unit ids the player has ever owned.</summary>
-    public Dictionary<string, object> Unlocks = new Dictionary<string, object>();
+    /// <summary>Unit ids the player has ever owned, with their unit quest and skill unlock state.</summary>
+    public Dictionary<string, UnitUnlock> Unlocks = new Dictionary<string, UnitUnlock>();
     /// <summary>Unit quest progress by unit id.</summary>
     public Dictionary<string, UnitQuestProgress> Quests = new Dictionary<string, UnitQuestProgress>();
     /// <summary>
@@ -35,7 +35,7 @@ public class OUnit
         EquipedList = Utils.ParseJSONToListInt(data["equiped"].AsArray);
         if (data["unlocks"].AsObject != null)
             foreach (string id in data["unlocks"].AsObject.Keys)
-                Unlocks[id] = data["unlocks"][id];
+                Unlocks[id] = data["unlocks"][id].AsObject != null ? new UnitUnlock(data["unlocks"][id]) : new UnitUnlock(int.Parse(id), false, false, false);
         if (data["quests"].AsObject != null)
             foreach (string id in data["quests"].AsObject.Keys)
                 Quests[id] = new UnitQuestProgress(data["quests"][id]);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GlobalEnum;
 
 /// <summary>
 /// A unit's icon in the unit, team and upgrade grids: border by element, picture, level and
@@ -7,6 +8,18 @@ using UnityEngine;
 /// </summary>
 public class UnitIcon : MonoBehaviour
 {
+    public UISprite Border;
+    public UI2DSprite Image;
+    public UILabel Label;
+    public UILabel LevelLabel;
+    public UILabel EnhanceLabel;
+    public UISprite Star;
+    public UISprite ElementSprite;
+    public GameObject PartyLogo;
+    public GameObject FavoriteLogo;
+    public GameObject BaseLogo;
+    public UILabel WarningLabel;
+    public GameObject BondActivate;
     public GameObject Cursor;
     public GameObject SelectingBorder;
     public GameObject RedCircleNumber;
@@ -17,21 +30,80 @@ public class UnitIcon : MonoBehaviour
     [HideInInspector] public int Index;
     [HideInInspector] public int Position;
     [HideInInspector] public int Level;
-    [HideInInspector] public bool CanClick;
+    [HideInInspector] public bool CanClick = true;
 
     /// <summary>
     /// Whether the icon's slot can take the unit being moved.
     /// </summary>
     [HideInInspector] public bool CheckChangePosition;
 
-    // SKELETON
+    // The order in which the unit was chosen as a material, from 1.
+    int number;
+    bool warned;
+
+    /// <summary>
+    /// A tap does what the screen's stage asks: the unit's info, a base or material of an upgrade,
+    /// the unit to evolve or awaken, or the unit for a team slot. A warned icon takes no tap.
+    /// </summary>
     public void OnClick()
     {
+        if (!CanClick || warned)
+            return;
+        if (TeamPanel.instance != null && TeamPanel.instance.gameObject.activeInHierarchy)
+        {
+            TeamPanel.instance.UnitIconClick(this);
+            return;
+        }
+        UnitPanel panel = UnitPanel.instance;
+        if (panel == null)
+            return;
+        if (transform.parent == panel.TeamSelectController.UnitGrid.transform)
+        {
+            SoundManager.SFX.Play(SoundManager.SFX.OK);
+            panel.TeamSelectController.TeamUpdate(StorageID);
+            panel.Show(UnitPanel.UnitStage.TEAM_MANAGE);
+            panel.TeamController.Refresh();
+            return;
+        }
+        switch (panel.currentState)
+        {
+            case UnitPanel.UnitStage.NORMAL:
+                SoundManager.SFX.Play(SoundManager.SFX.OK);
+                GameManager.instance.LoadUnitInfo(StorageID);
+                break;
+            case UnitPanel.UnitStage.UNIT_UPGRADE:
+                SoundManager.SFX.Play(SoundManager.SFX.Select);
+                Utils.Show(BaseLogo);
+                panel.UnitUpgrade.UpgradeBase(StorageID);
+                panel.Show(UnitPanel.UnitStage.UNIT_UPGRADE_ADD);
+                panel.UnitUpgrade.UpgradeAddDisable(true);
+                break;
+            case UnitPanel.UnitStage.UNIT_UPGRADE_ADD:
+                if (panel.Checker[0] != StorageID)
+                    panel.UnitUpgrade.Check(this);
+                break;
+            case UnitPanel.UnitStage.CHARACTER_UPGRADE:
+                panel.UnitUpgrade.CheckCharacter(this);
+                break;
+            case UnitPanel.UnitStage.UNIT_EVOLVE:
+                SoundManager.SFX.Play(SoundManager.SFX.OK);
+                panel.UnitSelecting = StorageID;
+                panel.Show(UnitPanel.UnitStage.UNIT_EVOLVE_DETAIL);
+                break;
+            case UnitPanel.UnitStage.UNIT_AWAKE:
+                SoundManager.SFX.Play(SoundManager.SFX.OK);
+                panel.UnitAwake.BaseUnit = GameManager.instance.UserObj.OUnit.Unit(StorageID);
+                break;
+        }
     }
 
-    // SKELETON
     public void setInfo(Unit unit)
     {
+        Data = unit.Data;
+        Level = unit.Level;
+        LevelLabel.text = unit.LabelLevel;
+        Star.spriteName = "star_" + unit.Rarity;
+        Utils.Show(Image.gameObject);
     }
 
     // Callers that pass the flag pass false.
@@ -41,107 +113,145 @@ public class UnitIcon : MonoBehaviour
     }
 
     /// <summary>
-    /// The unit in a team slot.
+    /// The unit in a team slot; with withImage false the slot's picture is loaded by the caller.
     /// </summary>
-    // SKELETON
-    public void setTeamUnitInfo(Unit unit, bool flag)
+    public void setTeamUnitInfo(Unit unit, bool withImage)
     {
+        StorageID = unit.StorageID;
+        UnitID = unit.ID;
+        setBorder(unit.Element);
+        setInfo(unit);
+        setLabel(unit.Name);
+        setEnhance(unit);
+        if (withImage)
+            setImage(IconManager.instance.Get(unit.Data.CodeName, "unit"));
     }
 
-    // SKELETON
+    /// <summary>
+    /// An empty slot: no unit, picture, labels or marks.
+    /// </summary>
     public void setEmpty()
     {
+        StorageID = 0;
+        UnitID = 0;
+        Data = default(UnitData);
+        Image.sprite2D = null;
+        Label.text = LevelLabel.text = EnhanceLabel.text = string.Empty;
+        Border.spriteName = Star.spriteName = null;
+        Utils.Hide(Image.gameObject, PartyLogo, FavoriteLogo, BondActivate);
     }
 
-    // SKELETON
-    public void setBorder(GlobalEnum.Element element)
+    public void setBorder(Element element)
     {
+        Border.spriteName = element.Border();
     }
 
-    // SKELETON
-    public void setElement(GlobalEnum.Element element)
+    public void setElement(Element element)
     {
+        ElementSprite.spriteName = "element_" + ElementExtensions.AsString(element);
     }
 
-    // SKELETON
     public void setImage(Sprite image)
     {
+        Image.sprite2D = image;
     }
 
-    // SKELETON
     public void setLabel(string text)
     {
+        Label.text = text;
     }
 
-    // SKELETON
     public void setEnhance(Unit unit)
     {
+        EnhanceLabel.text = unit.EnhanceLevel > 0 ? "+" + unit.EnhanceLevel : string.Empty;
     }
 
     /// <summary>
     /// The number in the red circle (the order in which a material was chosen).
     /// </summary>
-    // SKELETON
     public void setNumber(int number)
     {
+        this.number = number;
+        Utils.Show(RedCircleNumber);
+        RedCircleNumber.GetComponentInChildren<UILabel>().text = number.ToString();
     }
 
     /// <summary>
     /// The stars of a unit not acquired yet.
     /// </summary>
-    // SKELETON
     public void setUnknowStar(int rarity)
     {
+        Star.spriteName = "star_" + rarity;
+        Utils.Hide(Image.gameObject);
     }
 
-    // SKELETON
     public void SetInParty()
     {
+        Utils.SetActive(PartyLogo, GameManager.instance.UserObj.OUnit.mountedToTeam(StorageID));
     }
 
-    // SKELETON
     public void SetFavorite()
     {
+        Utils.SetActive(FavoriteLogo, GameManager.instance.UserObj.OUnit.Unit(StorageID).IsFavorite);
     }
 
-    // SKELETON
+    /// <summary>
+    /// Greys the icon out with the reason (a localization key); it takes no tap until unset.
+    /// </summary>
     public void setWarning(string warning)
     {
+        warned = true;
+        WarningLabel.text = Localization.Get(warning);
+        Utils.Show(WarningLabel.gameObject);
+        Image.color = Color.gray;
     }
 
-    // SKELETON
     public void unsetWarning()
     {
+        warned = false;
+        Utils.Hide(WarningLabel.gameObject);
+        Image.color = Color.white;
     }
 
     /// <summary>
     /// Takes off the mark of the base unit of an upgrade.
     /// </summary>
-    // SKELETON
     public void unsetBase()
     {
+        Utils.Hide(BaseLogo);
     }
 
-    // SKELETON
+    /// <summary>
+    /// Chosen as a material: added to the upgrade and numbered next.
+    /// </summary>
     public void UpgradeAdd()
     {
+        UnitPanel panel = UnitPanel.instance;
+        if (panel.currentState == UnitPanel.UnitStage.CHARACTER_UPGRADE)
+            panel.UnitUpgrade.AddCharacter(this);
+        else
+            panel.UnitUpgrade.Add(this);
+        setNumber(panel.Counter);
+        panel.Counter++;
     }
 
-    // SKELETON
     public void UpgradeRemove()
     {
+        Utils.Hide(RedCircleNumber);
+        UnitPanel.instance.UnitUpgrade.Remove(number);
     }
 
     /// <summary>
     /// Shows that the unit's bond is active, with the picture of the unit it bonds with.
     /// </summary>
-    // SKELETON
     public void ShowBondActivate(Sprite bondUnit)
     {
+        Utils.Show(BondActivate);
+        BondActivate.GetComponent<UI2DSprite>().sprite2D = bondUnit;
     }
 
-    // SKELETON
     public void HideBondActivate()
     {
+        Utils.Hide(BondActivate);
     }
 }

@@ -628,7 +628,7 @@ public class UpgradeController : MonoBehaviour
                 if (!LevelMax)
                 {
     				// In this state the checker has no base, so the entry is at number - 1.
-    				ExpAdd -= OU.Unit(UnitPanel.instance.Checker[number - 1]).ExpGive(character.element);
+    				ExpAdd -= OU.Unit(UnitPanel.instance.Checker[number - 1]).ExpGiveCharacter;
     				character.CurrentJob.SetJobExpBar(ExpBar, ExpAdd);
     				ExpNeed = character.CurrentJob.ExpNeedIfAddExp(ExpAdd, character.CurrentJob.Data.Incline);
                 }
