@@ -246,6 +246,11 @@ public class UnitPanel : MonoBehaviour
                 Index.Clear();
                 Counter = 1;
                 UnitUpgrade.UpgradeDisable();
+                // Beginner mission 7 (upgrade the character) points at the character until it is
+                // chosen as the base.
+                JSONNode beginner = GameManager.instance.UserObj.Mission["beginner"];
+                if (beginner.Count == 1 && beginner.AsObject.FirstValue["codename"].AsString == "mission_beginner_7")
+                    Utils.Show(UnitUpgrade.gameObject, UnitUpgrade.MissionCursor);
                 break;
             case UnitStage.UNIT_UPGRADE_ADD:
             case UnitStage.CHARACTER_UPGRADE:
