@@ -101,6 +101,12 @@ public class Navigation : MonoBehaviour
                 else
                     friend.ShowChildByName(friend.CurrentState == FriendPanel.FriendState.WISHLIST_SET ? "RecieveGiftContainer" : "MenuContainer", "backword");
                 break;
+            case GamePage.Unit:
+                if (UnitPanel.instance != null)
+                    UnitPanel.instance.BackButton();
+                else
+                    CloseButton();
+                break;
             default:
                 CloseButton();
                 break;
