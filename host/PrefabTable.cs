@@ -15,6 +15,13 @@ namespace Host
             {
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
+                    HomeButtons(prefab.GetComponent<HomePanel>());
+                    break;
+                case "Main/MissionItem":
+                    MissionItemRow(prefab.GetComponent<MissionItem>());
+                    break;
+                case "Main/BeginnerMissionPanel":
+                    BeginnerMissionPanel(prefab.GetComponent<BeginnerMissionPanel>());
                     break;
             }
         }

@@ -106,6 +106,8 @@ namespace Host
             navigation.Label.transform.SetParent(navigation.Container.transform, false);
             Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));
             Child(ui, "GiftPanel", typeof(UIPanel), typeof(GiftPanel));
+            Child(ui, "ShopPanel", typeof(UIPanel), typeof(ShopPanel));
+            PrefabTable.HomeScene(ui);
             Root("ParticleCameraForword").SetActive(true);
             ui.SetActive(true);
         }

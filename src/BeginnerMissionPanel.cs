@@ -9,16 +9,35 @@ public class BeginnerMissionPanel : MonoBehaviour
 {
     public static BeginnerMissionPanel instance;
 
+    public MissionItem Item;
+
     void Awake()
     {
         instance = this;
     }
 
+    void OnDestroy()
+    {
+        instance = null;
+    }
+
     /// <summary>
     /// Fills the panel from the mission's entry in the player's "beginner" missions.
     /// </summary>
-    // SKELETON
     public void Init(JSONClass mission)
     {
+        foreach (string missionID in GameManager.instance.UserObj.Mission["beginner"].AsObject.Keys)
+        {
+            if (ReferenceEquals(GameManager.instance.UserObj.Mission["beginner"][missionID], mission))
+            {
+                Item.Init("beginner", missionID);
+            }
+        }
+    }
+
+    public void Close()
+    {
+        SoundManager.SFX.Play(SoundManager.SFX.Cancel);
+        Destroy(gameObject);
     }
 }

@@ -139,15 +139,24 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void LoadHomePanel()
     {
+        StartCoroutine(loadHome());
+    }
+
+    // A home screen already open is destroyed and built again; the new one waits until the old
+    // one is gone, as its OnDestroy clears HomePanel.instance.
+    IEnumerator loadHome()
+    {
         HideAllMainPanel("home");
+        HomePanel old = HomePanel.instance;
+        if (old != null)
+        {
+            old.Hide();
+            while (old != null)
+                yield return null;
+        }
         HomePanel home = InstantiatePanel("Main/HomePanel").GetComponent<HomePanel>();
         PageController.instance.AnimateMainPage(home.gameObject);
         home.Show();
-        StartCoroutine(loadHome(home));
-    }
-
-    IEnumerator loadHome(HomePanel home)
-    {
         yield return StartCoroutine(home._loadImage());
         PageController.instance.PageLoadCompleted();
         List<Action> after = new List<Action>(AfterLoadHome);
@@ -169,6 +178,12 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        if (except != "menu" && MenuPanel.instance != null)
+            MenuPanel.instance.Hide();
+        if (except != "shop" && ShopPanel.instance != null)
+            ShopPanel.instance.Hide();
+        if (except != "gift" && GiftPanel.instance != null)
+            GiftPanel.instance.Hide();
     }
 
     public void LoadPanel(string path)

@@ -252,7 +252,7 @@ public class HomePanel : MonoBehaviour
 	{
 		// More than one beginner mission shows the list container; exactly one keeps the button
 		// for the single mission panel; none hides it.
-		if (GameManager.instance.UserObj.Mission.HasKey("beginner") && GameManager.instance.UserObj.Mission["beginner"].Count > 1)
+		if (GameManager.instance.UserObj.Mission.HasKey("beginner") && GameManager.instance.UserObj.Mission["beginner"].Count > 0)
 		{
 
 			int notificationCount = 0;

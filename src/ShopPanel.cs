@@ -1,27 +1,40 @@
 using UnityEngine;
 
 /// <summary>
-/// The shop screen.
+/// The shop screen, opened over the current page: one page a shop in Container, by name
+/// ("GemShop", "OtherShop").
 /// </summary>
 public class ShopPanel : MonoBehaviour
 {
     public static ShopPanel instance;
 
+    public GameObject Container;
+
     void Awake()
     {
         instance = this;
+        Utils.Hide(Container);
     }
 
     public void Show()
     {
-        Utils.Show(gameObject);
+        Show("GemShop");
     }
 
     /// <summary>
-    /// Opens the named shop ("OtherShop" ...).
+    /// Opens the named shop, the others hidden.
     /// </summary>
-    // SKELETON
     public void Show(string shop)
     {
+        Utils.Show(Container);
+        foreach (Transform page in Container.transform)
+        {
+            page.gameObject.SetActive(page.name == shop);
+        }
+    }
+
+    public void Hide()
+    {
+        Utils.Hide(Container);
     }
 }

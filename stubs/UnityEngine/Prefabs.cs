@@ -157,6 +157,8 @@ namespace UnityEngine
                     // The library stand-ins keep their widget state in fields of any kind; the
                     // game's own classes copy what Unity serializes.
                     if (f.IsInitOnly || (t.Assembly != typeof(Prefabs).Assembly && !IsSerialized(f) && !f.IsDefined(typeof(HideInInspector), false))) continue;
+                    // Unity does not serialize dictionaries: the clone keeps the one its initializer made.
+                    if (t.Assembly != typeof(Prefabs).Assembly && typeof(IDictionary).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
@@ -171,6 +173,11 @@ namespace UnityEngine
                 Object mapped;
                 return map.TryGetValue(o, out mapped) ? mapped : o;
             }
+            // NGUI's EventDelegate is serialized with its target, which points at the clone when it
+            // is inside it (a button wired in the prefab).
+            EventDelegate del = value as EventDelegate;
+            if (del != null && del.target != null && map.ContainsKey(del.target))
+                return new EventDelegate((MonoBehaviour)map[del.target], del.methodName);
             if (value is IList && value.GetType().IsGenericType)
             {
                 IList list = (IList)Activator.CreateInstance(value.GetType());
