@@ -16,7 +16,7 @@ namespace Host
             return button;
         }
 
-        static void Under(GameObject parent, params Component[] children)
+        static void HomeUnder(GameObject parent, params Component[] children)
         {
             foreach (Component c in children) c.transform.SetParent(parent.transform, false);
         }
@@ -30,32 +30,32 @@ namespace Host
         static void HomeButtons(HomePanel home)
         {
             GameObject c = home.Container;
-            Under(HomeButton(c, "QuestButton", home, "QuestButton"), home.QuestCursor.transform);
-            Under(HomeButton(c, "DimensionButton", home, "DimensionButton"), home.DimentionGateNotification.transform, home.VortexCursor.transform);
-            Under(HomeButton(c, "CharacterButton", home, "CharacterButtonClick"), home.CharacterButtonImage, home.CharacterCursor.transform);
-            Under(HomeButton(c, "APButton", home, "APPanelShow"), home.APPanelCursor.transform);
-            Under(home.MenuButton.gameObject, home.FacebookSyncNotification.transform);
+            HomeUnder(HomeButton(c, "QuestButton", home, "QuestButton"), home.QuestCursor.transform);
+            HomeUnder(HomeButton(c, "DimensionButton", home, "DimensionButton"), home.DimentionGateNotification.transform, home.VortexCursor.transform);
+            HomeUnder(HomeButton(c, "CharacterButton", home, "CharacterButtonClick"), home.CharacterButtonImage, home.CharacterCursor.transform);
+            HomeUnder(HomeButton(c, "APButton", home, "APPanelShow"), home.APPanelCursor.transform);
+            HomeUnder(home.MenuButton.gameObject, home.FacebookSyncNotification.transform);
             home.GameCenterButton.onClick.Add(new EventDelegate(home, "GameCenterShow"));
             foreach (string debug in new[] { "BattleTestLoad", "CutSceneTestLoad", "DarklordLoad" }) HomeButton(c, debug, home, debug);
 
             GameObject left = home.ButtonTableLeft.gameObject;
-            Under(left, home.BeginnerMissionButton.transform);
-            Under(HomeButton(left, "MissionButton", home.NormalMission, "Show"), home.MissionNotification.transform);
-            Under(home.MissionNotification, home.MissionNotificationLabel);
-            Under(HomeButton(left, "BeginnerMissionButton", home, "BeginnerMissionButtonClick"), home.BeginnerMissionNotification.transform, home.BeginnerMissionCursor.transform);
-            Under(home.BeginnerMissionNotification, home.BeginnerMissionNotificationLabel);
+            HomeUnder(left, home.BeginnerMissionButton.transform);
+            HomeUnder(HomeButton(left, "MissionButton", home.NormalMission, "Show"), home.MissionNotification.transform);
+            HomeUnder(home.MissionNotification, home.MissionNotificationLabel);
+            HomeUnder(HomeButton(left, "BeginnerMissionButton", home, "BeginnerMissionButtonClick"), home.BeginnerMissionNotification.transform, home.BeginnerMissionCursor.transform);
+            HomeUnder(home.BeginnerMissionNotification, home.BeginnerMissionNotificationLabel);
 
             GameObject right = home.ButtonTableRight.gameObject;
-            Under(right, home.OfferButton.transform, home.APEventButton.transform, home.EventButton, home.AnniversaryButton.transform, home.EmblemButton);
-            Under(HomeButton(right, "OfferButton", home, "OnClickOfferButton"), home.OfferDiscountLabelContainer.transform, home.OfferBonusLabelContainer.transform, home.OfferEventLabelContainer.transform, home.OfferExpiredLabel);
-            Under(home.OfferDiscountLabelContainer, home.OfferDiscountLabel);
-            Under(home.OfferBonusLabelContainer, home.OfferBonusLabel);
-            Under(HomeButton(right, "DealButton", home, "DealButtonClick"), home.DealLabel);
-            Under(HomeButton(right, "APEventButton", home, "ApUsageEventButtonClick"), home.APEventTimeLabel, home.APEventUsageLabel);
+            HomeUnder(right, home.OfferButton.transform, home.APEventButton.transform, home.EventButton, home.AnniversaryButton.transform, home.EmblemButton);
+            HomeUnder(HomeButton(right, "OfferButton", home, "OnClickOfferButton"), home.OfferDiscountLabelContainer.transform, home.OfferBonusLabelContainer.transform, home.OfferEventLabelContainer.transform, home.OfferExpiredLabel);
+            HomeUnder(home.OfferDiscountLabelContainer, home.OfferDiscountLabel);
+            HomeUnder(home.OfferBonusLabelContainer, home.OfferBonusLabel);
+            HomeUnder(HomeButton(right, "DealButton", home, "DealButtonClick"), home.DealLabel);
+            HomeUnder(HomeButton(right, "APEventButton", home, "ApUsageEventButtonClick"), home.APEventTimeLabel, home.APEventUsageLabel);
             HomeButton(right, "EventButton", home, "EventButtonClick");
             HomeButton(right, "AnniversaryButton", home, "AnniversaryButtonClick");
             HomeButton(right, "LoginBonusButton", home, "LoginBonusButtonClick");
-            Under(HomeButton(right, "EmblemButton", home, "LoadEmblemPanel"), home.EmblemNotification.transform);
+            HomeUnder(HomeButton(right, "EmblemButton", home, "LoadEmblemPanel"), home.EmblemNotification.transform);
             home.EventButton.Find("Description").gameObject.SetActive(false);
             Utils.Hide(home.QuestCursor, home.VortexCursor, home.CharacterCursor);
             UnityEngine.Object.DestroyImmediate(home.mEmblemPanel);
@@ -63,10 +63,10 @@ namespace Host
 
             MissionContainer missions = home.NormalMission;
             Prefabs.AddFilled(missions.Container, typeof(UIWidget));
-            Under(missions.Container, missions.Title, missions.ScrollView, missions.Grid, missions.DailyButton, missions.WeeklyButton, missions.MonthlyButton);
-            Under(missions.DailyButton.gameObject, missions.DailyNotification.transform);
-            Under(missions.WeeklyButton.gameObject, missions.WeeklyNotification.transform);
-            Under(missions.MonthlyButton.gameObject, missions.MonthlyNotification.transform);
+            HomeUnder(missions.Container, missions.Title, missions.ScrollView, missions.Grid, missions.DailyButton, missions.WeeklyButton, missions.MonthlyButton);
+            HomeUnder(missions.DailyButton.gameObject, missions.DailyNotification.transform);
+            HomeUnder(missions.WeeklyButton.gameObject, missions.WeeklyNotification.transform);
+            HomeUnder(missions.MonthlyButton.gameObject, missions.MonthlyNotification.transform);
             foreach (string tab in new[] { "Daily", "Weekly", "Monthly" }) HomeButton(missions.Container, tab + "Button", missions, tab + "ButtonClick");
             HomeButton(missions.Container, "CloseButton", missions, "Hide");
             HomeBackKey(missions.Container, missions, "Hide");
@@ -75,7 +75,7 @@ namespace Host
             missions.Container.SetActive(false);
 
             BeginnerMissionContainer beginner = home.BeginnerMission;
-            Under(beginner.Container, beginner.Grid);
+            HomeUnder(beginner.Container, beginner.Grid);
             HomeButton(beginner.Container, "CloseButton", beginner, "Hide");
             HomeBackKey(beginner.Container, beginner, "Hide");
             UnityEngine.Object.DestroyImmediate(beginner.MissionItemPrototype);
@@ -100,10 +100,10 @@ namespace Host
         public static void HomeScene(GameObject ui)
         {
             MenuPanel menu = ui.GetComponentInChildren<MenuPanel>(true);
-            Under(menu.Container, menu.Menu.transform);
+            HomeUnder(menu.Container, menu.Menu.transform);
             HomeBackKey(menu.Container, ui.GetComponentInChildren<Navigation>(true), "BackButton");
             GiftPanel gift = ui.GetComponentInChildren<GiftPanel>(true);
-            Under(gift.Container, gift.GiftLabel);
+            HomeUnder(gift.Container, gift.GiftLabel);
             HomeButton(gift.Container, "CloseButton", gift, "Hide");
             HomeBackKey(gift.Container, gift, "Hide");
             ShopPanel shop = ui.GetComponentInChildren<ShopPanel>(true);

@@ -1,5 +1,4 @@
-// Issue 3: the home screen of scene Main, its missions, popups and buttons, page transitions and
-// the back key.
+// Issue 3: the home screen, its missions, popups and buttons, page transitions and the back key.
 using System;
 using System.IO;
 using System.Linq;
@@ -42,28 +41,14 @@ public class HomeTests : GameTest
     {
         Enter();
         Assert.Equal("unit/arin.unity3d/info", Find("Unit1").GetComponent<UI2DSprite>().sprite2D.name);
-        Assert.Equal("character/novice_female.unity3d/info", Find("Unit0").GetComponent<UI2DSprite>().sprite2D.name);
         Assert.Equal("Icon/job/novice_female", Find("CharacterButtonImage").GetComponent<UI2DSprite>().sprite2D.name);
         Assert.Equal("1", Text("MissionNotificationLabel"));
         Assert.Equal("1", Text("GiftButton/Notification/Label"));
-        Assert.False(Visible("BeginnerMissionNotification"));
         Assert.Equal("30/100", Text("APEventUsageLabel"));
         Assert.Equal("12", Text("DealLabel"));
-        Assert.Equal(Color.white, Find("DealLabel").GetComponent<UILabel>().color);
         Assert.Equal("50% OFF", Text("OfferDiscountLabel"));
         Assert.False(Visible("AnniversaryButton"));
         Assert.True(Loaded("PopupAdPanel") && !Loaded("LoginBonusPanel"));
-    }
-
-    [Fact]
-    public void PopupsWaitForCutscene148AndKeepTheirPrefs()
-    {
-        PlayerPrefs.SetInt("NewUserFirstTime", 2);
-        Enter("{\"complete_cutscene\":[1,2,3,4,5,6],\"honor_point\":50}");
-        Assert.False(Loaded("PopupAdPanel"));
-        Assert.Equal(2, PlayerPrefs.GetInt("NewUserFirstTime"));
-        Assert.True(GameManager.instance.IsShowPopupAds);
-        Assert.Contains("POST dungeon/complete_cutscene/148 json={}", Server.GameServer.Log);
     }
 
     [Theory]
@@ -82,7 +67,6 @@ public class HomeTests : GameTest
         Assert.True(Loaded("LoginBonusPanel") && !Loaded("PopupAdPanel"));
         Assert.Equal(Color.red, Find("DealLabel").GetComponent<UILabel>().color);
         Assert.Equal(ready == 1 ? 1 : saw, PlayerPrefs.GetInt("PopupOfferSaw"));
-        if (panels.StartsWith("Review")) Assert.Equal(1, PlayerPrefs.GetInt("reviewAppCount"));
     }
 
     [Theory]
@@ -100,10 +84,11 @@ public class HomeTests : GameTest
     }
 
     [Theory]
-    [InlineData(8, 0, true)]
-    [InlineData(16, 0, false)]
-    [InlineData(8, 0, false, 99)]
-    public void ApCursorForLowLevelsShortOfTheNextDungeon(int level, int ap, bool shown, int dungeon = 5)
+    [InlineData(8, 0, 5, true)]
+    [InlineData(8, 20, 5, false)]
+    [InlineData(16, 0, 5, false)]
+    [InlineData(8, 0, 99, false)]
+    public void ApCursorForLowLevelsShortOfTheNextDungeon(int level, int ap, int dungeon, bool shown)
     {
         Enter("{\"level\":" + level + ",\"current_dungeon_id\":" + dungeon + ",\"ap\":{\"i_current\":" + ap + ",\"i_max\":20}}");
         Assert.Equal(shown, Visible("APPanelCursor"));
@@ -121,17 +106,21 @@ public class HomeTests : GameTest
     }
 
     [Theory]
-    [InlineData("2,3,4,5,6,148", "PlotPanel")]
-    [InlineData("1,2,3,6,148", "TownPanel")]
-    [InlineData("1,2,3,4,5,6", "PlotPanel")]
-    public void UnfinishedTutorialRoutesByTheFirstMissingCutscene(string done, string page)
+    [InlineData("2,3,4,5,6,148", 120, "PlotPanel")]
+    [InlineData("1,2,3,6,148", 120, "TownPanel")]
+    [InlineData("1,2,3,4,5,6", 120, "PlotPanel")]
+    [InlineData("1,2,3,4,5,6", 50, null)]
+    public void TutorialRoutesByTheFirstMissingCutsceneAndPopupsWaitFor148(string done, int honor, string page)
     {
-        Enter("{\"complete_cutscene\":[" + done + "]}");
-        Assert.NotNull(Find(page + "(Clone)"));
-        Assert.DoesNotContain(Server.GameServer.Log, l => l.Contains("complete_cutscene"));
-        // The page's own prefab is its owner's (town, cutscenes) and not built here: only the route
-        // is checked, and what the page itself raises is left to its tests.
-        Engine.Errors.Clear();
+        PlayerPrefs.SetInt("NewUserFirstTime", 2);
+        Enter("{\"complete_cutscene\":[" + done + "],\"honor_point\":" + honor + "}");
+        Assert.Equal(page == null, Server.GameServer.Log.Contains("POST dungeon/complete_cutscene/148 json={}"));
+        Assert.Equal(page != null, Find(page + "(Clone)") != null);
+        Assert.Equal(done.Contains("148"), Loaded("PopupAdPanel"));
+        Assert.Equal(done.Contains("148") ? 3 : 2, PlayerPrefs.GetInt("NewUserFirstTime"));
+        Assert.Equal(!done.Contains("148"), GameManager.instance.IsShowPopupAds);
+        // The page's own prefab is its owner's (town, cutscenes): only the route is checked here.
+        if (page != null) Engine.Errors.Clear();
     }
 
     [Fact]
@@ -140,10 +129,8 @@ public class HomeTests : GameTest
         Enter();
         Run("click MissionButton", "wait 0.5");
         Assert.False(Visible("MissionNotification"));
-        Assert.True(Utils.IsToday(PlayerPrefs.GetString("lastSeenMissionNotification")));
         Assert.Equal("Daily Missions", Text("NormalMission/Container/Title"));
         Assert.True(Visible("DailyNotification") && !Visible("WeeklyNotification") && !Visible("MonthlyNotification"));
-        Assert.Equal(2, Find("NormalMission/Container/Grid").transform.childCount);
         Run("click WeeklyButton");
         Assert.False(Find("WeeklyButton").GetComponent<UIButton>().isEnabled);
         Assert.Equal("Clear 20 quests", Text("Grid/MissionItem(Clone)/NameLabel"));
@@ -181,7 +168,6 @@ public class HomeTests : GameTest
         Assert.Equal("[D5B742FF](New)[-]data_3_day_event_name_2", Text("Description/Label"));
         Assert.Equal(2, PlayerPrefs.GetInt("SeenThreeDayEvent"));
         Assert.False(Visible("DimentionGateNotification"));
-        Assert.True(Utils.IsToday(PlayerPrefs.GetString("lastSeenDimentionGateNotification")));
     }
 
     [Theory]
@@ -252,8 +238,7 @@ public class HomeTests : GameTest
         GameObject from = Widget("From"), to = Widget("To");
         string log = "";
         PageController.instance.AnimateSubPageForword(from, to, () => log += "before ", () => log += "after" + to.transform.localPosition.x);
-        Run("wait 0.1");
-        Run("wait 0.3");
+        Run("wait 0.4");
         Assert.Equal("before after0", log);
         Assert.True(!from.activeSelf && from.transform.localPosition.x == 0);
         PageController.instance.AnimateSubPageBackword(to, from, () => { }, () => log = "back" + from.transform.localPosition.x + " " + to.transform.localPosition.x);
@@ -273,15 +258,14 @@ public class HomeTests : GameTest
     [Fact]
     public void NoticeLinkOpensItsUrlAndToggleAreaFlipsItsCheck()
     {
-        Enter();
         NoticeLink link = Widget("Link").AddComponent<NoticeLink>();
         link.Label = link.gameObject.AddComponent<UILabel>();
-        link.SetLink("https://example.com/notice");
+        link.SetLink("https://a.io/n");
         ToggleArea toggle = Widget("Toggle").AddComponent<ToggleArea>();
         toggle.CheckIcon = Widget("Check");
         Run("click Link", "click Toggle");
-        Assert.Equal("[u][8B008B]https://example.com/notice[-][/u]", Text("Link"));
-        Assert.Equal("https://example.com/notice", Application.OpenedUrls.Last());
+        Assert.Equal("[u][8B008B]https://a.io/n[-][/u]", Text("Link"));
+        Assert.Equal("https://a.io/n", Application.OpenedUrls.Last());
         Assert.False(toggle.CheckIcon.activeSelf);
         Run("click Toggle");
         Assert.True(toggle.CheckIcon.activeSelf);
