@@ -107,8 +107,9 @@ namespace Host
             HomeButton(gift.Container, "CloseButton", gift, "Hide");
             HomeBackKey(gift.Container, gift, "Hide");
             ShopPanel shop = ui.GetComponentInChildren<ShopPanel>(true);
-            Child(shop.Container, "GemShop");
-            Child(shop.Container, "OtherShop");
+            HomeUnder(shop.Container, shop.Shops.transform);
+            Child(shop.Shops, "GemShop");
+            Child(shop.Shops, "OtherShop");
             HomeButton(shop.Container, "CloseButton", shop, "Hide");
             HomeBackKey(shop.Container, shop, "Hide");
             Child(ui, "ContainerExcludeMenu", typeof(UIWidget)).tag = "ContainerExcludeMenu";

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The shop screen, opened over the current page: one page a shop in Container, by name
+/// The shop screen, opened over the current page: one page a shop under Shops, by name
 /// ("GemShop", "OtherShop").
 /// </summary>
 public class ShopPanel : MonoBehaviour
@@ -9,6 +9,7 @@ public class ShopPanel : MonoBehaviour
     public static ShopPanel instance;
 
     public GameObject Container;
+    public GameObject Shops;
 
     void Awake()
     {
@@ -27,7 +28,7 @@ public class ShopPanel : MonoBehaviour
     public void Show(string shop)
     {
         Utils.Show(Container);
-        foreach (Transform page in Container.transform)
+        foreach (Transform page in Shops.transform)
         {
             page.gameObject.SetActive(page.name == shop);
         }

@@ -180,7 +180,7 @@ public class HomeTests : GameTest
         Assert.StartsWith("30d Deal: " + days + " days left", Text("MessageBoxPanel/Text"));
         Assert.Equal(yesNo, Visible("YesButton"));
         Run(yesNo ? "click YesButton" : "click OKButton");
-        Assert.Equal(yesNo, Visible("ShopPanel/Container/GemShop"));
+        Assert.Equal(yesNo, Visible("Shops/GemShop"));
         Run(yesNo ? "click ShopPanel/Container/CloseButton" : "wait 0", "click OfferButton");
         Assert.Equal(yesNo, Visible("ShopPanel/Container"));
         Assert.Equal(!yesNo, Loaded("PopupOfferPanel"));
