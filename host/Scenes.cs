@@ -107,6 +107,8 @@ namespace Host
             Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));
             Child(ui, "GiftPanel", typeof(UIPanel), typeof(GiftPanel));
             PrefabTable.FriendScreen(ui);
+            Child(ui, "ShopPanel", typeof(UIPanel), typeof(ShopPanel));
+            PrefabTable.HomeScene(ui);
             Root("ParticleCameraForword").SetActive(true);
             ui.SetActive(true);
         }

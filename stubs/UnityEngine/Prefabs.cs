@@ -101,7 +101,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return SerializedType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializedType(t.GetGenericArguments()[0]);
-            return t.Assembly != typeof(string).Assembly && t.IsDefined(typeof(SerializableAttribute), false);
+            return t.Assembly == typeof(Prefabs).Assembly || t.Assembly != typeof(string).Assembly && t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static Transform Child(GameObject parent, string name)
