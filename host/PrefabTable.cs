@@ -16,6 +16,13 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Main/PlotPanel":
+                case "Main/SummonPanel":
+                case "Main/HitParticle":
+                case "Main/Unit/UnitOverlayWhiteCircle":
+                case "TutorialCursor":
+                    Cutscenes(path, prefab);
+                    break;
             }
         }
 

@@ -18,6 +18,9 @@ namespace Host
                 case "Main":
                     MainScene();
                     break;
+                case "CutSceneTest":
+                    CutSceneTest();
+                    break;
                 case "Restart":
                     Restart();
                     break;
@@ -106,6 +109,19 @@ namespace Host
             navigation.Label.transform.SetParent(navigation.Container.transform, false);
             Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));
             Child(ui, "GiftPanel", typeof(UIPanel), typeof(GiftPanel));
+            Root("ParticleCameraForword").SetActive(true);
+            ui.SetActive(true);
+        }
+
+        // The cutscene test scene (HomePanel's debug button): the cutscene whose id is typed in
+        // plays, story or event.
+        static void CutSceneTest()
+        {
+            Persistent();
+            GameObject ui = Root("UI Root", typeof(UIRoot));
+            CutSceneTestPanel test = (CutSceneTestPanel)Prefabs.AddFilled(Child(ui, "CutSceneTestPanel", typeof(UIPanel)), typeof(CutSceneTestPanel));
+            Wire(Child(test.gameObject, "PlayButton"), test, "Play");
+            Wire(Child(test.gameObject, "PlayEventButton"), test, "PlayEvent");
             Root("ParticleCameraForword").SetActive(true);
             ui.SetActive(true);
         }

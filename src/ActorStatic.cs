@@ -1,52 +1,65 @@
 using System.Collections;
 using System.Collections.Generic;
+using SimpleJSON;
+using UnityEngine;
 
 /// <summary>
-/// Cache of the cutscene actor lists, loaded once and kept for the application's life: the actor
-/// list and the raw list of each actor's emotions and their images.
+/// Cache of the cutscene actor lists, loaded once from the game's resources and kept for the
+/// application's life: the actor list (Cutscene/actor_list: each actor codename, or unit codename
+/// playing one, with the ids of its emotion entries) and the raw list (Cutscene/actor_raw_list:
+/// each codename's entries by id, "Item1" the emotion and "Item2" its image).
 /// </summary>
 public static class ActorStatic
 {
-    // SKELETON
+    static JSONNode list;
+    static JSONNode rawList;
+
     public static bool ListCached()
     {
-        return default(bool);
+        return list != null;
     }
 
-    // SKELETON
     public static IEnumerator ListAsync()
     {
-        yield break;
+        ResourceRequest request = Resources.LoadAsync<TextAsset>("Cutscene/actor_list");
+        yield return request;
+        list = JSONNode.Parse(((TextAsset)request.asset).text);
     }
 
-    // SKELETON
     public static bool RawListCached()
     {
-        return default(bool);
+        return rawList != null;
     }
 
-    // SKELETON
     public static IEnumerator RawListAsync()
     {
-        yield break;
+        ResourceRequest request = Resources.LoadAsync<TextAsset>("Cutscene/actor_raw_list");
+        yield return request;
+        rawList = JSONNode.Parse(((TextAsset)request.asset).text);
     }
 
     /// <summary>
-    /// The emotions of an actor (or of the unit codename playing it); the first one names the
-    /// actor's entry in GameData.ActorID.
+    /// The ids of an actor's emotion entries (or of the unit codename playing it), in order; the
+    /// first one names the actor's entry in GameData.ActorID. None for an unknown codename.
     /// </summary>
-    // SKELETON
     public static List<object> GetEmotionArray(string codename)
     {
-        return default(List<object>);
+        List<object> ids = new List<object>();
+        foreach (JSONNode id in list[codename].Children)
+            ids.Add(id.AsString);
+        return ids;
     }
 
     /// <summary>
-    /// One emotion's entry; "Item2" is its image name.
+    /// One emotion entry of the codename; "Item2" is its image name.
     /// </summary>
-    // SKELETON
     public static Dictionary<string, string> Get(string codename, object emotion)
     {
-        return default(Dictionary<string, string>);
+        Dictionary<string, string> entry = new Dictionary<string, string>();
+        JSONClass data = rawList[codename][emotion.ToString()].AsObject;
+        if (data != null)
+            foreach (string key in data.Keys)
+                entry[key] = data[key].AsString;
+        return entry;
     }
 }

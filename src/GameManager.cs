@@ -169,6 +169,8 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        if (except != "summon" && SummonPanel.instance != null)
+            Destroy(SummonPanel.instance.gameObject);
     }
 
     public void LoadPanel(string path)
@@ -331,8 +333,11 @@ public class GameManager : MonoBehaviour
     {
     }
 
-    // SKELETON
     public void LoadSummonPanel()
     {
+        HideAllMainPanel("summon");
+        GameObject summon = InstantiatePanel("Main/SummonPanel");
+        PageController.instance.AnimateMainPage(summon);
+        PageController.instance.PageLoadCompleted();
     }
 }

@@ -7,6 +7,5 @@ public class GlobalString
     /// The speaker name of a cutscene line whose speaker is not revealed yet (lower case, as the
     /// speaker names are compared).
     /// </summary>
-    // SKELETON
     public const string SPEAKER_NAME_UNKNOWN = "???";
 }

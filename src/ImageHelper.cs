@@ -46,9 +46,20 @@ public class ImageHelper : MonoBehaviour
         yield break;
     }
 
-    // SKELETON
-    public IEnumerator LoadImageSprite(string bundle, Action<Dictionary<string, Sprite>> cb, ImageLoadType type)
+    /// <summary>
+    /// A picture kept in a bundle of its own, named after it, in the type's folder ("ui/arin.unity3d"
+    /// holds "arin"); cb gets it by its name, or nothing when the bundle lacks it.
+    /// </summary>
+    public IEnumerator LoadImageSprite(string name, Action<Dictionary<string, Sprite>> cb, ImageLoadType type)
     {
-        yield break;
+        WWW www = null;
+        yield return RequestHelper.SimpleWWW(type.ToString().ToLower() + "/" + name + ".unity3d", result => www = result);
+        Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
+        AssetBundleRequest request = www.assetBundle.LoadAssetAsync<Sprite>(name);
+        yield return request;
+        if (request.asset != null)
+            sprites.Add(name, request.asset as Sprite);
+        cb(sprites);
+        yield return Utils.WWWClean(www);
     }
 }

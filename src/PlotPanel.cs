@@ -505,11 +505,14 @@ public class PlotPanel : MonoBehaviour
             else//Tutorial Cutscenes
             {
                 // Tutorial 6 continues into 148 only when the player has at least 100 honor
-                // points; otherwise 148 is just marked complete on the server.
+                // points; otherwise 148 is just marked complete on the server and the panel closes.
                 if (ID == 6)
                 {
                     if (GameManager.instance.UserObj.HonorPoint < 100)
+                    {
                         RequestHelper.sendRequest(ConfigUrl.CompleteCutscene(148));
+                        Hide();
+                    }
                     else
                         Init(148);
                 }
@@ -1936,7 +1939,7 @@ public class PlotPanel : MonoBehaviour
                 {
                     // At most three part sprites are passed on, and missing parts stay null.
                     Sprite[] s = new Sprite[3];
-                    for (int j = 0; j < sprite.Count; j++)
+                    for (int j = 0; j < sprite.Count && j < s.Length; j++)
                     {
                         if (!Sprites.TryGetValue(speakerName + "-" + sprite[j], out s[j]))
                             s[j] = null;

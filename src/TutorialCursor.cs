@@ -7,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public class TutorialCursor : MonoBehaviour
 {
+    Action onClick;
+
     public void Show(Vector3 position)
     {
         Show(position, Quaternion.identity);
@@ -25,10 +27,19 @@ public class TutorialCursor : MonoBehaviour
     }
 
     /// <summary>
-    /// What the tap on the cursor does.
+    /// What the next tap on the cursor does; a tap runs it once and hides the cursor.
     /// </summary>
-    // SKELETON
     public void SetOnClick(Action onClick)
     {
+        this.onClick = onClick;
+    }
+
+    void OnClick()
+    {
+        Action action = onClick;
+        onClick = null;
+        Hide();
+        if (action != null)
+            action();
     }
 }

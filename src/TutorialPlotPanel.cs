@@ -12,11 +12,16 @@ public class TutorialPlotPanel : MonoBehaviour
         instance = this;
     }
 
+    void OnDestroy()
+    {
+        instance = null;
+    }
+
     /// <summary>
-    /// Starts the story part of the step.
+    /// Plays the story cutscene of the step (the step is the cutscene id) over the tutorial.
     /// </summary>
-    // SKELETON
     public void Init(int step)
     {
+        Loader.plotPanel(gameObject, () => PlotPanel.instance.Init(step));
     }
 }
