@@ -219,6 +219,36 @@ public class CutsceneTests : GameTest
         Assert.DoesNotContain(Server.GameServer.Log, l => l.Contains("complete_cutscene"));
     }
 
+    [Theory]
+    [InlineData(3)]
+    [InlineData(4)]
+    [InlineData(10)]
+    public void CompletionRoutesByIdOnceTheServerConfirms(int id)
+    {
+        Script("dungeon/get_cutscene/" + id, Chat("Only."));
+        Login(AllDone);
+        Play(id);
+        Run("click PlotPanel(Clone)", "wait 0.5");
+        Assert.Contains("POST dungeon/complete_cutscene/" + id + " json={}", Server.GameServer.Log);
+        Assert.Equal(id == 3 ? "darklord" : null, GameManager.instance.BattleMode);
+        Assert.Equal(id == 4, Server.GameServer.Log.Contains("POST dungeon/get_cutscene/5 json={}"));
+        Assert.Equal(id == 4, PlotPanel.instance != null);
+    }
+
+    [Fact]
+    public void SummonPointerWaitsForTheHomeScreenWhenItIsNotLoaded()
+    {
+        Script("dungeon/get_cutscene/148", Sc("ลูกศรชี้ที่เมนูsummon"), Chat("Summon here."));
+        Login(AllDone);
+        Run("click Summon", "wait 1");
+        Assert.Null(HomePanel.instance);
+        Play(148);
+        Assert.NotNull(HomePanel.instance);
+        Run("click TutorialCursor(Clone)", "wait 1");
+        Assert.NotNull(SummonPanel.instance);
+        Assert.Equal("Summon here.", Message);
+    }
+
     [Fact]
     public void Cutscene148PointerDrivesTheSummonsThenHomeWithTheBeginnerBonus()
     {
