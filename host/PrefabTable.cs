@@ -45,6 +45,13 @@ namespace Host
                 case "Main/UnitAndCharacterInfoPanel":
                     BuildUnitInfo(prefab.GetComponent<UnitAndCharacterInfoPanel>());
                     break;
+                case "Main/PlotPanel":
+                case "Main/SummonPanel":
+                case "Main/HitParticle":
+                case "Main/Unit/UnitOverlayWhiteCircle":
+                case "TutorialCursor":
+                    Cutscenes(path, prefab);
+                    break;
             }
         }
 

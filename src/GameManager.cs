@@ -188,6 +188,8 @@ public class GameManager : MonoBehaviour
             ShopPanel.instance.Hide();
         if (except != "gift" && GiftPanel.instance != null)
             GiftPanel.instance.Hide();
+        if (except != "summon" && SummonPanel.instance != null)
+            Destroy(SummonPanel.instance.gameObject);
     }
 
     public void LoadPanel(string path)
@@ -405,8 +407,11 @@ public class GameManager : MonoBehaviour
     {
     }
 
-    // SKELETON
     public void LoadSummonPanel()
     {
+        HideAllMainPanel("summon");
+        GameObject summon = InstantiatePanel("Main/SummonPanel");
+        PageController.instance.AnimateMainPage(summon);
+        PageController.instance.PageLoadCompleted();
     }
 }
