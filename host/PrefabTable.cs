@@ -16,6 +16,24 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Main/VortexPanel":
+                    VortexPanel(prefab.GetComponent<VortexPanel>());
+                    break;
+                case "Quest/QuestBarGlobal":
+                    QuestBarGlobal(prefab.GetComponent<QuestBarGlobal>());
+                    break;
+                case "Main/QuestPanel":
+                    QuestPanel(prefab.GetComponent<QuestPanel>());
+                    break;
+                case "Main/PreparePanel":
+                    PreparePanel(prefab.GetComponent<PreparePanel>());
+                    break;
+                case "Main/GamePopupFull":
+                    GamePopupFull(prefab.GetComponent<GamePopupFull>());
+                    break;
+                case "TutorialCursor":
+                    TutorialCursor(prefab);
+                    break;
             }
         }
 

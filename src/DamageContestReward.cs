@@ -1,14 +1,16 @@
 using SimpleJSON;
 
 /// <summary>
-/// A damage contest reward row: the reward a stage of the contest gives.
+/// A damage contest reward row: the reward and the damage that earns it.
 /// </summary>
 public class DamageContestReward
 {
+    public int Point;
     public Reward RewardData;
 
     public DamageContestReward(JSONNode data)
     {
+        Point = data["point"].AsInt;
         RewardData = new Reward(data["reward"]);
     }
 }

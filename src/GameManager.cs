@@ -169,6 +169,10 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        if (except != "vortex" && VortexPanel.instance != null)
+            VortexPanel.instance.Hide();
+        if (except != "quest" && QuestPanel.instance != null)
+            QuestPanel.instance.Hide();
     }
 
     public void LoadPanel(string path)
@@ -320,15 +324,28 @@ public class GameManager : MonoBehaviour
         StartCoroutine(loadQuestPanel());
     }
 
-    // SKELETON
+    /// <summary>
+    /// Shows the quest screen; the page shows once its list is laid out, a frame later.
+    /// </summary>
     public IEnumerator loadQuestPanel()
     {
-        yield break;
+        HideAllMainPanel("quest");
+        QuestPanel quest = InstantiatePanel("Main/QuestPanel").GetComponent<QuestPanel>();
+        PageController.instance.AnimateMainPage(quest.gameObject);
+        quest.Show();
+        yield return null;
+        PageController.instance.PageLoadCompleted();
     }
 
-    // SKELETON
+    /// <summary>
+    /// Shows the vortex page; it shows once the server's list of events is drawn.
+    /// </summary>
     public void LoadVortextPanel()
     {
+        HideAllMainPanel("vortex");
+        VortexPanel vortex = InstantiatePanel("Main/VortexPanel").GetComponent<VortexPanel>();
+        PageController.instance.AnimateMainPage(vortex.gameObject);
+        vortex.Show(PageController.instance.PageLoadCompleted);
     }
 
     // SKELETON

@@ -92,6 +92,12 @@ public class Navigation : MonoBehaviour
         SoundManager.SFX.Play(SoundManager.SFX.Cancel);
         switch (Current)
         {
+            case GamePage.Vortex:
+                VortexPanel.instance.NavBackButton();
+                break;
+            case GamePage.Quest:
+                QuestPanel.instance.NavBackButton();
+                break;
             default:
                 CloseButton();
                 break;

@@ -21,7 +21,7 @@ public class VortexQuestContainer : MonoBehaviour {
 	public string	CurrentKey;
 	
 	public void Show(int ID){
-		Utils.Hide(SpecialEvent.gameObject);
+		Utils.Hide(SpecialEvent.gameObject, DamageContest.gameObject);
 		Utils.Show(gameObject);
 		transform.FindChild("Background").GetComponent<UI2DSprite>().sprite2D = null;
 
@@ -114,7 +114,7 @@ public class VortexQuestContainer : MonoBehaviour {
 	/// </summary>
 	public void ShowUnitQuest(JSONClass UnitDuel) {
 		CurrentGroupID = -1;
-		Utils.Hide(SpecialEvent.gameObject);
+		Utils.Hide(SpecialEvent.gameObject, DamageContest.gameObject);
 		Utils.Show(gameObject);
 		transform.FindChild("Background").GetComponent<UI2DSprite>().sprite2D = null;
 		
@@ -213,6 +213,7 @@ public class VortexQuestContainer : MonoBehaviour {
 	/// </summary>
 	public void ShowDamageContest(JSONNode data, bool Reverse) {
 		CurrentGroupID = -1;
+		Utils.Hide(SpecialEvent.gameObject);
 		Utils.Show(DamageContest.gameObject);
 		Utils.Show(gameObject);
 
@@ -240,6 +241,7 @@ public class VortexQuestContainer : MonoBehaviour {
 
 	public void ShowSpecialEvent(JSONNode data, bool Reverse) {
 		CurrentGroupID = -1;
+		Utils.Hide(DamageContest.gameObject);
 		Utils.Show(SpecialEvent.gameObject);
 		Utils.Show(gameObject);
 
