@@ -107,6 +107,12 @@ public class Navigation : MonoBehaviour
                 else
                     CloseButton();
                 break;
+            case GamePage.Vortex:
+                VortexPanel.instance.NavBackButton();
+                break;
+            case GamePage.Quest:
+                QuestPanel.instance.NavBackButton();
+                break;
             default:
                 CloseButton();
                 break;

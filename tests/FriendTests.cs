@@ -70,8 +70,8 @@ public class FriendTests : GameTest
         Open("FriendRequestButton");
         Assert.Equal("Friend Requests", Nav);
         Assert.Equal(2, Rows("FriendRequestContainer/Grid"));
-        Assert.Equal("Lv9 Mint", Text("FriendRequestRow(Clone)/InfoLabel"));
-        Assert.Equal("Lv 9", Text("FriendRequestRow(Clone)/LevelLabel"));
+        Assert.Equal("Lv.9 Mint", Text("FriendRequestRow(Clone)/InfoLabel"));
+        Assert.Equal("Lv. 9", Text("FriendRequestRow(Clone)/LevelLabel"));
         Assert.Equal("US", Find("FriendRequestRow(Clone)/FlagIcon").GetComponent<UISprite>().spriteName);
         Transform invite = Find("FriendRequestContainer/Grid").transform.GetChild(1);
         Assert.False(invite.Find("AcceptButton").gameObject.activeSelf);
@@ -79,7 +79,7 @@ public class FriendTests : GameTest
         Assert.Contains("POST friend/accept/3003 json={}", Server.GameServer.Log);
         Assert.False(LoadingPanel.instance.isShowing);
         Assert.Equal(1, Rows("FriendRequestContainer/Grid"));
-        Assert.Equal("Lv12 Sage", Text("FriendRequestRow(Clone)/InfoLabel"));
+        Assert.Equal("Lv.12 Sage", Text("FriendRequestRow(Clone)/InfoLabel"));
         Assert.Equal("Mint", F.GetFriend(3003).NickName);
         Run("send FriendRequestRow(Clone) Remove", "wait 0.5");
         Assert.Contains("POST friend/cancel_invite/4004 json={}", Server.GameServer.Log);
@@ -107,7 +107,7 @@ public class FriendTests : GameTest
         Open("RecieveGiftButton");
         Assert.Equal("Lime", Text("fg1/NameLabel"));
         Assert.Equal("x500", Text("fg1/CountLabel"));
-        Assert.Equal("Lv 15", Text("fg1/LevelLabel"));
+        Assert.Equal("Lv. 15", Text("fg1/LevelLabel"));
         RecieveGiftContainer gifts = Panel.recieveGiftContainer;
         Assert.True(gifts.WishlistSprites[0].enabled);
         Assert.False(gifts.Wishlist2DSprites[0].enabled);
@@ -221,9 +221,9 @@ public class FriendTests : GameTest
         UISprite border = new GameObject("b").AddComponent<UISprite>();
         UILabel level = new GameObject("l").AddComponent<UILabel>();
         f.Friends["2002"].Avatar.SetLevel(level);
-        Assert.Equal("Lv15", level.text);
+        Assert.Equal("Lv.15", level.text);
         f.Friends["2002"].Avatar.Render(border, level);
-        Assert.Equal("Lv 15", level.text);
+        Assert.Equal("Lv. 15", level.text);
         Assert.Equal("border_wind", border.spriteName);
         Assert.Null(f.Friends["2002"].Avatar.WeaponID);
     }

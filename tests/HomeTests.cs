@@ -160,14 +160,16 @@ public class HomeTests : GameTest
     {
         Enter("{\"deal_left\":0}", "{\"event\":{\"three_day_event_id\":2,\"three_day_event_new\":true}}");
         Run("click OfferButton", "click DealButton", "click APEventButton", "click LoginBonusButton", "click APButton", "click EmblemButton",
-            "click EventButton", "click DimensionButton", "wait 0.1");
+            "click EventButton", "wait 0.1");
         Assert.True(Loaded("PopupOfferPanel") && Loaded("PopupDealPanel") && Loaded("PopupApEventPanel") && Loaded("LoginBonusPanel"));
         Assert.Contains("shop_30d_show", Firebase.Analytics.FirebaseAnalytics.Events);
         Assert.NotNull(Find("HeaderFooterPanel/ApWarningPanel(Clone)"));
         Assert.Equal(Find("HomePanel(Clone)").GetComponent<UIPanel>().depth + 1, Find("Container/EmblemPanel(Clone)").GetComponent<UIPanel>().depth);
         Assert.Equal("[D5B742FF](New)[-]data_3_day_event_name_2", Text("Description/Label"));
         Assert.Equal(2, PlayerPrefs.GetInt("SeenThreeDayEvent"));
+        Run("click DimensionButton", "wait 0.1");
         Assert.False(Visible("DimentionGateNotification"));
+        Assert.Contains(Server.GameServer.Log, l => l.StartsWith("POST event/event_list"));
     }
 
     [Theory]
