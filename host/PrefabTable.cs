@@ -16,6 +16,27 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Main/TownPanel":
+                    TownPanel(prefab.GetComponent<TownPanel>());
+                    break;
+                case "Item":
+                    ItemIconPrefab(prefab);
+                    break;
+                case "Main/Town/Gift":
+                    GiftRow(prefab);
+                    break;
+                case "Main/Town/CraftRow":
+                    CraftRow(prefab);
+                    break;
+                case "Main/Town/FairyGiftIcon":
+                    Add(prefab.transform, typeof(UISprite));
+                    break;
+                case "Battle/Label":
+                    Add(prefab.transform, typeof(UILabel));
+                    break;
+                case "Main/BagSelectItemContainer":
+                    BagSelect(prefab.GetComponent<BagSelectItemContainer>());
+                    break;
             }
         }
 

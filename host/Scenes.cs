@@ -107,6 +107,7 @@ namespace Host
             Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));
             Child(ui, "GiftPanel", typeof(UIPanel), typeof(GiftPanel));
             Root("ParticleCameraForword").SetActive(true);
+            PrefabTable.TownScene(ui, headerFooter);
             ui.SetActive(true);
         }
 

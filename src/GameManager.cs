@@ -169,6 +169,9 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        // A town still showing leaves: it sends what it holds unsent, then goes.
+        if (except != "town" && TownPanel.instance != null && TownPanel.instance.Container.activeSelf)
+            TownPanel.instance.Hide();
     }
 
     public void LoadPanel(string path)
@@ -260,27 +263,55 @@ public class GameManager : MonoBehaviour
         SceneController.instance.LoadLevel("Battle");
     }
 
+    /// <summary>
+    /// Enters the town: town/enter gives the town as it is now (what the buildings dropped, the
+    /// cupboards, the shops' flags), then the panel shows it. A town already open is shown again
+    /// rather than loaded anew, so the pickups it holds unsent are kept.
+    /// </summary>
     public void LoadTownPanel()
     {
-        HideAllMainPanel("town");
-        TownPanel town = InstantiatePanel("Main/TownPanel").GetComponent<TownPanel>();
-        PageController.instance.AnimateMainPage(town.gameObject);
-        town.Show();
-        PageController.instance.PageLoadCompleted();
-        if (AfterLoadTownPanel != null)
+        LoadingPanel.instance.ShowSmall(false);
+        RequestHelper.sendRequest(ConfigUrl.town_enter, (JSONNode data) =>
         {
-            Action after = AfterLoadTownPanel;
-            AfterLoadTownPanel = null;
-            after();
-        }
+            TownObj = new Town(data["town"]);
+            HideAllMainPanel("town");
+            TownPanel town = TownPanel.instance != null && TownPanel.instance.Container.activeSelf ? TownPanel.instance : null;
+            if (town == null)
+            {
+                town = InstantiatePanel("Main/TownPanel").GetComponent<TownPanel>();
+                PageController.instance.AnimateMainPage(town.gameObject);
+            }
+            town.Show();
+            PageController.instance.PageLoadCompleted();
+            if (AfterLoadTownPanel != null)
+            {
+                Action after = AfterLoadTownPanel;
+                AfterLoadTownPanel = null;
+                after();
+            }
+        });
     }
 
-    // SKELETON
+    /// <summary>
+    /// Sends the bags (item/manage: the active bag and each bag's slots) once they have changed.
+    /// </summary>
     public void PostBagData()
     {
+        if (!BagChanged)
+            return;
+        JSONClass bags = new JSONClass();
+        foreach (KeyValuePair<string, OItem.Bag> bag in UserObj.OItem.Sets)
+        {
+            JSONArray slots = new JSONArray();
+            foreach (OItem.BagSlot slot in bag.Value.Slot)
+                slots.Add(new JSONClass() { { "item_id", new JSONData(slot.ItemID) }, { "count", new JSONData(slot.Count) } });
+            bags.Add(bag.Key, slots);
+        }
+        JSONClass post = new JSONClass() { { "active_bag_id", new JSONData(UserObj.ActiveBagID) }, { "bags", bags } };
+        BagChanged = false;
+        RequestHelper.sendRequest(ConfigUrl.ItemManage, null, new JSONClass() { { "json", post.ToString() } });
     }
 
-    // SKELETON
     public void LoadUnitPanel()
     {
     }

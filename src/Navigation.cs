@@ -58,9 +58,13 @@ public class Navigation : MonoBehaviour
         Container.GetComponent<UIWidget>().alpha = 0f;
     }
 
+    // In the town the title is the town page's (TownPanel.NavText).
     public void setLabel()
     {
-        setLabel(Localization.Get(Current.ToString().ToLower()));
+        if (Current == GamePage.Town && TownPanel.instance != null)
+            setLabel(TownPanel.instance.NavText);
+        else
+            setLabel(Localization.Get(Current.ToString().ToLower()));
     }
 
     public void setLabel(string text)
@@ -92,8 +96,80 @@ public class Navigation : MonoBehaviour
         SoundManager.SFX.Play(SoundManager.SFX.Cancel);
         switch (Current)
         {
+            case GamePage.Town:
+                if (TownPanel.instance != null)
+                {
+                    TownBack(TownPanel.instance);
+                    break;
+                }
+                CloseButton();
+                break;
             default:
                 CloseButton();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A town page steps back to the page it was opened from (TownPanel.Show slides it back); the
+    /// town itself is left for home. While a result covers the button (BlockBackCollider), nothing.
+    /// </summary>
+    void TownBack(TownPanel town)
+    {
+        if (town.BlockBackCollider.enabled)
+            return;
+        switch (town.CurrentState)
+        {
+            case TownPanel.TownState.MAIN:
+                CloseButton();
+                break;
+            case TownPanel.TownState.HOME_INVENTORY:
+                town.Show(TownPanel.TownState.HOME);
+                break;
+            case TownPanel.TownState.HOME_INVENTORY_SELL:
+            case TownPanel.TownState.HOME_INVENTORY_FRAGMENT:
+            case TownPanel.TownState.HOME_INVENTORY_FRAGMENT_SELECTED:
+            case TownPanel.TownState.HOME_BAG:
+                town.Show(TownPanel.TownState.HOME_INVENTORY);
+                break;
+            case TownPanel.TownState.HOME_BAG_MANAGE:
+                town.Show(TownPanel.TownState.HOME_BAG);
+                break;
+            case TownPanel.TownState.TOWNHALL_UPGRADE:
+                town.Show(TownPanel.TownState.TOWNHALL);
+                break;
+            case TownPanel.TownState.ALCHEMIST_CREATE_LIST:
+                town.Show(TownPanel.TownState.ALCHEMIST);
+                break;
+            case TownPanel.TownState.ALCHEMIST_CREATE_ITEM:
+                town.Show(TownPanel.TownState.ALCHEMIST_CREATE_LIST);
+                break;
+            case TownPanel.TownState.BLACKSMITH_CREATE_LIST:
+            case TownPanel.TownState.BLACKSMITH_ENHANCE_LIST:
+                town.Show(TownPanel.TownState.BLACKSMITH);
+                break;
+            case TownPanel.TownState.BLACKSMITH_CREATE_ITEM:
+            case TownPanel.TownState.BLACKSMITH_CREATE_SPECIAL:
+                town.Show(TownPanel.TownState.BLACKSMITH_CREATE_LIST);
+                break;
+            case TownPanel.TownState.BLACKSMITH_ENHANCE_ITEM:
+                town.Show(TownPanel.TownState.BLACKSMITH_ENHANCE_LIST);
+                break;
+            case TownPanel.TownState.FAIRY_GIFT_LIST:
+                town.Show(TownPanel.TownState.FAIRY);
+                break;
+            case TownPanel.TownState.FAIRY_FAIRY_LIST:
+                town.Show(TownPanel.TownState.FAIRY_GIFT_LIST);
+                break;
+            case TownPanel.TownState.PEARL_SHOP_SHOP:
+                town.Show(TownPanel.TownState.PEARL_SHOP_MAIN);
+                break;
+            case TownPanel.TownState.SECRET_SHOP_SHOP:
+                town.Show(TownPanel.TownState.SECRET_SHOP_MAIN);
+                break;
+            default:
+                // Home, the houses and each building's main page.
+                town.Show(TownPanel.TownState.MAIN);
                 break;
         }
     }

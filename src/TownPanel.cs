@@ -210,6 +210,7 @@ public class TownPanel : MonoBehaviour
 
         Navigation.instance.GoTo(Navigation.GamePage.Town);
         CurrentState = TownState.MAIN;
+        CurrentPageGameObject = TownContainer;
         Navigation.instance.setLabel();
 
         HeaderFooterPanel.instance.Hide("menubar");

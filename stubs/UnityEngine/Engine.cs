@@ -156,11 +156,12 @@ namespace UnityEngine
             GameObject go = obj as GameObject;
             if (go != null)
             {
-                foreach (Transform child in go.transform.Children()) DestroyNow(child.gameObject);
-                bool wasActive = go.activeInHierarchy;
-                foreach (Component c in go.components.ToArray()) DestroyComponent(c, wasActive);
+                // As in Unity, the whole tree is still there while its scripts hear OnDisable and
+                // OnDestroy (a parent's OnDestroy may reach its children); it goes afterwards.
+                List<Object> gone = new List<Object>();
+                Release(go, gone);
                 go.transform.DetachFromParent();
-                go.destroyed = true;
+                foreach (Object o in gone) o.destroyed = true;
                 return;
             }
             Component comp = obj as Component;
@@ -173,7 +174,22 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
+        static void Release(GameObject go, List<Object> gone)
+        {
+            foreach (Transform child in go.transform.Children()) Release(child.gameObject, gone);
+            bool wasActive = go.activeInHierarchy;
+            foreach (Component c in go.components.ToArray()) ReleaseComponent(c, wasActive);
+            gone.AddRange(go.components);
+            gone.Add(go);
+        }
+
         static void DestroyComponent(Component c, bool wasActive)
+        {
+            ReleaseComponent(c, wasActive);
+            c.destroyed = true;
+        }
+
+        static void ReleaseComponent(Component c, bool wasActive)
         {
             Behaviour b = c as Behaviour;
             if (b != null)
@@ -184,7 +200,6 @@ namespace UnityEngine
                 if (b.awoken) Invoke(b, "OnDestroy", null);
                 pendingStart.Remove(b);
             }
-            c.destroyed = true;
         }
 
         // Loads a scene at the end of the frame, as Unity's LoadLevel does.

@@ -157,6 +157,8 @@ namespace UnityEngine
                     // The library stand-ins keep their widget state in fields of any kind; the
                     // game's own classes copy what Unity serializes.
                     if (f.IsInitOnly || (t.Assembly != typeof(Prefabs).Assembly && !IsSerialized(f) && !f.IsDefined(typeof(HideInInspector), false))) continue;
+                    // Unity does not serialize dictionaries: the clone keeps the one its initializer made.
+                    if (t.Assembly != typeof(Prefabs).Assembly && typeof(IDictionary).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }

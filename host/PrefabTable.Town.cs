@@ -1,0 +1,272 @@
+// The town's prefabs: the town map with its buildings and houses, the home (inventory, sell,
+// fragment and bag pages), the fairy house, the alchemist, their rows and icons, and the over-cap
+// popup of scene Main.
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    // A button wired in the inspector to a script's method, with its argument; Instantiate points
+    // both at the copy's objects, as the editor's serialized references are.
+    public class InspectorTap : MonoBehaviour
+    {
+        public MonoBehaviour target;
+        public string method;
+        public Object argument;
+
+        void OnClick()
+        {
+            target.SendMessage(method, argument);
+        }
+    }
+
+    public static partial class PrefabTable
+    {
+        static void Tap(GameObject button, MonoBehaviour target, string method, Object argument = null)
+        {
+            if (button.GetComponent<UIButton>() == null) Prefabs.AddFilled(button, typeof(UIButton));
+            InspectorTap tap = button.AddComponent<InspectorTap>();
+            tap.target = target;
+            tap.method = method;
+            tap.argument = argument;
+        }
+
+        static void Under(GameObject parent, params Component[] parts)
+        {
+            foreach (Component part in parts) part.transform.SetParent(parent.transform, false);
+        }
+
+        static GameObject Hidden(GameObject go)
+        {
+            go.SetActive(false);
+            return go;
+        }
+
+        static void TownPanel(TownPanel town)
+        {
+            GameObject map = town.TownContainer;
+            Add(map.transform, typeof(UI2DSprite));
+            Under(town.TownScrollView.gameObject, map.transform);
+            Under(town.Container, town.TownScrollView, town.HouseContainer.transform, town.townHall, town.alchemist, town.blacksmith,
+                town.fairyHouse, town.pearlShop, town.secretShop, town.home);
+            foreach (string building in new[] { "Farm", "Forest", "River", "Mine" })
+            {
+                GameObject container = Child(map, building + "Container", typeof(BoxCollider));
+                Child(Child(Child(container, "Icon", typeof(UISprite)), "Sparkle"), "Star");
+                Tap(container, town, "ResoruceCollect", container);
+            }
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject house = Child(map, "House" + i + "Container", typeof(BoxCollider));
+                Tap(house, town, "HouseEnter", house);
+            }
+            Tap(Child(map, "AlchemistHouseContainer"), town.alchemist, "Show");
+            Tap(Child(map, "FairyHouseContainer"), town.fairyHouse, "Show");
+            GameObject homeDoor = Child(map, "HomeContainer");
+            Tap(homeDoor, town.home, "Show");
+            Object.DestroyImmediate(town.HomeContainer.gameObject);
+            town.HomeContainer = homeDoor.transform;
+            Under(map, town.SecretShopIcon.transform, town.BlacksmithNewIcon.transform, town.SecretShopNewIcon.transform);
+            foreach (GameObject cursor in new[] { town.BlacksmithCursor1, town.BlacksmithCursor2, town.BlacksmithCursor3, town.BlacksmithCursor4 })
+                Under(map, Hidden(cursor).transform);
+            town.NPCArray = new UISprite[0];
+            foreach (UI2DSpriteAnimation animation in new[] { town.WellAnimation, town.PearlShopAnimation, town.BlacksmithAnimation, town.AlchemistAnimation })
+            {
+                Add(animation, typeof(UI2DSprite));
+                animation.frames = new[] { Sprite.Create(null, new Rect(), Vector2.zero), Sprite.Create(null, new Rect(), Vector2.zero) };
+                Under(map, animation);
+            }
+            foreach (UISpriteAnimation fish in new[] { town.Fish1Animation, town.Fish2Animation })
+            {
+                Add(fish, typeof(UISprite));
+                fish.frames.AddRange(new[] { "fish_1", "fish_2" });
+                Under(map, fish);
+            }
+            Add(Hidden(town.MaterialIcon).transform, typeof(UI2DSprite));
+            town.PickUpClip = Resources.Load<AudioClip>("Sounds/PickUp");
+            town.BlockBackCollider.enabled = false;
+
+            GameObject inside = Hidden(town.HouseContainer);
+            Add(inside.transform, typeof(UIWidget));
+            GameObject result = Child(inside, "ResultContainer");
+            Child(result, "Label", typeof(UILabel));
+            Tap(result, town, "WardrobeResultAccept");
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject wardrobe = Child(inside, "Wardrobe" + i, typeof(UISprite), typeof(BoxCollider));
+                Tap(wardrobe, town, "WardrobeOpen", wardrobe);
+            }
+
+            Home(town.home);
+            Object.DestroyImmediate(town.bagContainer.gameObject);
+            town.bagContainer = town.home.BagContainer.GetComponent<BagContainer>();
+            FairyHouse(town.fairyHouse);
+            Alchemist(town.alchemist);
+            foreach (GameObject page in new[] { town.blacksmith.MainContainer, town.blacksmith.ListContainer })
+                Add(page.transform, typeof(UIWidget));
+            Under(town.blacksmith.ListContainer, town.blacksmith.ListGrid);
+        }
+
+        static void Home(Home home)
+        {
+            Add(home.MainContainer.transform, typeof(UIWidget));
+            Under(home.MainContainer, home.SpeechLabel);
+            Tap(Child(home.MainContainer, "InventoryButton"), home, "EnterInventory");
+
+            GameObject inventory = Hidden(home.InventoryContainer);
+            Add(inventory.transform, typeof(UIWidget));
+            GameObject command = Child(inventory, "Command");
+            GameObject capacity = Child(command, "CapacityBG");
+            home.ItemCountLabel.name = "UpperLabel";
+            home.SortTypeLabel.name = "BottomLabel";
+            Under(capacity, home.ItemCountLabel, home.SortTypeLabel);
+            Under(command, home.ButtonSort, home.ButtonSell, home.ButtonFragment, home.ButtonSellCancel.transform, home.ButtonFragmentCancel.transform);
+            Under(inventory, home.InventoryScrollView, home.InventoryBottomBar.transform, home.SellBar.transform, home.FragmentBar.transform);
+            Under(home.InventoryScrollView.gameObject, home.InventoryGrid);
+            Add(home.InventoryScrollView, typeof(UIPanel));
+            Child(home.InventoryBottomBar, "Background", typeof(UIWidget));
+            Tap(Child(home.InventoryBottomBar, "ButtonManageBag"), home, "ButtonManageBag");
+            Tap(home.ButtonSort.gameObject, home, "OnClickButtonSort");
+            Tap(home.ButtonSell.gameObject, home, "OnClickButtonSell");
+            Tap(home.ButtonFragment.gameObject, home, "OnClickButtonFragment");
+            Tap(Hidden(home.ButtonSellCancel), home, "OnClickButtonSellCancel");
+            Tap(Hidden(home.ButtonFragmentCancel), home, "OnClickButtonFragmentCancel");
+            GameObject sell = Hidden(home.SellBar);
+            Tap(Child(sell, "ButtonSellCommit", typeof(BoxCollider)), home, "OnClickButtonSellCommit");
+            Child(sell, "TotalZenyLabel", typeof(UILabel));
+            Child(sell, "PriceLabel", typeof(UILabel));
+            Child(sell, "AmountLabel", typeof(UILabel));
+            Child(sell, "AmountScroll", typeof(UISlider));
+            GameObject fragment = Hidden(home.FragmentBar);
+            Child(fragment, "CostLabel", typeof(UILabel));
+            GameObject count = Child(fragment, "CountContainer");
+            Child(count, "OwnedLabel", typeof(UILabel));
+            Child(count, "ProgressBar", typeof(UIProgressBar));
+            Tap(Child(fragment, "ButtonCommit", typeof(BoxCollider)), home, "OnFuseFragment");
+            Child(fragment, "ReasonLabel", typeof(UILabel));
+
+            BagContainer bags = (BagContainer)Prefabs.AddFilled(Hidden(home.BagContainer), typeof(BagContainer));
+            Add(bags, typeof(UIWidget));
+            Under(bags.ScrollView.gameObject, bags.Grid);
+            Add(bags.Grid, typeof(UICenterOnChild));
+            for (int i = 1; i <= 10; i++)
+            {
+                GameObject bag = Child(bags.Grid.gameObject, "Bag" + i);
+                for (int j = 1; j <= 5; j++)
+                {
+                    GameObject slot = Child(bag, "Slot" + j);
+                    Child(slot, "Image", typeof(UI2DSprite));
+                    Child(slot, "ItemCountLabel", typeof(UILabel));
+                    Child(slot, "ItemNameLabel", typeof(UILabel));
+                    Tap(slot, home, "ManageBag");
+                }
+                Child(Child(bags.DotContainer.gameObject, "Dot" + i), "On");
+            }
+            foreach (string page in new[] { "ButtonPrev", "ButtonNext" })
+            {
+                GameObject button = Child(home.BagContainer, page);
+                Tap(button, bags, "ChangePage", button);
+            }
+            Tap(Child(home.BagContainer, "ButtonFillUp"), bags, "FillUp");
+            Tap(Child(home.BagContainer, "ButtonClear"), bags, "ClearAll");
+            Tap(Child(home.BagContainer, "ButtonAllItems"), home, "ButtonAllItems");
+
+            // The older inventory code sits on the same page with the same objects; no button
+            // leads to it.
+            InventoryController older = inventory.AddComponent<InventoryController>();
+            older.ScrollView = home.InventoryScrollView;
+            older.Grid = home.InventoryGrid;
+            older.BottomBar = home.InventoryBottomBar;
+            older.Command = command;
+            older.SellBar = home.SellBar;
+            older.Items = new GameObject[0];
+            older.bagContainer = bags;
+        }
+
+        static void FairyHouse(FairyHouse fairy)
+        {
+            Add(fairy.MainContainer.transform, typeof(UIWidget));
+            Under(fairy.MainContainer, fairy.SpeechLabel);
+            Tap(Child(fairy.MainContainer, "GiftButton"), fairy, "ShowGiftList");
+            Add(Hidden(fairy.GiftListContainer).transform, typeof(UIWidget));
+            Under(fairy.GiftListContainer, fairy.Grid);
+            GameObject fairies = Hidden(fairy.FairyListContainer);
+            Add(fairies.transform, typeof(UIWidget));
+            Child(fairies, "HeaderLabel", typeof(UILabel));
+            Under(fairies, fairy.BodyContainer);
+            foreach (string place in new[] { "Farm", "River", "Forest", "Mine" })
+            {
+                GameObject container = Child(fairy.BodyContainer.gameObject, place + "Container");
+                Tap(Child(container, "Button", typeof(BoxCollider)), fairy, "Send", container);
+                Child(container, "ImageEarring", typeof(UISprite));
+                for (int i = 1; i <= 5; i++)
+                    Child(container, "Heart" + i, typeof(UISprite));
+            }
+            Tap(Hidden(fairy.ResultPanel), fairy, "HideResult");
+            Under(fairy.ResultPanel, fairy.ResultContainer);
+            GameObject console = Child(fairy.ResultContainer.gameObject, "Console");
+            Child(console, "Name", typeof(UILabel));
+            Child(console, "Text", typeof(UILabel));
+            foreach (string image in new[] { "ImageBody", "ImageEmotion", "ImageEarring" })
+                Child(fairy.ResultContainer.gameObject, image, typeof(UISprite));
+            Hidden(fairy.Blocker);
+        }
+
+        static void Alchemist(Alchemist alchemist)
+        {
+            foreach (GameObject page in new[] { alchemist.MainContainer, Hidden(alchemist.ListContainer), Hidden(alchemist.CreateContainer) })
+                Add(page.transform, typeof(UIWidget));
+            Tap(Child(Child(alchemist.MainContainer, "ButtonGrid"), "CreateButton"), alchemist, "EnterCreateItemList");
+            Under(alchemist.ListContainer, alchemist.ListGrid);
+            Under(alchemist.CreateContainer, alchemist.NameLabel, alchemist.CostLabel, alchemist.MaterialLabel, alchemist.ResultLabel, alchemist.CreateButton);
+            Tap(alchemist.CreateButton.gameObject, alchemist, "Create");
+        }
+
+        // The inventory icon (prefab "Item").
+        static void ItemIconPrefab(GameObject prefab)
+        {
+            ItemIcon icon = (ItemIcon)Prefabs.AddFilled(prefab, typeof(ItemIcon));
+            Add(icon, typeof(UIDragScrollView), typeof(BoxCollider));
+            Hidden(icon.SelectedMark);
+            Hidden(icon.WarningLabel.gameObject);
+        }
+
+        static void GiftRow(GameObject prefab)
+        {
+            Child(Child(prefab, "ImageContainer"), "Image", typeof(UISprite));
+            Child(prefab, "NameLabel", typeof(UILabel));
+            Child(prefab, "DescriptionLabel", typeof(UILabel));
+            Child(Child(prefab, "Button", typeof(BoxCollider), typeof(UIButton), typeof(UIOnClick)), "PriceLabel", typeof(UILabel));
+        }
+
+        static void CraftRow(GameObject prefab)
+        {
+            Child(prefab, "NameLabel", typeof(UILabel));
+            Child(prefab, "CostLabel", typeof(UILabel));
+        }
+
+        static void BagSelect(BagSelectItemContainer select)
+        {
+            Add(select.Container.transform, typeof(UIWidget));
+            Under(select.Container, select.Grid.transform);
+            Add(select.Grid.transform, typeof(UIGrid));
+        }
+
+        // Scene Main: the over-cap popup, and the status bar's labels that the town's icons fly to.
+        public static void TownScene(GameObject ui, HeaderFooterPanel header)
+        {
+            header.StatusBar.ZenyLabel.gameObject.tag = "ZenyLabel";
+            header.StatusBar.KarmaLabel.gameObject.tag = "StardustLabel";
+            OverCapPanel popup = (OverCapPanel)Prefabs.AddFilled(Child(ui, "OverCapPanel", typeof(UIPanel)), typeof(OverCapPanel));
+            Add(popup.OverRay.transform, typeof(UISprite));
+            Under(popup.OverRay, popup.Background);
+            Under(popup.Background.gameObject, popup.Unit.transform, popup.Item.transform);
+            Tap(Child(popup.Unit, "ButtonUnits"), popup, "ButtonUnits");
+            Tap(Child(popup.Unit, "ButtonShop"), popup, "ButtonExpend");
+            Tap(Child(popup.Item, "ButtonInventory"), popup, "ButtonItems");
+            Tap(Child(popup.Item, "ButtonShop"), popup, "ButtonExpend");
+            Tap(Child(popup.Background.gameObject, "ButtonClose"), popup, "Hide");
+        }
+    }
+}
