@@ -312,6 +312,7 @@ public class GameManager : MonoBehaviour
         RequestHelper.sendRequest(ConfigUrl.ItemManage, null, new JSONClass() { { "json", post.ToString() } });
     }
 
+    // SKELETON
     public void LoadUnitPanel()
     {
     }

@@ -98,11 +98,9 @@ public class Navigation : MonoBehaviour
         {
             case GamePage.Town:
                 if (TownPanel.instance != null)
-                {
                     TownBack(TownPanel.instance);
-                    break;
-                }
-                CloseButton();
+                else
+                    CloseButton();
                 break;
             default:
                 CloseButton();
