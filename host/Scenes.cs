@@ -112,6 +112,7 @@ namespace Host
             PrefabTable.FriendScreen(ui);
             Child(ui, "ShopPanel", typeof(UIPanel), typeof(ShopPanel));
             PrefabTable.HomeScene(ui);
+            PrefabTable.TownScene(ui, headerFooter);
             Root("ParticleCameraForword").SetActive(true);
             ui.SetActive(true);
         }
