@@ -16,6 +16,24 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Main/TeamPanel":
+                    TeamPanel(prefab.GetComponent<TeamPanel>());
+                    break;
+                case "TeamInfo":
+                    TeamInfo(prefab.GetComponent<TeamInfo>());
+                    break;
+                case "Unit":
+                    Add(prefab.transform, typeof(UnitIcon));
+                    break;
+                case "Remove":
+                    Add(prefab.transform, typeof(UIButton));
+                    break;
+                case "TutorialCursor":
+                    Add(prefab.transform, typeof(UISprite), typeof(BoxCollider));
+                    break;
+                case "ArenaExchangeRow":
+                    ArenaExchangeRow(prefab.GetComponent<ArenaExchangeRow>());
+                    break;
             }
         }
 

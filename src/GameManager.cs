@@ -127,6 +127,9 @@ public class GameManager : MonoBehaviour
         ParticleCameraForword = GameObject.Find("ParticleCameraForword");
         switch (SceneController.instance.LevelArgument)
         {
+            case "arena":
+                LoadArenaPanel();
+                break;
             default:
                 LoadHomePanel();
                 break;
@@ -169,6 +172,10 @@ public class GameManager : MonoBehaviour
     {
         if (except != "home" && HomePanel.instance != null)
             HomePanel.instance.Hide();
+        if (except != "team" && TeamPanel.instance != null)
+            TeamPanel.instance.Hide();
+        if (except != "arena" && ArenaPanel.instance != null)
+            ArenaPanel.instance.Hide();
     }
 
     public void LoadPanel(string path)
@@ -310,9 +317,40 @@ public class GameManager : MonoBehaviour
         PostUnitUpdate(null);
     }
 
-    // SKELETON
+    /// <summary>
+    /// Saves the teams: unit/update with the active team and the teams edited since the last post.
+    /// </summary>
     public void PostUnitUpdate(Action<JSONNode> callback)
     {
+        JSONClass update = new JSONClass() { { "active_team_id", new JSONData(UserObj.ActiveTeamID) }, { "teams", UserObj.OUnit.TakeEditedTeams() } };
+        RequestHelper.sendRequest(ConfigUrl.UnitUpdate, callback, new JSONClass() { { "json", update.ToString() } });
+    }
+
+    /// <summary>
+    /// The team screen, a main page: its back button leaves it for the home screen.
+    /// </summary>
+    public void LoadTeamPanel()
+    {
+        LoadMainPage("team", "Main/TeamPanel").GetComponent<TeamPanel>().Show();
+        PageController.instance.PageLoadCompleted();
+    }
+
+    /// <summary>
+    /// The arena page, where an arena fight comes back to.
+    /// </summary>
+    public void LoadArenaPanel()
+    {
+        LoadMainPage("arena", "Main/ArenaPanel").GetComponent<ArenaPanel>().Show();
+        PageController.instance.PageLoadCompleted();
+    }
+
+    // The other main pages close and the page comes in.
+    GameObject LoadMainPage(string page, string path)
+    {
+        HideAllMainPanel(page);
+        GameObject panel = InstantiatePanel(path);
+        PageController.instance.AnimateMainPage(panel);
+        return panel;
     }
 
     public void LoadQuestPanel()

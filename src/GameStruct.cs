@@ -22,12 +22,16 @@ public class GameStruct
     public class ArenaSettings
     {
         public List<MileReward> ArenaMileReward = new List<MileReward>();
+        /// <summary>The offers of the arena's exchange shop.</summary>
+        public List<ArenaShopData> Shop = new List<ArenaShopData>();
         List<string> rankBorders = new List<string>();
 
         public ArenaSettings(JSONNode data)
         {
             foreach (JSONNode reward in data["mile_reward"].Children)
                 ArenaMileReward.Add(new MileReward(reward));
+            foreach (JSONNode offer in data["shop"].Children)
+                Shop.Add(new ArenaShopData(offer));
             foreach (JSONNode border in data["rank_border"].Children)
                 rankBorders.Add(border.AsString);
         }

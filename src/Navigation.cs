@@ -93,7 +93,10 @@ public class Navigation : MonoBehaviour
         switch (Current)
         {
             default:
-                CloseButton();
+                if (TeamPanel.instance != null)
+                    TeamPanel.instance.NavBackButton();
+                else
+                    CloseButton();
                 break;
         }
     }

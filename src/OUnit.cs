@@ -24,6 +24,8 @@ public class OUnit
     /// "team_unit_storage_id" with the text "null" for an empty slot), by team id.
     /// </summary>
     Dictionary<int, JSONNode> teams = new Dictionary<int, JSONNode>();
+    /// <summary>Ids of the teams edited since the last unit update was posted.</summary>
+    HashSet<int> editedTeams = new HashSet<int>();
 
     public OUnit(JSONNode data)
     {
@@ -129,6 +131,11 @@ public class OUnit
         return new Team(teams[teamId]);
     }
 
+    public List<int> TeamIDs
+    {
+        get { return teams.Keys.OrderBy(id => id).ToList(); }
+    }
+
     // The player's active team.
     public Team CurrentTeam
     {
@@ -156,7 +163,36 @@ public class OUnit
                 if (i != position && slots[i].AsString == storageId.Value.ToString())
                     slots[i] = "null";
         slots[position] = storageId == null ? (JSONNode)"null" : new JSONData(storageId.Value);
+        editedTeams.Add(teamId);
         RefreshMounted();
+    }
+
+    /// <summary>
+    /// Swaps what two slots of a team hold; the character moves with its slot.
+    /// </summary>
+    public void TeamSwap(int teamId, int a, int b)
+    {
+        JSONNode team = teams[teamId];
+        JSONNode slots = team["team_unit_storage_id"];
+        JSONNode held = slots[a];
+        slots[a] = slots[b];
+        slots[b] = held;
+        int character = team["character_position"].AsInt;
+        if (character == a || character == b)
+            team["character_position"] = new JSONData(character == a ? b : a);
+        editedTeams.Add(teamId);
+    }
+
+    /// <summary>
+    /// The teams edited since the last call, as the server sends them; the list starts over.
+    /// </summary>
+    public JSONArray TakeEditedTeams()
+    {
+        JSONArray edited = new JSONArray();
+        foreach (int id in editedTeams.OrderBy(id => id))
+            edited.Add(teams[id]);
+        editedTeams.Clear();
+        return edited;
     }
 
     void RefreshMounted()

@@ -157,6 +157,8 @@ namespace UnityEngine
                     // The library stand-ins keep their widget state in fields of any kind; the
                     // game's own classes copy what Unity serializes.
                     if (f.IsInitOnly || (t.Assembly != typeof(Prefabs).Assembly && !IsSerialized(f) && !f.IsDefined(typeof(HideInInspector), false))) continue;
+                    // Unity serializes no dictionary: the copy keeps the one its constructor made.
+                    if (t.Assembly != typeof(Prefabs).Assembly && typeof(IDictionary).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
@@ -171,6 +173,10 @@ namespace UnityEngine
                 Object mapped;
                 return map.TryGetValue(o, out mapped) ? mapped : o;
             }
+            // A button's delegate to a script inside the copy calls the copy's script.
+            EventDelegate call = value as EventDelegate;
+            if (call != null && !ReferenceEquals(call.target, null))
+                return new EventDelegate((MonoBehaviour)Remap(call.target, map), call.methodName);
             if (value is IList && value.GetType().IsGenericType)
             {
                 IList list = (IList)Activator.CreateInstance(value.GetType());

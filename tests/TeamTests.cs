@@ -1,0 +1,145 @@
+// Issue 6: the team screen (TeamPanel over TeamController and TeamSelectController), its slots and
+// reserves, the unit select, team rows and the Team model.
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+public class TeamTests : GameTest
+{
+    public TeamTests()
+    {
+        Host.Start();
+        Reply("main/register", "{\"user_id\":\"1001\",\"register_time\":\"1765000000\",\"must_change_name\":false}");
+        Run("click GuestLoginButton", "wait 0.5");
+        // UnitIcon is the unit screen's part: until it keeps the unit it is given, the rows' icons
+        // hold one without a bond, which TeamInfo.SetBond reads.
+        foreach (UnitIcon icon in Prefabs.Load("TeamInfo").GetComponent<TeamInfo>().Units)
+            icon.Data = GameManager.instance.UnitData.get(10);
+    }
+
+    User U { get { return GameManager.instance.UserObj; } }
+
+    string Label { get { return Navigation.instance.Label.text; } }
+
+    int?[] Slots(int team) { return U.OUnit.Team(team).TeamUnitStorageID.ToArray(); }
+
+    void Open() { Run("send GameManager LoadTeamPanel", "wait 0.5"); }
+
+    [Fact]
+    public void TheScreenStepsThroughItsStatesAndBackClosesItWithTheUnitUpdate()
+    {
+        Open();
+        Assert.Equal("Manage Team", Label);
+        Assert.Equal("19/40", Text("TeamManage/CostLabel"));
+        Assert.Equal("EXP +15%", Text("LeaderSkillLabel"));
+        Assert.False(Visible("Reserve0/Label"));
+        Run("click Slot1", "wait 0.2");
+        Assert.Equal("Select Unit", Label);
+        Assert.True(Visible("TeamSelect") && !Visible("TeamManage"));
+        Run("click BackButton", "click ChangePositionButton");
+        Assert.Equal("Select Unit", Label);
+        Run("click Slot2");
+        Assert.Equal("Select New Position", Label);
+        Assert.True(Visible("Slot2/SelectingBorder"));
+        Run("click BackButton");
+        Assert.Equal("Manage Team", Label);
+        Assert.False(Visible("Slot2/SelectingBorder"));
+        Run("click BackButton", "wait 0.5");
+        Assert.Null(TeamPanel.instance);
+        Assert.Contains("POST unit/update json={\"active_team_id\":1,\"teams\":[]}", Server.GameServer.Log);
+        Assert.NotNull(HomePanel.instance);
+    }
+
+    [Fact]
+    public void MovesSwapSlotsWithTheCharacterAndAreRefusedWithoutALeaderOrIntoAReserve()
+    {
+        Open();
+        Run("click ChangePositionButton", "click Slot0", "click Reserve0");
+        Run("click Slot0", "click Slot4");
+        Assert.Equal(new int?[] { null, 1, 2, 3, null, null, null }, Slots(1));
+        Run("click Slot0", "click Slot1", "click Slot2", "click Reserve0");
+        Assert.Equal(new int?[] { 1, null, null, 3, null, 2, null }, Slots(1));
+        Assert.Equal(1, U.OUnit.CurrentTeam.CharacterPosition);
+        Assert.Equal("Lv.10", Text("Reserve0/Label"));
+        Run("click DoneButton");
+        Assert.Equal("Manage Team", Label);
+        Run("click BackButton", "wait 0.5");
+        Assert.Contains(Server.GameServer.Log, l => l.Contains("\"teams\":[{\"team_id\":1,\"character_position\":1,\"team_unit_storage_id\":[1,\"null\",\"null\",3,\"null\",2,\"null\"]}]"));
+    }
+
+    [Fact]
+    public void ACharacterTapOrAHeldPressDoesNotOpenTheUnitSelect()
+    {
+        Open();
+        Run("click Slot0");
+        Run("send Slot2 OnPress true", "wait 0.6", "send Slot2 OnPress false", "click Slot2");
+        Run("send Reserve0 OnPress true", "wait 0.2", "send Reserve0 OnPress false");
+        Assert.Equal(TeamPanel.TeamState.TeamManage, TeamPanel.instance.currentState);
+        Run("click Reserve0", "wait 0.2");
+        Assert.Equal(TeamPanel.TeamState.TeamSelect, TeamPanel.instance.currentState);
+        Assert.Equal(5, GameManager.instance.SwitchUnitSelecting);
+    }
+
+    [Fact]
+    public void TheUnitSelectFillsOrEmptiesTheSlotSortsAndHasNoRemoveForSlotZero()
+    {
+        Open();
+        Run("click Slot4", "wait 0.2");
+        Transform grid = TeamPanel.instance.TeamSelect.UnitGrid.transform;
+        Assert.Equal(7, grid.childCount);
+        Assert.True(Visible("Remove(Clone)"));
+        Run("click SortButton", "wait 0.2");
+        Assert.Equal("Sort: Rarity", Text("BottomText"));
+        // UnitIcon.OnClick (the unit screen's part) hands a chosen unit to the team screen.
+        TeamPanel.instance.UnitIconClick(grid.GetChild(1).GetComponent<UnitIcon>());
+        Assert.Equal(1, Slots(1)[4]);
+        Assert.Null(Slots(1)[1]);
+        Assert.Equal("Manage Team", Label);
+        Run("click Slot4", "wait 0.2", "click Remove(Clone)");
+        Assert.Null(Slots(1)[4]);
+        Assert.True(Visible("TeamManage"));
+        U.ActiveTeamID = 2;
+        TeamPanel.instance.TeamManage.Refresh();
+        Run("click Slot0", "wait 0.2");
+        Assert.False(Visible("Remove(Clone)"));
+    }
+
+    [Fact]
+    public void BeginnerMissionElevenMovesTheCursorThenSavesAtFourFamilies()
+    {
+        U.Mission["beginner"] = JSONNode.Parse("{\"11\":{\"codename\":\"mission_beginner_11\",\"complete\":false}}");
+        GameObject panel = Object.Instantiate(Resources.Load<GameObject>("Main/UnitPanel"));
+        Navigation.instance.Current = Navigation.GamePage.Unit;
+        UnitPanel.instance.TeamController.Refresh();
+        Run("click Slot4", "wait 0.2");
+        Assert.Equal(4, GameManager.instance.SwitchUnitSelecting);
+        UnitPanel.instance.TeamSelectController.TeamUpdate(6);
+        Run("wait 0.2");
+        Assert.Contains(Server.GameServer.Log, l => l.StartsWith("POST unit/update"));
+        UnitPanel.instance.UnitSelecting = 3;
+        UnitPanel.instance.TeamSelectController.ButtonRemove();
+        Run("wait 0.2");
+        Assert.NotNull(panel.transform.Find("TeamController/TeamGrid/TeamInfo(Clone)/Slot4/Thumbnail/UnitIcon/TutorialCursor(Clone)"));
+    }
+
+    [Fact]
+    public void TeamRowsAndTheTeamModelFollowTheirRules()
+    {
+        Open();
+        TeamInfo row = TeamPanel.instance.TeamManage.Teams["1"].GetComponent<TeamInfo>();
+        Assert.All(row.Units, icon => Assert.True(icon.CanClick && icon.CheckChangePosition));
+        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, row.Units.Select(icon => icon.Position));
+        Assert.False(TeamPanel.instance.TeamManage.Teams["2"].activeSelf);
+        Team team = new Team(JSONNode.Parse("{\"team_id\":3,\"character_position\":2,\"team_unit_storage_id\":[2,\"null\",\"null\",\"null\",\"null\",6,3]}"));
+        Assert.Equal(new int?[] { 2, null, null, null, null, 6, 3 }, team.TeamUnitStorageID);
+        Assert.Equal(new[] { 10, 10, 30 }, team.ListFamilyID);
+        Assert.Equal(new[] { 10 }, team.ListFamilyIDExcludeReserve);
+        Assert.Equal("Water units ATK +10%", team.LeaderSkill);
+        Assert.Equal(13, team.Cost);
+        Assert.Equal(9, team.CostExclude(5));
+        Assert.True(team.isTeamMember(6));
+        team.TeamUnitStorageID[0] = null;
+        Assert.Throws<UnityException>(() => team.LeaderSkill);
+    }
+}
