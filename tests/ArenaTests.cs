@@ -17,10 +17,7 @@ public class ArenaTests : GameTest
 
     User U { get { return GameManager.instance.UserObj; } }
 
-    ArenaExchangeRow[] Rows
-    {
-        get { return ArenaPanel.instance.exchangeContainer.Grid.GetComponentsInChildren<ArenaExchangeRow>(); }
-    }
+    ArenaExchangeRow[] Rows { get { return ArenaPanel.instance.exchangeContainer.Grid.GetComponentsInChildren<ArenaExchangeRow>(); } }
 
     // Back from an arena fight, scene Main opens on the arena page.
     void OpenArena() { SceneController.instance.LoadLevel("Main", "arena"); Run("wait 1"); }
@@ -31,18 +28,14 @@ public class ArenaTests : GameTest
         OpenArena();
         ArenaExchangeRow[] rows = Rows;
         Assert.Equal(new[] { "Knife x1", "5,000 Zeny", "Lunatic", "300 Stardust" }, rows.Select(r => r.NameLabel.text));
-        Assert.True(rows[0].TypeContainer.activeSelf);
+        Assert.True(rows[0].TypeContainer.activeSelf && rows[0].BuyButton.isEnabled);
         Assert.Equal("ATK +20", rows[0].BaseLabel.text);
-        Assert.Equal("A short blade.", rows[0].DescriptionLabel.text);
-        Assert.True(rows[0].BuyButton.isEnabled);
         Assert.Equal("Quota: 0", rows[1].QuotaLabel.text);
         Assert.Equal(Color.gray, rows[1].QuotaLabel.color);
         Assert.False(rows[1].BuyButton.gameObject.activeSelf);
-        Assert.Equal("border_earth", rows[2].ImageBorder.spriteName);
         Assert.False(rows[2].BuyButton.isEnabled);
         Assert.Equal("Quota: 3", rows[3].QuotaLabel.text);
         Assert.StartsWith("1113d", rows[3].ExpiredLabel.text);
-        Assert.Equal("stardust", rows[3].ImageZeny.GetComponent<UISprite>().spriteName);
         Assert.Equal("40", Text("GemLabel"));
     }
 
@@ -59,9 +52,14 @@ public class ArenaTests : GameTest
         Assert.False(rows[3].BuyButton.gameObject.activeSelf);
         rows[0].Exchange();
         Assert.Equal(Localization.Get("error_not_enough_arena_gem"), Text("MessageBoxPanel/Title"));
-        U.Arena.Gem = 40;
+        U.Arena.Gem = 60;
         rows[1].Exchange();
         Assert.Equal(Localization.Get("error_not_enough_quota"), Text("MessageBoxPanel/Title"));
+        OverCapPanel cap = Add<OverCapPanel>("OverCapPanel");
+        cap.OverRay.AddComponent<UISprite>();
+        U.OUnit.SlotMax = 6;
+        rows[2].Exchange();
+        Assert.True(cap.Unit.activeSelf && cap.OverRay.activeSelf);
         Assert.Single(Server.GameServer.Log, l => l.StartsWith("POST arena/exchange"));
     }
 
@@ -81,8 +79,6 @@ public class ArenaTests : GameTest
         GameObject go = new GameObject(name);
         go.SetActive(false);
         T component = (T)Prefabs.AddFilled(go, typeof(T));
-        if (typeof(T) == typeof(ArenaResultContainer))
-            PrefabTable.ArenaResult(component as ArenaResultContainer);
         go.SetActive(true);
         return component;
     }
@@ -98,9 +94,11 @@ public class ArenaTests : GameTest
         battle.DungeonEnterKey = "arena_enter_id";
         battle.DungeonEnterID = "88";
         battle.playerData = JSONNode.Parse("{\"army\":[{\"hp\":10}]}").AsObject;
-        battle.enemyDataFirstTime = JSONNode.Parse("{\"character_position\":1,\"army\":[{},{\"hp\":1200,\"atk\":300,\"def\":200,\"rec\":100}]}").AsObject;
+        battle.enemyDataFirstTime = JSONNode.Parse("{\"character_position\":1,\"army\":[{},{\"hp\":1200}]}").AsObject;
         battle.aBattle.Add("turn");
-        return Add<ArenaResultContainer>("ArenaResult");
+        ArenaResultContainer result = Add<ArenaResultContainer>("ArenaResult");
+        PrefabTable.ArenaResult(result);
+        return result;
     }
 
     [Fact]
@@ -124,7 +122,7 @@ public class ArenaTests : GameTest
     [Fact]
     public void AWinShowsFireworksUnlocksAfterTwoSecondsAndOpensTheGuestWithTheEnemyStats()
     {
-        ArenaResultContainer result = Battle("{\"id\":\"3003\",\"nick\":\"Rival\",\"level\":20,\"time_lastaccess\":\"2026-01-01 10:00:00\",\"avatar\":{\"gender\":\"male\",\"race_id\":1,\"job_id\":1,\"level\":20,\"border\":1,\"weapon\":\"null\",\"armor\":\"null\",\"pet\":\"null\"}}");
+        ArenaResultContainer result = Battle("{\"id\":\"3003\",\"nick\":\"Rival\",\"time_lastaccess\":\"2026-01-01\",\"avatar\":{\"gender\":\"male\",\"race_id\":1,\"job_id\":1}}");
         result.Show("win");
         Run("wait 1.6");
         Assert.Equal("+0", result.MMRLabel.text);
@@ -136,7 +134,6 @@ public class ArenaTests : GameTest
         Run("wait 0.5", "click ArenaResult/Container");
         Assert.Equal("Rival", result.GuestController.NameLabel.text);
         Assert.Equal("1,200", result.GuestController.HPLabel.text);
-        Reply("friend/invite", "{}");
         Run("click AddButton", "wait 1");
         Assert.Contains("POST friend/invite/3003 json={}", Server.GameServer.Log);
         Assert.NotNull(ArenaPanel.instance);

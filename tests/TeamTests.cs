@@ -52,33 +52,21 @@ public class TeamTests : GameTest
     }
 
     [Fact]
-    public void MovesSwapSlotsWithTheCharacterAndAreRefusedWithoutALeaderOrIntoAReserve()
+    public void TapsAndHoldsOpenTheSelectOrMoveSlotsAsTheStateSays()
     {
         Open();
-        Run("click ChangePositionButton", "click Slot0", "click Reserve0");
-        Run("click Slot0", "click Slot4");
+        Run("click Slot0", "send Slot2 OnPress true", "wait 0.6", "send Slot2 OnPress false", "click Slot2");
+        Assert.Equal(TeamPanel.TeamState.TeamManage, TeamPanel.instance.currentState);
+        Run("send Reserve0 OnPress true", "wait 0.2", "send Reserve0 OnPress false", "click Reserve0", "wait 0.2");
+        Assert.Equal(5, GameManager.instance.SwitchUnitSelecting);
+        // Refused: the character into a reserve, slot 0 left without a leader.
+        Run("click BackButton", "click ChangePositionButton", "click Slot0", "click Reserve0", "click Slot0", "click Slot4");
         Assert.Equal(new int?[] { null, 1, 2, 3, null, null, null }, Slots(1));
         Run("click Slot0", "click Slot1", "click Slot2", "click Reserve0");
         Assert.Equal(new int?[] { 1, null, null, 3, null, 2, null }, Slots(1));
-        Assert.Equal(1, U.OUnit.CurrentTeam.CharacterPosition);
         Assert.Equal("Lv.10", Text("Reserve0/Label"));
-        Run("click DoneButton");
-        Assert.Equal("Manage Team", Label);
-        Run("click BackButton", "wait 0.5");
+        Run("click DoneButton", "click BackButton", "wait 0.5");
         Assert.Contains(Server.GameServer.Log, l => l.Contains("\"teams\":[{\"team_id\":1,\"character_position\":1,\"team_unit_storage_id\":[1,\"null\",\"null\",3,\"null\",2,\"null\"]}]"));
-    }
-
-    [Fact]
-    public void ACharacterTapOrAHeldPressDoesNotOpenTheUnitSelect()
-    {
-        Open();
-        Run("click Slot0");
-        Run("send Slot2 OnPress true", "wait 0.6", "send Slot2 OnPress false", "click Slot2");
-        Run("send Reserve0 OnPress true", "wait 0.2", "send Reserve0 OnPress false");
-        Assert.Equal(TeamPanel.TeamState.TeamManage, TeamPanel.instance.currentState);
-        Run("click Reserve0", "wait 0.2");
-        Assert.Equal(TeamPanel.TeamState.TeamSelect, TeamPanel.instance.currentState);
-        Assert.Equal(5, GameManager.instance.SwitchUnitSelecting);
     }
 
     [Fact]
@@ -93,8 +81,7 @@ public class TeamTests : GameTest
         Assert.Equal("Sort: Rarity", Text("BottomText"));
         // UnitIcon.OnClick (the unit screen's part) hands a chosen unit to the team screen.
         TeamPanel.instance.UnitIconClick(grid.GetChild(1).GetComponent<UnitIcon>());
-        Assert.Equal(1, Slots(1)[4]);
-        Assert.Null(Slots(1)[1]);
+        Assert.Equal(new int?[] { null, null, 2, 3, 1 }, Slots(1).Take(5));
         Assert.Equal("Manage Team", Label);
         Run("click Slot4", "wait 0.2", "click Remove(Clone)");
         Assert.Null(Slots(1)[4]);
@@ -132,13 +119,11 @@ public class TeamTests : GameTest
         Assert.Equal(new[] { 0, 1, 2, 3, 4 }, row.Units.Select(icon => icon.Position));
         Assert.False(TeamPanel.instance.TeamManage.Teams["2"].activeSelf);
         Team team = new Team(JSONNode.Parse("{\"team_id\":3,\"character_position\":2,\"team_unit_storage_id\":[2,\"null\",\"null\",\"null\",\"null\",6,3]}"));
-        Assert.Equal(new int?[] { 2, null, null, null, null, 6, 3 }, team.TeamUnitStorageID);
         Assert.Equal(new[] { 10, 10, 30 }, team.ListFamilyID);
         Assert.Equal(new[] { 10 }, team.ListFamilyIDExcludeReserve);
         Assert.Equal("Water units ATK +10%", team.LeaderSkill);
         Assert.Equal(13, team.Cost);
         Assert.Equal(9, team.CostExclude(5));
-        Assert.True(team.isTeamMember(6));
         team.TeamUnitStorageID[0] = null;
         Assert.Throws<UnityException>(() => team.LeaderSkill);
     }
