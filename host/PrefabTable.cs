@@ -90,6 +90,18 @@ namespace Host
                 case "Main/BagSelectItemContainer":
                     BagSelect(prefab.GetComponent<BagSelectItemContainer>());
                     break;
+                case "Main/TeamPanel":
+                    TeamPanel(prefab.GetComponent<TeamPanel>());
+                    break;
+                case "TeamInfo":
+                    TeamInfo(prefab.GetComponent<TeamInfo>());
+                    break;
+                case "Remove":
+                    Add(prefab.transform, typeof(UIButton));
+                    break;
+                case "ArenaExchangeRow":
+                    ArenaExchangeRow(prefab.GetComponent<ArenaExchangeRow>());
+                    break;
             }
         }
 

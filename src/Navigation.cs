@@ -125,7 +125,10 @@ public class Navigation : MonoBehaviour
                     CloseButton();
                 break;
             default:
-                CloseButton();
+                if (TeamPanel.instance != null)
+                    TeamPanel.instance.NavBackButton();
+                else
+                    CloseButton();
                 break;
         }
     }
