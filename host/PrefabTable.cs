@@ -16,6 +16,10 @@ namespace Host
                 case "Main/HomePanel":
                     HomePanel(prefab.GetComponent<HomePanel>());
                     break;
+                case "Battle/DamageLabel":
+                case "Battle/LoseAnimation":
+                    Battle(path, prefab);
+                    break;
             }
         }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Build(string name)
         {
@@ -20,6 +20,9 @@ namespace Host
                     break;
                 case "Restart":
                     Restart();
+                    break;
+                case "Battle":
+                    BattleScene();
                     break;
                 default:
                     Debug.LogError("No scene " + name);

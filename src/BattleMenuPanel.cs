@@ -14,6 +14,11 @@ public class BattleMenuPanel : MonoBehaviour
         instance = this;
     }
 
+    void Start()
+    {
+        Utils.Hide(gameObject);
+    }
+
     public void Show()
     {
         isShowing = true;

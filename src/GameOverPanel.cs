@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The battle's game-over prompt: Yes revives the team, No gives up.
+/// The battle's game-over prompt: Yes revives the team, No gives up and plays the defeat.
 /// </summary>
 public class GameOverPanel : MonoBehaviour
 {
@@ -12,8 +12,27 @@ public class GameOverPanel : MonoBehaviour
         instance = this;
     }
 
-    // SKELETON
+    void Start()
+    {
+        Utils.Hide(gameObject);
+    }
+
+    public void Show()
+    {
+        Utils.Show(gameObject);
+    }
+
     public void Yes()
     {
+        SoundManager.SFX.Play(SoundManager.SFX.OK);
+        Utils.Hide(gameObject);
+        BattleManager.instance.Revive();
+    }
+
+    public void No()
+    {
+        SoundManager.SFX.Play(SoundManager.SFX.Cancel);
+        Utils.Hide(gameObject);
+        BattleManager.instance.PlayLose();
     }
 }

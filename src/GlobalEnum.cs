@@ -8,17 +8,20 @@ namespace GlobalEnum
 {
     public enum BattleControllState
     {
+        NORMAL,
         PARALYZE
     }
 
     public enum BattleState
     {
+        NORMAL,
         GUARD,
         KO
     }
 
     public enum BattleTestModeType
     {
+        QUEST,
         TUTORIAL
     }
 

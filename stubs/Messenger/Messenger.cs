@@ -53,6 +53,10 @@ public static class Messenger
         }
     }
 
+    // The game's no-argument broadcast with its "listener required" flag; the flag only asks for
+    // an error when nobody listens, which this hub never raises.
+    public static void Broadcast(string eventType, bool requireListener) { Broadcast(eventType); }
+
     public static void Broadcast<T>(string eventType, T arg1)
     {
         foreach (Delegate d in Current(eventType))

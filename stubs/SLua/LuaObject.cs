@@ -1,4 +1,4 @@
-// Stand-in for SLua (the Lua binding for Unity): there is no Lua state here. LuaBinderAttribute
+// Stand-in for SLua (the Lua binding for Unity); the Lua state is in LuaState.cs. LuaBinderAttribute
 // keeps the binder's order; LuaObject is the base of the generated wrappers, and a wrapper's reg
 // records, in Registered, the wrapper's name each time it is registered into a state.
 using System;

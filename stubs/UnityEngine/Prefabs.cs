@@ -157,6 +157,9 @@ namespace UnityEngine
                     // The library stand-ins keep their widget state in fields of any kind; the
                     // game's own classes copy what Unity serializes.
                     if (f.IsInitOnly || (t.Assembly != typeof(Prefabs).Assembly && !IsSerialized(f) && !f.IsDefined(typeof(HideInInspector), false))) continue;
+                    // Unity does not serialize dictionaries: a clone keeps the one its own
+                    // initializer made rather than sharing the original's.
+                    if (t.Assembly != typeof(Prefabs).Assembly && typeof(IDictionary).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
