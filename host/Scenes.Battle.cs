@@ -66,7 +66,7 @@ namespace Host
                     Child(slot, "Image", typeof(UI2DSprite));
                     Child(slot, "CountLabel", typeof(UILabel));
                     Child(slot, "NameLabel", typeof(UILabel));
-                    Child(slot, "Overlay");
+                    Child(slot, "Overlay", typeof(UISprite));
                     slot.SetActive(false);
                 }
                 bm.itemContainer = Make<ItemContainer>(itemPanel, c => c.HideOnStart = true);

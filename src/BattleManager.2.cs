@@ -148,15 +148,15 @@ public partial class BattleManager
     IEnumerator LoadBattle()
     {
         isBundleLoaded = false;
+        _currentLoad = _maxLoad = 0;
         foreach (string side in new[] { "p1", "p2" })
         {
             aSpriteHelper[side] = new List<SpriteHelper>();
             for (int i = 0; i < 6; i++)
                 aSpriteHelper[side].Add((side == "p1" ? AllyUnits[i].transform : EnemyUnits[i].transform).GetComponentInChildren<SpriteHelper>(true));
         }
-        _maxLoad = 12;
-        for (_currentLoad = 0; _currentLoad < 6; _currentLoad++)
-            yield return LoadUnit("p1", _currentLoad);
+        for (int i = 0; i < 6; i++)
+            StartCoroutine(LoadUnit("p1", i));
         yield return LoadEnemies();
         List<Item> items = new List<Item>();
         foreach (JSONNode entry in Inventory.Children)
@@ -187,31 +187,40 @@ public partial class BattleManager
         WaveLabel.text = Localization.Get("wave") + " " + CurrentWave + "/" + aWaveData.Count;
         Utils.SetActive(BossHPContainer, BossIndex >= 0);
         SoundManager.BGM.Play(BossIndex >= 0 ? SoundManager.BGM.BattleBoss : SoundManager.BGM.BattleStage, true, true);
-        for (_currentLoad = 6; _currentLoad < 12; _currentLoad++)
-            yield return LoadUnit("p2", _currentLoad - 6);
+        for (int i = 0; i < 6; i++)
+            StartCoroutine(LoadUnit("p2", i));
+        while (_currentLoad < _maxLoad) yield return null;
         for (int i = 0; i < 6; i++)
             EnemyHP[i].GetComponent<UIProgressBar>().value = 1f;
     }
 
+    /// <summary>
+    /// Loads the unit of a slot (its sprites from its bundle); the units of a side load side by
+    /// side, counted in _currentLoad of _maxLoad.
+    /// </summary>
     IEnumerator LoadUnit(string side, int i)
     {
-        LoadingProgress = LoadingProgressMax * _currentLoad / _maxLoad;
+        _maxLoad++;
         JSONNode u = (side == "p1" ? playerData : enemyData)["army"][i];
         bool filled = u.AsObject != null && u.AsObject.Count > 0;
         Utils.SetActive(side == "p1" ? AllyUnits[i].gameObject : EnemyUnits[i].gameObject, filled);
         Utils.SetActive(side == "p1" ? DragableUnits[i].gameObject : EnemyHP[i], filled);
-        if (!filled) yield break;
-        string shadow = u["shadow"] != null ? u["shadow"].AsString : "mid";
-        if (side == "p1")
+        if (filled)
         {
-            AllyUnits[i].Height = u["height"].AsFloat;
-            AllyUnits[i].SetShadow(shadow);
+            string shadow = u["shadow"] != null ? u["shadow"].AsString : "mid";
+            if (side == "p1")
+            {
+                AllyUnits[i].Height = u["height"].AsFloat;
+                AllyUnits[i].SetShadow(shadow);
+            }
+            else
+            {
+                EnemyUnits[i].SetShadow(shadow);
+            }
+            yield return aSpriteHelper[side][i].DownloadAndCache(BundleUrl(side, u), UnitSheet, side == "p1", false, DamageClip, DeathClip, () => { });
         }
-        else
-        {
-            EnemyUnits[i].SetShadow(shadow);
-        }
-        yield return aSpriteHelper[side][i].DownloadAndCache(BundleUrl(side, u), UnitSheet, side == "p1", false, DamageClip, DeathClip, () => { });
+        _currentLoad++;
+        LoadingProgress = LoadingProgressMax * _currentLoad / _maxLoad;
     }
 
     /// <summary>
@@ -289,6 +298,7 @@ public partial class BattleManager
             }
             skills.Add(new JSONData(position));
             currentSkillOrder++;
+            DragableUnits[position].ResetState(true);
             aSpriteHelper["p1"][position].setAction("charge");
             SoundManager.SFX.Play(SoundManager.SFX.OK);
         }

@@ -300,7 +300,7 @@ namespace UnityEngine
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.done || co.owner.destroyed) { coroutines.Remove(co); continue; }
-                if (co.Waiting()) continue;
+                if (co.startFrame == Time.frameCount || co.Waiting()) continue;
                 Advance(co);
             }
         }
@@ -368,6 +368,9 @@ namespace UnityEngine
         internal object wait;
         internal float waitUntil;
         internal bool done;
+        // As in Unity, a coroutine started during a frame goes on from its first yield in a later
+        // frame, not in the same frame's coroutine pass.
+        internal readonly int startFrame = Time.frameCount;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
