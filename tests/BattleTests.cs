@@ -11,7 +11,6 @@ public class BattleTests : GameTest
     public BattleTests()
     {
         Host.Start();
-        Run("click GuestLoginButton", "wait 0.2", "type Input Heroine", "click SubmitButton", "wait 2");
         foreach (string name in new[] { "P1Dead", "P2Dead", "SelectItem", "UseItem" })
         {
             string n = name;
@@ -23,8 +22,14 @@ public class BattleTests : GameTest
 
     BattleManager Battle { get { return BattleManager.instance; } }
 
+    void Login()
+    {
+        Run("click GuestLoginButton", "wait 0.2", "type Input Heroine", "click SubmitButton", "wait 2");
+    }
+
     void Enter(string mode)
     {
+        Login();
         GameManager.instance.BattleMode = mode;
         GameManager.instance.LoadBattle();
         Run("wait 2");
@@ -38,6 +43,7 @@ public class BattleTests : GameTest
     [Fact]
     public void SetupShowsLoadingThenLoadsAFrameLaterWithParticleAndGuardDefaults()
     {
+        Login();
         ConfigGame.instance.ParticleQuality = "off";
         GameManager.instance.BattleMode = "quest";
         GameManager.instance.LastBattleResult = "lose";
@@ -168,6 +174,20 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void AWholeArmyItemAppliesAtOnceAndCountsAsOneUse()
+    {
+        string load = System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/user/init_load.json");
+        Reply("user/init_load", System.IO.File.ReadAllText(load).Replace("\"target\":\"one\",\"stat\":\"mp\"", "\"target\":\"all\",\"stat\":\"mp\""));
+        Enter("quest");
+        Run("click ItemButton", "click Item2");
+        Assert.Equal(30, Battle.playerData["army"][0]["mp"]["current"].AsInt);
+        Assert.Equal(30, Battle.playerData["army"][1]["mp"]["current"].AsInt);
+        Assert.Equal("x0", Text("Item2/CountLabel"));
+        Assert.Equal(-1, Battle.itemContainer.CurrentIndex);
+        Assert.Contains("SelectItem -1", events);
+    }
+
+    [Fact]
     public void LossAsksTheServerThenReviveOrTheLoseAnimationBackToMain()
     {
         Reply("dungeon/enter", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/dungeon/enter.json")).Replace("\"atk\":80,\"def\":60,\"hp\":300", "\"atk\":9000,\"def\":60,\"hp\":30000"));
@@ -194,6 +214,7 @@ public class BattleTests : GameTest
     [Fact]
     public void DarklordFromHomeRunsOnTheFakeProxyAndTheMenuButtonToggles()
     {
+        Login();
         Run("send HomePanel(Clone) DarklordLoad", "wait 2");
         Assert.IsType<BattleIOProxyFake>(Battle.IOProxy);
         Assert.True(Visible("Enemy6"));
