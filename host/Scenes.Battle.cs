@@ -41,7 +41,7 @@ namespace Host
                 {
                     int position = i;
                     DragableUnit card = Make<DragableUnit>(Child(cards, "PlayerUnitControl_" + (i + 1)), c => c.Position = position);
-                    Child(card.gameObject, "Overlay");
+                    Child(card.gameObject, "Overlay").SetActive(false);
                     bm.ChargeBorders[i] = (UISprite)Prefabs.AddFilled(Child(card.gameObject, "ChargeBorder"), typeof(UISprite));
                     bm.DragableUnits.Add(card);
                     AllyUnit ally = Make<AllyUnit>(Unit(allies, "Ally" + (i + 1)), a => a.DragUnit = card);
@@ -99,7 +99,10 @@ namespace Host
                 label.transform.SetParent(result.Container.transform, false);
             Child(result.Container, "Background", typeof(ResultPanelBackground));
             result.GuestController.gameObject.SetActive(false);
-            Child(ui, "ArenaResultContainer", typeof(ArenaResultContainer));
+            ArenaResultContainer arena = (ArenaResultContainer)Prefabs.AddFilled(Child(ui, "ArenaResultContainer"), typeof(ArenaResultContainer));
+            foreach (GameObject hidden in new[] { battle.BattleTutorial.gameObject, battle.BattleArinPanel, battle.UnitRarityGetIcon, battle.DieDust, battle.MaxChain, battle.SpeedLine,
+                result.EventPoint, arena.Container, arena.RewardContainer, arena.GuestController.gameObject, arena.FireworkParticle })
+                hidden.SetActive(false);
             ui.SetActive(true);
             return battle;
         }

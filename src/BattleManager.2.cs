@@ -599,9 +599,13 @@ public partial class BattleManager
         });
     }
 
+    /// <summary>
+    /// The item panel opens only while the player gives commands, not while a turn plays.
+    /// </summary>
     public void ShowItemContainer()
     {
-        itemContainer.Show();
+        if (CurrentTurnState == TurnState.READY)
+            itemContainer.Show();
     }
 
     /// <summary>
