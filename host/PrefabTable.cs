@@ -102,6 +102,10 @@ namespace Host
                 case "ArenaExchangeRow":
                     ArenaExchangeRow(prefab.GetComponent<ArenaExchangeRow>());
                     break;
+                case "Battle/DamageLabel":
+                case "Battle/LoseAnimation":
+                    Battle(path, prefab);
+                    break;
             }
         }
 

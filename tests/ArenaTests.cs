@@ -89,6 +89,7 @@ public class ArenaTests : GameTest
         Reply("arena/finish_fight", "{\"money\":300,\"arena_point\":15," + (guest == null ? "\"mmr\":-5,\"mile_reward\":1}" : "\"mmr\":0,\"mile_reward\":0,\"guest\":" + guest + "}"));
         GameManager.instance.BattleMode = "arena";
         BattleManager battle = Add<BattleManager>("BattleManager");
+        battle.enabled = false;
         battle.ChargeBorders = new UISprite[0];
         battle.IOProxy = new BattleIOProxyFake() { LuaVersion = 7 };
         battle.DungeonEnterKey = "arena_enter_id";
