@@ -104,6 +104,7 @@ namespace Host
                     break;
                 case "Battle/DamageLabel":
                 case "Battle/LoseAnimation":
+                case "Battle/WinAnimation":
                     Battle(path, prefab);
                     break;
             }

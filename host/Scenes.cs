@@ -27,6 +27,9 @@ namespace Host
                 case "Battle":
                     BattleScene();
                     break;
+                case "BattleTest":
+                    BattleTest();
+                    break;
                 default:
                     Debug.LogError("No scene " + name);
                     break;

@@ -1,22 +1,13 @@
-using UnityEngine;
-
 /// <summary>
 /// Base of the battle integration-test steps that wait for a Messenger event without an argument:
-/// the step passes when the event named by EventName is broadcast. A subclass sets EventName in
-/// its OnEnable before calling this one.
+/// BattleTestWaitForEvent held to Params None, so the step passes on the Times-th broadcast of the
+/// event named by EventName. A subclass sets EventName in its OnEnable before calling this one.
 /// </summary>
-public abstract class BattleTestEventNoArgAbstract : MonoBehaviour
+public abstract class BattleTestEventNoArgAbstract : BattleTestWaitForEvent
 {
-    public string EventName;
-
-    protected virtual void OnEnable()
+    protected new virtual void OnEnable()
     {
-        Messenger.AddListener(EventName, Assert);
-    }
-
-    void Assert()
-    {
-        Messenger.RemoveListener(EventName, Assert);
-        IntegrationTest.Pass();
+        Params = EventType.None;
+        base.OnEnable();
     }
 }

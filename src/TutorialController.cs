@@ -1,7 +1,12 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The tutorial's flow; it holds the second tutorial battle.
+/// The tutorial's flow over the battle test scene's battle: the first tutorial battle not yet
+/// complete (PlayerPrefs "complete_tutorial_battle_1", then "_2") is set up once the battle under
+/// it has loaded. The first plays on the battle's tutorial panel, which the fake proxy opens at
+/// step 1; the second is the one held here. With both complete neither shows. While this is in
+/// the scene, a defeat leads on to the tutorial's story (LoseAnimation).
 /// </summary>
 public class TutorialController : MonoBehaviour
 {
@@ -12,6 +17,24 @@ public class TutorialController : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    IEnumerator Start()
+    {
+        int next = PlayerPrefs.GetInt("complete_tutorial_battle_1", 0) != 1 ? 1 : PlayerPrefs.GetInt("complete_tutorial_battle_2", 0) != 1 ? 2 : 0;
+        Utils.SetActive(BattleManager.instance.BattleTutorial.gameObject, next == 1);
+        Utils.Hide(Battle2Controller.gameObject);
+        while (!BattleManager.instance.isBundleLoaded)
+            yield return null;
+        if (next == 1)
+        {
+            BattleManager.instance.BattleTutorial.Init();
+        }
+        else if (next == 2)
+        {
+            Utils.Show(Battle2Controller.gameObject);
+            Battle2Controller.Init();
+        }
     }
 
     void OnDestroy()
