@@ -1,7 +1,6 @@
 // The prefab table's part for the cutscene player: the story panel with its three actor slots,
 // the tutorial cursor, the effects the script commands load, and the summon page the tutorial
-// drives. Their buttons call the panel's methods (send PlotPanel(Clone) ButtonSkip,
-// send SummonPanel(Clone) SummonHonor1 / SummonRare1 / Next).
+// drives, with their buttons.
 using UnityEngine;
 
 namespace Host
@@ -31,7 +30,7 @@ namespace Host
         {
             Add(plot, typeof(BoxCollider));
             Add(plot.Container.transform, typeof(UIWidget));
-            Child(plot.Container, "ButtonSkip");
+            Wire(Child(plot.Container, "ButtonSkip"), plot, "ButtonSkip");
             Child(plot.Container, "UpperContainer");
             foreach (Component part in new Component[] { plot.SpeakerBorder, plot.SpeakerImage, plot.SpeakerLabel, plot.Message })
                 part.transform.SetParent(plot.Console.transform, false);
@@ -48,8 +47,9 @@ namespace Host
 
         static void SummonPanel(SummonPanel summon)
         {
-            Child(summon.ButtonHonorX1, "Pointer");
-            Child(summon.ButtonRareX1, "Pointer");
+            Child(Wire(summon.ButtonHonorX1, summon, "SummonHonor1"), "Pointer");
+            Child(Wire(summon.ButtonRareX1, summon, "SummonRare1"), "Pointer");
+            Wire(summon.ButtonRight, summon, "Next");
         }
     }
 }

@@ -24,26 +24,24 @@ namespace Host
             UnityEngine.Object.DestroyImmediate(quest.DamageContest.parentScrollView);
             quest.DamageContest.parentScrollView = quest.QuestScrollView.gameObject;
             SpecialEventController special = quest.SpecialEvent;
-            Into(special.homeContainer, special.Score);
-            Into(special.rewardContainer, special.rewardScrollView, special.rewardGrid);
-            Into(special.rankingContainer, special.rankingFriendButton, special.rankingWorldButton, special.rankingScrollView, special.rankingGrid);
-            Tabs(special.rankingFriendButton, special.rankingFriendButtonLabel, special.rankingWorldButton, special.rankingWorldButtonLabel);
+            Under(special.homeContainer, special.Score);
+            Under(special.rewardContainer, special.rewardScrollView, special.rewardGrid);
+            Under(special.rankingContainer, special.rankingFriendButton, special.rankingWorldButton, special.rankingScrollView, special.rankingGrid);
+            Buttons(special, special.homeContainer, special.rankingFriendButton, special.rankingFriendButtonLabel, special.rankingWorldButton, special.rankingWorldButtonLabel);
             DamageContestController contest = quest.DamageContest;
-            Into(contest.rewardContainer, contest.rewardGrid);
-            Into(contest.rankingContainer, contest.rankingFriendButton, contest.rankingWorldButton, contest.rankingScrollView, contest.rankingGrid);
-            Tabs(contest.rankingFriendButton, contest.rankingFriendButtonLabel, contest.rankingWorldButton, contest.rankingWorldButtonLabel);
+            Under(contest.rewardContainer, contest.rewardGrid);
+            Under(contest.rankingContainer, contest.rankingFriendButton, contest.rankingWorldButton, contest.rankingScrollView, contest.rankingGrid);
+            Buttons(contest, contest.homeContainer, contest.rankingFriendButton, contest.rankingFriendButtonLabel, contest.rankingWorldButton, contest.rankingWorldButtonLabel);
         }
 
-        // The parts of a contest's page go under its container.
-        static void Into(GameObject container, params Component[] parts)
+        // A contest's buttons: its home's to the detail, reward and ranking pages, and the ranking's
+        // friend and world tabs.
+        static void Buttons(MonoBehaviour contest, GameObject home, UIButton friend, UILabel friendLabel, UIButton world, UILabel worldLabel)
         {
-            foreach (Component part in parts) part.transform.SetParent(container.transform, false);
-        }
-
-        static void Tabs(UIButton friend, UILabel friendLabel, UIButton world, UILabel worldLabel)
-        {
-            Add(friend, typeof(BoxCollider));
-            Add(world, typeof(BoxCollider));
+            foreach (string page in new[] { "Detail", "Reward", "Ranking" })
+                Wire(Child(home, page + "Button"), contest, "Button" + page + "Click");
+            Add(Wire(friend.gameObject, contest, "ButtonRankingFriend").transform, typeof(BoxCollider));
+            Add(Wire(world.gameObject, contest, "ButtonRankingWorld").transform, typeof(BoxCollider));
             friendLabel.transform.SetParent(friend.transform, false);
             friendLabel.text = "Friends";
             worldLabel.transform.SetParent(world.transform, false);
@@ -75,8 +73,11 @@ namespace Host
             Child(quest.BarPrototype, "IconClear");
         }
 
+        // Preparation: the start button, and the team button that opens the team screen over it.
         static void PreparePanel(PreparePanel prepare)
         {
+            Wire(Child(prepare.gameObject, "StartButton"), prepare, "ButtonStartClick");
+            EventDelegate.Add(((UIButton)Prefabs.AddFilled(Child(prepare.gameObject, "TeamButton"), typeof(UIButton))).onClick, () => GameManager.instance.LoadTeamPanel());
             prepare.Team.Units = new UnitIcon[5];
             for (int i = 0; i < 5; i++)
                 prepare.Team.Units[i] = (UnitIcon)Prefabs.AddFilled(Child(prepare.Team.gameObject, "Unit" + i), typeof(UnitIcon));

@@ -42,14 +42,14 @@ namespace Host
                 show.parameters[1].value = "forword";
                 button.onClick.Add(show);
             }
-            FriendMove(badges.FriendRequestNotice, buttons, "FriendRequestButton");
-            FriendMove(badges.FriendRequestNoticeLabel.gameObject, badges.FriendRequestNotice);
-            FriendMove(badges.RecieveGiftNotice, buttons, "RecieveGiftButton");
-            FriendMove(badges.RecieveGiftNoticeLabel.gameObject, badges.RecieveGiftNotice);
-            FriendMove(badges.MessageNoticeLabel.gameObject, badges.MessageNotice);
+            Under(Child(buttons, "FriendRequestButton"), badges.FriendRequestNotice.transform);
+            Under(badges.FriendRequestNotice, badges.FriendRequestNoticeLabel);
+            Under(Child(buttons, "RecieveGiftButton"), badges.RecieveGiftNotice.transform);
+            Under(badges.RecieveGiftNotice, badges.RecieveGiftNoticeLabel);
+            Under(badges.MessageNotice, badges.MessageNoticeLabel);
 
             RecieveGiftContainer gifts = panel.recieveGiftContainer;
-            FriendMove(gifts.WishlistSetContainer, container);
+            Under(container, gifts.WishlistSetContainer.transform);
             Add(gifts.WishlistSetContainer.transform, typeof(UIWidget));
             gifts.WishlistSetContainer.SetActive(false);
             gifts.Wishlist2DSprites = new UI2DSprite[3];
@@ -60,27 +60,27 @@ namespace Host
                 gifts.Wishlist2DSprites[i] = slot.GetComponent<UI2DSprite>();
                 gifts.WishlistSprites[i] = Child(slot, "Money", typeof(UISprite)).GetComponent<UISprite>();
             }
-            FriendMove(gifts.Grid.gameObject, gifts.ScrollView.gameObject);
-            WireFriend(Child(gift, "RecieveAllButton"), gifts, "RecieveAll");
-            WireFriend(Child(gift, "WishlistButton"), gifts, "WishlistSet");
+            Under(gifts.ScrollView.gameObject, gifts.Grid);
+            Wire(Child(gift, "RecieveAllButton"), gifts, "RecieveAll");
+            Wire(Child(gift, "WishlistButton"), gifts, "WishlistSet");
 
             InviteFriendContainer invites = panel.inviteFriendContainer;
             invites.ScrollView.panel.width = 640;
             invites.ScrollView.panel.height = 700;
             invites.Grid.arrangement = UIGrid.Arrangement.Vertical;
-            FriendMove(invites.Grid.gameObject, invites.ScrollView.gameObject);
+            Under(invites.ScrollView.gameObject, invites.Grid);
             Add(invites.InviteEventContainer.transform, typeof(UIWidget));
             invites.InviteEventContainer.GetComponent<UIWidget>().height = 200;
             invites.InviteEventContainer.SetActive(false);
             foreach (Component part in new Component[] { invites.TimeLeftLabel, invites.InviteEventProgressBar, invites.InviteCountLabel,
                 invites.InviteEventCheck1.transform, invites.InviteEventCheck2.transform, invites.InviteEventCheck3.transform })
-                FriendMove(part.gameObject, invites.InviteEventContainer);
-            FriendMove(invites.WarningLabel.gameObject, invites.WarningContainer);
-            WireFriend(Child(invite, "SearchButton"), invites, "SearchButton");
-            WireFriend(Child(invite, "InviteButton"), invites, "Invite");
-            WireFriend(Child(invite, "InviteEventButton"), invites, "InviteEventButton");
-            WireFriend(invites.LeftButton.gameObject, invites, "PrevPage");
-            WireFriend(invites.RightButton.gameObject, invites, "NextPage");
+                Under(invites.InviteEventContainer, part);
+            Under(invites.WarningContainer, invites.WarningLabel);
+            Wire(Child(invite, "SearchButton"), invites, "SearchButton");
+            Wire(Child(invite, "InviteButton"), invites, "Invite");
+            Wire(Child(invite, "InviteEventButton"), invites, "InviteEventButton");
+            Wire(invites.LeftButton.gameObject, invites, "PrevPage");
+            Wire(invites.RightButton.gameObject, invites, "NextPage");
 
             panel.Children = new[] { menu, list, request, sendGift, gift, gifts.WishlistSetContainer, invite };
         }
@@ -92,16 +92,6 @@ namespace Host
             page.SetActive(false);
             foreach (Type type in components) Prefabs.AddFilled(page, type);
             return page;
-        }
-
-        static void FriendMove(GameObject go, GameObject parent, string child = null)
-        {
-            go.transform.SetParent(child == null ? parent.transform : parent.transform.Find(child), false);
-        }
-
-        static void WireFriend(GameObject button, MonoBehaviour target, string method)
-        {
-            ((UIButton)Prefabs.AddFilled(button, typeof(UIButton))).onClick.Add(new EventDelegate(target, method));
         }
 
         static void FriendRequestRow(FriendRequestRow row)

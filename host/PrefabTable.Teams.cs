@@ -9,13 +9,6 @@ namespace Host
 {
     public static partial class PrefabTable
     {
-        // A button that calls the script's method, as wired in the inspector.
-        static void Button(GameObject go, MonoBehaviour target, string method)
-        {
-            Add(go.transform, typeof(UIButton));
-            go.GetComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-        }
-
         static void TeamPanel(TeamPanel panel)
         {
             TeamManage(panel.TeamManage);
@@ -32,15 +25,15 @@ namespace Host
                 team.Reserves.Add(Child(team.gameObject, "Reserve" + i, typeof(UnitReserve), typeof(BoxCollider)));
                 Utils.Hide(team.Reserves[i].GetComponent<UnitReserve>().SelectingBorder);
             }
-            Button(Child(team.gameObject, "ChangePositionButton"), team, "ButtonChangePosition");
-            Button(Child(team.gameObject, "DoneButton"), team, "ButtonChangePositionDone");
+            Wire(Child(team.gameObject, "ChangePositionButton"), team, "ButtonChangePosition");
+            Wire(Child(team.gameObject, "DoneButton"), team, "ButtonChangePositionDone");
         }
 
         // A unit select: its list has a panel of its own, and the sort button.
         public static void TeamSelect(TeamSelectController select)
         {
             Add(select.ScrollView, typeof(UIPanel));
-            Button(Child(select.gameObject, "SortButton"), select, "Sort");
+            Wire(Child(select.gameObject, "SortButton"), select, "Sort");
         }
 
         // A team row: slot i is child i, its UnitIcon at child(0).child(0), its SelectingBorder
@@ -64,7 +57,7 @@ namespace Host
         static void ArenaExchangeRow(ArenaExchangeRow row)
         {
             Add(row.ImageZeny.transform, typeof(UISprite));
-            Button(row.BuyButton.gameObject, row, "Exchange");
+            Wire(row.BuyButton.gameObject, row, "Exchange");
         }
 
         // The arena result in the battle scene: hidden until the result comes, the guest panel
@@ -72,8 +65,8 @@ namespace Host
         public static void ArenaResult(ArenaResultContainer result)
         {
             Utils.Hide(result.Container, result.RewardContainer, result.GuestController.gameObject);
-            Button(Child(result.GuestController.gameObject, "AddButton"), result.GuestController, "ButtonAdd");
-            Button(Child(result.GuestController.gameObject, "CloseButton"), result.GuestController, "ButtonClose");
+            Wire(Child(result.GuestController.gameObject, "AddButton"), result.GuestController, "ButtonAdd");
+            Wire(Child(result.GuestController.gameObject, "CloseButton"), result.GuestController, "ButtonClose");
         }
     }
 }

@@ -7,36 +7,8 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
-    // A button wired in the inspector to a script's method, with its argument; Instantiate points
-    // both at the copy's objects, as the editor's serialized references are.
-    public class InspectorTap : MonoBehaviour
-    {
-        public MonoBehaviour target;
-        public string method;
-        public Object argument;
-
-        void OnClick()
-        {
-            target.SendMessage(method, argument);
-        }
-    }
-
     public static partial class PrefabTable
     {
-        static void Tap(GameObject button, MonoBehaviour target, string method, Object argument = null)
-        {
-            if (button.GetComponent<UIButton>() == null) Prefabs.AddFilled(button, typeof(UIButton));
-            InspectorTap tap = button.AddComponent<InspectorTap>();
-            tap.target = target;
-            tap.method = method;
-            tap.argument = argument;
-        }
-
-        static void Under(GameObject parent, params Component[] parts)
-        {
-            foreach (Component part in parts) part.transform.SetParent(parent.transform, false);
-        }
-
         static GameObject Hidden(GameObject go)
         {
             go.SetActive(false);
@@ -54,17 +26,17 @@ namespace Host
             {
                 GameObject container = Child(map, building + "Container", typeof(BoxCollider));
                 Child(Child(Child(container, "Icon", typeof(UISprite)), "Sparkle"), "Star");
-                Tap(container, town, "ResoruceCollect", container);
+                Wire(container, town, "ResoruceCollect", container);
             }
             for (int i = 1; i <= 3; i++)
             {
                 GameObject house = Child(map, "House" + i + "Container", typeof(BoxCollider));
-                Tap(house, town, "HouseEnter", house);
+                Wire(house, town, "HouseEnter", house);
             }
-            Tap(Child(map, "AlchemistHouseContainer"), town.alchemist, "Show");
-            Tap(Child(map, "FairyHouseContainer"), town.fairyHouse, "Show");
+            Wire(Child(map, "AlchemistHouseContainer"), town.alchemist, "Show");
+            Wire(Child(map, "FairyHouseContainer"), town.fairyHouse, "Show");
             GameObject homeDoor = Child(map, "HomeContainer");
-            Tap(homeDoor, town.home, "Show");
+            Wire(homeDoor, town.home, "Show");
             Object.DestroyImmediate(town.HomeContainer.gameObject);
             town.HomeContainer = homeDoor.transform;
             Under(map, town.SecretShopIcon.transform, town.BlacksmithNewIcon.transform, town.SecretShopNewIcon.transform);
@@ -91,11 +63,11 @@ namespace Host
             Add(inside.transform, typeof(UIWidget));
             GameObject result = Child(inside, "ResultContainer");
             Child(result, "Label", typeof(UILabel));
-            Tap(result, town, "WardrobeResultAccept");
+            Wire(result, town, "WardrobeResultAccept");
             for (int i = 1; i <= 2; i++)
             {
                 GameObject wardrobe = Child(inside, "Wardrobe" + i, typeof(UISprite), typeof(BoxCollider));
-                Tap(wardrobe, town, "WardrobeOpen", wardrobe);
+                Wire(wardrobe, town, "WardrobeOpen", wardrobe);
             }
 
             Home(town.home);
@@ -112,7 +84,7 @@ namespace Host
         {
             Add(home.MainContainer.transform, typeof(UIWidget));
             Under(home.MainContainer, home.SpeechLabel);
-            Tap(Child(home.MainContainer, "InventoryButton"), home, "EnterInventory");
+            Wire(Child(home.MainContainer, "InventoryButton"), home, "EnterInventory");
 
             GameObject inventory = Hidden(home.InventoryContainer);
             Add(inventory.transform, typeof(UIWidget));
@@ -126,14 +98,14 @@ namespace Host
             Under(home.InventoryScrollView.gameObject, home.InventoryGrid);
             Add(home.InventoryScrollView, typeof(UIPanel));
             Child(home.InventoryBottomBar, "Background", typeof(UIWidget));
-            Tap(Child(home.InventoryBottomBar, "ButtonManageBag"), home, "ButtonManageBag");
-            Tap(home.ButtonSort.gameObject, home, "OnClickButtonSort");
-            Tap(home.ButtonSell.gameObject, home, "OnClickButtonSell");
-            Tap(home.ButtonFragment.gameObject, home, "OnClickButtonFragment");
-            Tap(Hidden(home.ButtonSellCancel), home, "OnClickButtonSellCancel");
-            Tap(Hidden(home.ButtonFragmentCancel), home, "OnClickButtonFragmentCancel");
+            Wire(Child(home.InventoryBottomBar, "ButtonManageBag"), home, "ButtonManageBag");
+            Wire(home.ButtonSort.gameObject, home, "OnClickButtonSort");
+            Wire(home.ButtonSell.gameObject, home, "OnClickButtonSell");
+            Wire(home.ButtonFragment.gameObject, home, "OnClickButtonFragment");
+            Wire(Hidden(home.ButtonSellCancel), home, "OnClickButtonSellCancel");
+            Wire(Hidden(home.ButtonFragmentCancel), home, "OnClickButtonFragmentCancel");
             GameObject sell = Hidden(home.SellBar);
-            Tap(Child(sell, "ButtonSellCommit", typeof(BoxCollider)), home, "OnClickButtonSellCommit");
+            Wire(Child(sell, "ButtonSellCommit", typeof(BoxCollider)), home, "OnClickButtonSellCommit");
             Child(sell, "TotalZenyLabel", typeof(UILabel));
             Child(sell, "PriceLabel", typeof(UILabel));
             Child(sell, "AmountLabel", typeof(UILabel));
@@ -143,7 +115,7 @@ namespace Host
             GameObject count = Child(fragment, "CountContainer");
             Child(count, "OwnedLabel", typeof(UILabel));
             Child(count, "ProgressBar", typeof(UIProgressBar));
-            Tap(Child(fragment, "ButtonCommit", typeof(BoxCollider)), home, "OnFuseFragment");
+            Wire(Child(fragment, "ButtonCommit", typeof(BoxCollider)), home, "OnFuseFragment");
             Child(fragment, "ReasonLabel", typeof(UILabel));
 
             BagContainer bags = (BagContainer)Prefabs.AddFilled(Hidden(home.BagContainer), typeof(BagContainer));
@@ -159,18 +131,18 @@ namespace Host
                     Child(slot, "Image", typeof(UI2DSprite));
                     Child(slot, "ItemCountLabel", typeof(UILabel));
                     Child(slot, "ItemNameLabel", typeof(UILabel));
-                    Tap(slot, home, "ManageBag");
+                    Wire(slot, home, "ManageBag");
                 }
                 Child(Child(bags.DotContainer.gameObject, "Dot" + i), "On");
             }
             foreach (string page in new[] { "ButtonPrev", "ButtonNext" })
             {
                 GameObject button = Child(home.BagContainer, page);
-                Tap(button, bags, "ChangePage", button);
+                Wire(button, bags, "ChangePage", button);
             }
-            Tap(Child(home.BagContainer, "ButtonFillUp"), bags, "FillUp");
-            Tap(Child(home.BagContainer, "ButtonClear"), bags, "ClearAll");
-            Tap(Child(home.BagContainer, "ButtonAllItems"), home, "ButtonAllItems");
+            Wire(Child(home.BagContainer, "ButtonFillUp"), bags, "FillUp");
+            Wire(Child(home.BagContainer, "ButtonClear"), bags, "ClearAll");
+            Wire(Child(home.BagContainer, "ButtonAllItems"), home, "ButtonAllItems");
 
             // The older inventory code sits on the same page with the same objects; no button
             // leads to it.
@@ -188,7 +160,7 @@ namespace Host
         {
             Add(fairy.MainContainer.transform, typeof(UIWidget));
             Under(fairy.MainContainer, fairy.SpeechLabel);
-            Tap(Child(fairy.MainContainer, "GiftButton"), fairy, "ShowGiftList");
+            Wire(Child(fairy.MainContainer, "GiftButton"), fairy, "ShowGiftList");
             Add(Hidden(fairy.GiftListContainer).transform, typeof(UIWidget));
             Under(fairy.GiftListContainer, fairy.Grid);
             GameObject fairies = Hidden(fairy.FairyListContainer);
@@ -198,12 +170,12 @@ namespace Host
             foreach (string place in new[] { "Farm", "River", "Forest", "Mine" })
             {
                 GameObject container = Child(fairy.BodyContainer.gameObject, place + "Container");
-                Tap(Child(container, "Button", typeof(BoxCollider)), fairy, "Send", container);
+                Wire(Child(container, "Button", typeof(BoxCollider)), fairy, "Send", container);
                 Child(container, "ImageEarring", typeof(UISprite));
                 for (int i = 1; i <= 5; i++)
                     Child(container, "Heart" + i, typeof(UISprite));
             }
-            Tap(Hidden(fairy.ResultPanel), fairy, "HideResult");
+            Wire(Hidden(fairy.ResultPanel), fairy, "HideResult");
             Under(fairy.ResultPanel, fairy.ResultContainer);
             GameObject console = Child(fairy.ResultContainer.gameObject, "Console");
             Child(console, "Name", typeof(UILabel));
@@ -217,10 +189,10 @@ namespace Host
         {
             foreach (GameObject page in new[] { alchemist.MainContainer, Hidden(alchemist.ListContainer), Hidden(alchemist.CreateContainer) })
                 Add(page.transform, typeof(UIWidget));
-            Tap(Child(Child(alchemist.MainContainer, "ButtonGrid"), "CreateButton"), alchemist, "EnterCreateItemList");
+            Wire(Child(Child(alchemist.MainContainer, "ButtonGrid"), "CreateButton"), alchemist, "EnterCreateItemList");
             Under(alchemist.ListContainer, alchemist.ListGrid);
             Under(alchemist.CreateContainer, alchemist.NameLabel, alchemist.CostLabel, alchemist.MaterialLabel, alchemist.ResultLabel, alchemist.CreateButton);
-            Tap(alchemist.CreateButton.gameObject, alchemist, "Create");
+            Wire(alchemist.CreateButton.gameObject, alchemist, "Create");
         }
 
         // The inventory icon (prefab "Item").
@@ -262,11 +234,11 @@ namespace Host
             Add(popup.OverRay.transform, typeof(UISprite));
             Under(popup.OverRay, popup.Background);
             Under(popup.Background.gameObject, popup.Unit.transform, popup.Item.transform);
-            Tap(Child(popup.Unit, "ButtonUnits"), popup, "ButtonUnits");
-            Tap(Child(popup.Unit, "ButtonShop"), popup, "ButtonExpend");
-            Tap(Child(popup.Item, "ButtonInventory"), popup, "ButtonItems");
-            Tap(Child(popup.Item, "ButtonShop"), popup, "ButtonExpend");
-            Tap(Child(popup.Background.gameObject, "ButtonClose"), popup, "Hide");
+            Wire(Child(popup.Unit, "ButtonUnits"), popup, "ButtonUnits");
+            Wire(Child(popup.Unit, "ButtonShop"), popup, "ButtonExpend");
+            Wire(Child(popup.Item, "ButtonInventory"), popup, "ButtonItems");
+            Wire(Child(popup.Item, "ButtonShop"), popup, "ButtonExpend");
+            Wire(Child(popup.Background.gameObject, "ButtonClose"), popup, "Hide");
         }
     }
 }

@@ -114,6 +114,17 @@ namespace Host
             return Scenes.Child(parent, name, components);
         }
 
+        static GameObject Wire(GameObject button, MonoBehaviour target, string method, object argument = null)
+        {
+            return Scenes.Wire(button, target, method, argument);
+        }
+
+        // The parts go under the parent, as the prefab nests them.
+        static void Under(GameObject parent, params Component[] parts)
+        {
+            foreach (Component part in parts) part.transform.SetParent(parent.transform, false);
+        }
+
         static void Add(Component target, params Type[] components)
         {
             foreach (Type type in components) Prefabs.AddFilled(target.gameObject, type);

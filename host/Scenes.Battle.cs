@@ -72,11 +72,7 @@ namespace Host
                 bm.itemContainer = Make<ItemContainer>(itemPanel, c => c.HideOnStart = true);
                 bm.ItemContainer = itemPanel;
                 foreach (Transform slot in slots.transform)
-                {
-                    EventDelegate select = new EventDelegate(bm.itemContainer, "Select");
-                    select.parameters[0].value = slot.gameObject;
-                    slot.gameObject.AddComponent<UIButton>().onClick.Add(select);
-                }
+                    Wire(slot.gameObject, bm.itemContainer, "Select", slot.gameObject);
                 Wire(Child(itemPanel, "CloseButton"), bm.itemContainer, "Hide");
 
                 GameObject actions = Child(screen, "ActionButtonContainer");

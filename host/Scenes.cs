@@ -51,11 +51,15 @@ namespace Host
             return go;
         }
 
-        // A button whose onClick calls the method on the script, as wired in the inspector.
-        static void Wire(GameObject button, MonoBehaviour target, string method)
+        // A button whose onClick calls the method on the script, with its argument, as wired in the
+        // inspector; Instantiate points a copy's delegate at the copy.
+        internal static GameObject Wire(GameObject button, MonoBehaviour target, string method, object argument = null)
         {
             UIButton b = button.GetComponent<UIButton>() ?? (UIButton)Prefabs.AddFilled(button, typeof(UIButton));
-            b.onClick.Add(new EventDelegate(target, method));
+            EventDelegate call = new EventDelegate(target, method);
+            if (argument != null) call.parameters[0].value = argument;
+            b.onClick.Add(call);
+            return button;
         }
 
         // The game's persistent objects, made by the first scene and kept across loads.
@@ -107,7 +111,8 @@ namespace Host
             menuBar.TownCursor.transform.SetParent(menuBar.Grid.transform.Find("Town"), false);
             menuBar.FriendNotificationLabel.transform.SetParent(menuBar.Grid.transform.Find("Friend"), false);
             Navigation navigation = (Navigation)Prefabs.AddFilled(Child(ui, "Navigation", typeof(UIPanel)), typeof(Navigation));
-            Prefabs.AddFilled(navigation.Container, typeof(UIWidget));
+            // The bar starts faded out; the pages that show it fade it in.
+            ((UIWidget)Prefabs.AddFilled(navigation.Container, typeof(UIWidget))).alpha = 0f;
             Child(Child(navigation.Container, "BackButton"), "Label", typeof(UILabel));
             navigation.Label.transform.SetParent(navigation.Container.transform, false);
             Child(ui, "MenuPanel", typeof(UIPanel), typeof(MenuPanel));

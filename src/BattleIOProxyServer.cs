@@ -60,10 +60,16 @@ public class BattleIOProxyServer : IBattleIOProxy
         }
     }
 
+    /// <summary>
+    /// The stage entered: an event's stage or a unit duel's unit as the vortex page's bar keeps it
+    /// (QuestBarGlobal), the quest's dungeon otherwise.
+    /// </summary>
     static JSONClass EnterPost()
     {
         User user = GameManager.instance.UserObj;
-        JSONClass json = new JSONClass() { { "dungeon_id", user.CurrentDungeonID }, { "team_id", user.ActiveTeamID } };
+        string stage = Mode == "unit_quest" ? "unit_quest_id" : Mode.StartsWith("event") ? "event_enter_id" : null;
+        int id = stage == null ? user.CurrentDungeonID : int.Parse(PlayerPrefs.GetString(stage));
+        JSONClass json = new JSONClass() { { "dungeon_id", id }, { "team_id", user.ActiveTeamID } };
         if (GameManager.instance.PartnerID.HasValue)
             json.Add("partner_id", GameManager.instance.PartnerID.Value);
         return Post(json);

@@ -118,17 +118,32 @@ public class GameManager : MonoBehaviour
         get { return (Screen.height / (float)Screen.width) / (720f / 1280f); }
     }
 
-    // After scene Main loads, the page the last scene asked for opens, the home screen otherwise.
+    // After scene Main loads, the page the last scene asked for opens (a battle names its mode:
+    // the page it was started from), the home screen otherwise.
     void OnLevelWasLoaded(int level)
     {
         if (Application.loadedLevelName != "Main")
             return;
         UIRoot = GameObject.Find("UI Root");
         ParticleCameraForword = GameObject.Find("ParticleCameraForword");
+        // The battle's music stops with the battle.
+        SoundManager.BGM.Play(SoundManager.BGM.Menu);
         switch (SceneController.instance.LevelArgument)
         {
             case "arena":
                 LoadArenaPanel();
+                break;
+            case "quest":
+                LoadQuestPanel();
+                break;
+            case "event":
+            case "event_sp":
+            case "event_damage_contest":
+            case "unit_quest":
+                LoadVortextPanel();
+                break;
+            case "town":
+                LoadTownPanel();
                 break;
             default:
                 LoadHomePanel();
@@ -439,12 +454,12 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The team screen, a main page: its back button leaves it for the home screen.
+    /// The team screen over the current page (battle preparation's team button): its back button
+    /// steps back to the preparation (PreparePanel.TeamBack), or to the home screen.
     /// </summary>
     public void LoadTeamPanel()
     {
-        LoadMainPage("team", "Main/TeamPanel").GetComponent<TeamPanel>().Show();
-        PageController.instance.PageLoadCompleted();
+        InstantiatePanel("Main/TeamPanel").GetComponent<TeamPanel>().Show();
     }
 
     /// <summary>

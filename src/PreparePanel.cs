@@ -121,6 +121,24 @@ public class PreparePanel : MonoBehaviour
     }
 
     /// <summary>
+    /// The back button while the team screen is open over preparation: the team screen steps back
+    /// inside itself, or closes (posting the teams) and preparation shows the team as edited. False
+    /// when no team screen is open.
+    /// </summary>
+    public bool TeamBack()
+    {
+        if (TeamPanel.instance == null)
+            return false;
+        if (TeamPanel.instance.VortexNavBackButton)
+        {
+            TeamPanel.instance.Hide();
+            Enter(Type, AP);
+            Navigation.instance.setLabel();
+        }
+        return true;
+    }
+
+    /// <summary>
     /// The kind of dungeon being entered; it picks the enter, win, lose and revive paths.
     /// </summary>
     public enum DungeonType

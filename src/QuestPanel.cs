@@ -81,7 +81,8 @@ public class QuestPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The navigation bar's back button: preparation closes back to the list, the list goes home.
+    /// The navigation bar's back button: a team screen open over preparation steps back first
+    /// (PreparePanel.TeamBack), preparation closes back to the list, the list goes home.
     /// </summary>
     public void NavBackButton()
     {
@@ -90,6 +91,8 @@ public class QuestPanel : MonoBehaviour
             Navigation.instance.CloseButton();
             return;
         }
+        if (PreparePanel.instance.TeamBack())
+            return;
         PreparePanel.instance.Hide();
         MenuBarController.instance.Show();
         Navigation.instance.Hide();

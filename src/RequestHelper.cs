@@ -60,9 +60,17 @@ public class RequestHelper
             yield break;
         }
 
-        // A reply's "user" holds the parts of the player's data that the request changed.
+        // A reply's "user" holds the parts of the player's data that the request changed; the
+        // header's status bar shows the money it leaves.
         if (reply["user"] != null && GameManager.instance.UserObj != null)
+        {
             GameManager.instance.UserObj.Update(reply["user"]);
+            if (HeaderFooterPanel.instance != null)
+            {
+                HeaderFooterPanel.instance.StatusBar.UpdateZeny();
+                HeaderFooterPanel.instance.StatusBar.UpdateKarma();
+            }
+        }
 
         if (callback != null)
             callback(reply);

@@ -56,7 +56,8 @@ public class VortexPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The navigation bar's back button: preparation closes back to the stage list it came from, a
+    /// The navigation bar's back button: a team screen open over preparation steps back first
+    /// (PreparePanel.TeamBack); preparation closes back to the stage list it came from, a
     /// contest's sub-page goes back to the contest's home, a stage list back to the list of
     /// events, and the list of events to the home screen.
     /// </summary>
@@ -65,6 +66,8 @@ public class VortexPanel : MonoBehaviour
         switch (currentState)
         {
             case VortexState.Prepare:
+                if (PreparePanel.instance.TeamBack())
+                    break;
                 PreparePanel.DungeonType type = PreparePanel.instance.Type;
                 PreparePanel.instance.Hide();
                 MenuBarController.instance.Show();
