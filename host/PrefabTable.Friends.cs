@@ -96,7 +96,8 @@ namespace Host
 
         static void FriendRequestRow(FriendRequestRow row)
         {
-            Add(row.RemoveButton.transform, typeof(UISprite));
+            Add(Wire(row.RemoveButton, row, "Remove").transform, typeof(UISprite));
+            Wire(row.AcceptButton, row, "Accept");
         }
 
         static void FriendInviteMini(GameObject row)

@@ -24,6 +24,17 @@ namespace Host
             return unit;
         }
 
+        // A result panel: the gains and the background that leads on, under its container.
+        static T Result<T>(GameObject ui) where T : ParentResultPanel
+        {
+            T result = (T)Prefabs.AddFilled(Child(ui, typeof(T).Name, typeof(UIPanel)), typeof(T));
+            foreach (UILabel label in new[] { result.ExpLabel, result.MoneyLabel, result.StardustLabel, result.ItemLabel, result.UnitLabel })
+                label.transform.SetParent(result.Container.transform, false);
+            Child(result.Container, "Background", typeof(ResultPanelBackground));
+            result.GuestController.gameObject.SetActive(false);
+            return result;
+        }
+
         internal static BattleManager BattleScene()
         {
             Persistent();
@@ -90,11 +101,11 @@ namespace Host
             GameOverPanel gameOver = (GameOverPanel)Prefabs.AddFilled(Child(ui, "GameOverPanel", typeof(UIPanel)), typeof(GameOverPanel));
             Wire(Child(gameOver.gameObject, "YesButton"), gameOver, "Yes");
             Wire(Child(gameOver.gameObject, "NoButton"), gameOver, "No");
-            ResultPanel result = (ResultPanel)Prefabs.AddFilled(Child(ui, "ResultPanel", typeof(UIPanel)), typeof(ResultPanel));
-            foreach (UILabel label in new[] { result.ExpLabel, result.MoneyLabel, result.StardustLabel, result.ItemLabel, result.UnitLabel })
-                label.transform.SetParent(result.Container.transform, false);
-            Child(result.Container, "Background", typeof(ResultPanelBackground));
-            result.GuestController.gameObject.SetActive(false);
+            ResultPanel result = Result<ResultPanel>(ui);
+            // A special event's result shows its score board with the gains.
+            SpecialEventResultPanel special = Result<SpecialEventResultPanel>(ui);
+            PrefabTable.SpecialEventResultPanel(special);
+            special.EventPoint.transform.SetParent(special.Container.transform, false);
             ArenaResultContainer arena = (ArenaResultContainer)Prefabs.AddFilled(Child(ui, "ArenaResultContainer"), typeof(ArenaResultContainer));
             foreach (GameObject hidden in new[] { battle.BattleTutorial.gameObject, battle.BattleArinPanel, battle.UnitRarityGetIcon, battle.DieDust, battle.MaxChain, battle.SpeedLine,
                 result.EventPoint, arena.Container, arena.RewardContainer, arena.GuestController.gameObject, arena.FireworkParticle })

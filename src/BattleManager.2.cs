@@ -535,7 +535,8 @@ public partial class BattleManager
 
     /// <summary>
     /// The win: the allies cheer, the drops and the battle log go to the server through the
-    /// IOProxy, then the result panel shows (an arena fight reports through its own result).
+    /// IOProxy, then the result panel shows (a special event's with the win's score; an arena fight
+    /// reports through its own result).
     /// </summary>
     void Win()
     {
@@ -555,6 +556,8 @@ public partial class BattleManager
             RequestSent = true;
             LoadingPanel.instance.Hide();
             HideChildsByName(new[] { "ActionButtonContainer", "ItemContainer" });
+            if (battleMode == "event_sp")
+                SpecialEventResultPanel.instance.RenderEventPoint(reply);
             (battleMode == "event_sp" ? (ParentResultPanel)SpecialEventResultPanel.instance : ResultPanel.instance).Show(reply);
         });
     }

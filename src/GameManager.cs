@@ -512,6 +512,7 @@ public class GameManager : MonoBehaviour
     public void LoadSummonPanel()
     {
         HideAllMainPanel("summon");
+        Navigation.instance.GoTo(Navigation.GamePage.Summon);
         GameObject summon = InstantiatePanel("Main/SummonPanel");
         PageController.instance.AnimateMainPage(summon);
         PageController.instance.PageLoadCompleted();

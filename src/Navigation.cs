@@ -14,7 +14,8 @@ public class Navigation : MonoBehaviour
         Quest,
         Vortex,
         Friend,
-        Menu
+        Menu,
+        Summon
     }
 
     public static Navigation instance;

@@ -240,6 +240,7 @@ public class UnitPanel : MonoBehaviour
                 UnitController.Hide();
                 Utils.Show(TeamController.gameObject);
                 TeamController.Show();
+                TeamController.Refresh();
                 break;
             case UnitStage.UNIT_UPGRADE:
                 UnitUpgrade.Upgrade();
@@ -335,9 +336,10 @@ public class UnitPanel : MonoBehaviour
         UnitController.ScrollView.ResetPosition();
     }
 
-    // Leaving the unit screen for another page.
+    // Leaving the unit screen for another page saves the teams, as the team screen's Hide does.
     public void Hide()
     {
+        GameManager.instance.PostUnitUpdate();
         Destroy(gameObject);
     }
 }
