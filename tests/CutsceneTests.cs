@@ -88,7 +88,7 @@ public class CutsceneTests : GameTest
     {
         Script("dungeon/get_cutscene/1", Chat("One."), Chat("Two."));
         Login("[]");
-        Run("send PlotPanel(Clone) ButtonSkip", "wait 0.2");
+        Run("click ButtonSkip", "wait 0.2");
         Assert.Contains("POST dungeon/complete_cutscene/1 json={}", Server.GameServer.Log);
         Assert.Equal(1, GameManager.instance.UserObj.CurrentDungeonID);
         Assert.Equal("quest", GameManager.instance.BattleMode);

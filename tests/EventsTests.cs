@@ -21,7 +21,7 @@ public class EventsTests : GameTest
 
     void Vortex(params string[] then)
     {
-        Main("send HomePanel(Clone) DimensionButton", "wait 1");
+        Main("click DimensionButton", "wait 1");
         Run(then);
     }
 
@@ -107,17 +107,17 @@ public class EventsTests : GameTest
         Assert.Equal("Score: 1500", Text("SpecialEvent/homeContainer/Score"));
         Assert.Equal(new[] { "Pumpkin King", "Pumpkin Patch" }, Bars().Select(b => b.NameLabel.text));
 
-        Run("send SpecialEvent ButtonRewardClick", "wait 1");
+        Run("click SpecialEvent/homeContainer/RewardButton", "wait 1");
         ArenaRewardRow[] rows = Find("SpecialEvent/rewardContainer").GetComponentsInChildren<ArenaRewardRow>();
         Assert.Equal(new[] { "3,000 Zeny", "2 Pearl" }, rows.Select(r => r.RewardLabel.text));
         Assert.Equal(new[] { true, false }, rows.Select(r => On(r.IconClear)));
         Assert.False(Visible("QuestScrollView"));
 
-        Run("click BackButton", "wait 1", "send SpecialEvent ButtonRankingClick", "wait 1");
+        Run("click BackButton", "wait 1", "click SpecialEvent/homeContainer/RankingButton", "wait 1");
         Assert.Contains("POST event_sp/ranking/ json={}", Server.GameServer.Log);
         Assert.Equal("Lime", Text("rankingGrid/RankingRow(Clone)/NameLabel"));
         Assert.False(Find("SpecialEvent/rankingContainer/rankingFriendButton").GetComponent<BoxCollider>().enabled);
-        Run("send SpecialEvent ButtonRankingWorld", "wait 1");
+        Run("click SpecialEvent/rankingContainer/rankingWorldButton", "wait 1");
         RankingRow[] ranks = Find("SpecialEvent/rankingContainer/rankingGrid").GetComponentsInChildren<RankingRow>();
         Assert.Equal(new[] { "1", "2" }, ranks.Select(r => r.RankLabel.text));
         Assert.Equal("99,000 pts", ranks[0].ScoreLabel.text);
@@ -151,7 +151,7 @@ public class EventsTests : GameTest
 
         Func<bool[][]> rewards = () =>
         {
-            Run("send DamageContest ButtonRewardClick", "wait 1");
+            Run("click DamageContest/homeContainer/RewardButton", "wait 1");
             bool[][] seen = Find("DamageContest/rewardContainer/rewardGrid").GetComponentsInChildren<ArenaRewardRow>(true)
                 .Select(r => new[] { On(r.gameObject), On(r.IconClear), On(r.IconNew) }).ToArray();
             Run("click BackButton", "wait 1");
@@ -163,7 +163,7 @@ public class EventsTests : GameTest
         PlayerPrefs.SetInt("DamageContestSeenVersion", 1);
         Assert.True(rewards()[1][2]);
 
-        Run("send DamageContest ButtonRankingClick", "wait 1");
+        Run("click DamageContest/homeContainer/RankingButton", "wait 1");
         Assert.Equal("88,000 dmg", Text("rankingGrid/RankingRow(Clone)/ScoreLabel"));
     }
 
@@ -191,7 +191,7 @@ public class EventsTests : GameTest
     [Fact]
     public void StartWithoutTheAPOpensTheWarning()
     {
-        Vortex("click DamageContest", "wait 1.5", "click 202", "wait 0.5", "send PreparePanel(Clone) ButtonStartClick", "wait 0.2");
+        Vortex("click DamageContest", "wait 1.5", "click 202", "wait 0.5", "click StartButton", "wait 0.2");
         Assert.NotNull(Find("PreparePanel(Clone)/ApWarningPanel(Clone)"));
         Assert.Null(GameManager.instance.BattleMode);
     }
@@ -199,7 +199,7 @@ public class EventsTests : GameTest
     [Fact]
     public void QuestPageListsClearedDungeonsAndTheNextAndATapPreparesIt()
     {
-        Main("send HomePanel(Clone) QuestButton", "wait 1");
+        Main("click QuestButton", "wait 1");
         Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Find("QuestPanel(Clone)/Grid").transform.Cast<Transform>().Select(t => t.name));
         Assert.False(Visible("QuestPanel(Clone)/Grid/5/IconClear"));
         Run("click QuestPanel(Clone)/Grid/5", "wait 0.5");

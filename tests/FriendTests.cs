@@ -75,13 +75,13 @@ public class FriendTests : GameTest
         Assert.Equal("US", Find("FriendRequestRow(Clone)/FlagIcon").GetComponent<UISprite>().spriteName);
         Transform invite = Find("FriendRequestContainer/Grid").transform.GetChild(1);
         Assert.False(invite.Find("AcceptButton").gameObject.activeSelf);
-        Run("send FriendRequestRow(Clone) Accept", "wait 0.5");
+        Run("click FriendRequestRow(Clone)/AcceptButton", "wait 0.5");
         Assert.Contains("POST friend/accept/3003 json={}", Server.GameServer.Log);
         Assert.False(LoadingPanel.instance.isShowing);
         Assert.Equal(1, Rows("FriendRequestContainer/Grid"));
         Assert.Equal("Lv.12 Sage", Text("FriendRequestRow(Clone)/InfoLabel"));
         Assert.Equal("Mint", F.GetFriend(3003).NickName);
-        Run("send FriendRequestRow(Clone) Remove", "wait 0.5");
+        Run("click FriendRequestRow(Clone)/RemoveButton", "wait 0.5");
         Assert.Contains("POST friend/cancel_invite/4004 json={}", Server.GameServer.Log);
         Assert.Equal(0, Rows("FriendRequestContainer/Grid"));
         Run("click BackButton", "wait 1");
@@ -93,10 +93,10 @@ public class FriendTests : GameTest
     {
         Open("FriendRequestButton");
         F.SlotMax = 1;
-        Run("send FriendRequestRow(Clone) Accept");
+        Run("click FriendRequestRow(Clone)/AcceptButton");
         Assert.Equal(Localization.Get("error_your_friend_capacity_is_full_please_remove_some_friend_to_be_able_to_accept_this_friend"), Text("MessageBoxPanel/Title"));
         Assert.DoesNotContain(Server.GameServer.Log, l => l.StartsWith("POST friend/accept"));
-        Run("click OKButton", "send FriendRequestRow(Clone) Remove", "wait 0.5");
+        Run("click OKButton", "click FriendRequestRow(Clone)/RemoveButton", "wait 0.5");
         Assert.Contains("POST friend/remove json=[\"3003\"]", Server.GameServer.Log);
         Assert.Equal(1, Rows("FriendRequestContainer/Grid"));
     }
