@@ -93,6 +93,7 @@ namespace Host
             Wire(Child(gift.Container, "CloseButton"), gift, "Hide");
             HomeBackKey(gift.Container, gift, "Hide");
             ShopPanel shop = ui.GetComponentInChildren<ShopPanel>(true);
+            GiftAndGemShop(gift, shop);
             Under(shop.Container, shop.Shops.transform);
             Child(shop.Shops, "GemShop");
             Child(shop.Shops, "OtherShop");

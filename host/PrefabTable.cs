@@ -107,6 +107,9 @@ namespace Host
                 case "Battle/WinAnimation":
                     Battle(path, prefab);
                     break;
+                case "Main/GemShopRow":
+                    GemShopRow(prefab.GetComponent<GemShopRow>());
+                    break;
             }
         }
 

@@ -10,6 +10,7 @@ public class GiftPanel : MonoBehaviour
 
     public GameObject Container;
     public UILabel GiftLabel;
+    public UIButton CollectButton;
 
     void Awake()
     {
@@ -24,12 +25,33 @@ public class GiftPanel : MonoBehaviour
     {
         SoundManager.SFX.Play(SoundManager.SFX.OK);
         Utils.Show(Container);
+        Render();
+    }
+
+    /// <summary>
+    /// Collects every gift waiting: the reply's user brings the money, items and gifts left, and
+    /// the list and the badge are drawn again. An error reply shows its message and changes nothing.
+    /// </summary>
+    public void Collect()
+    {
+        SoundManager.SFX.Play(SoundManager.SFX.OK);
+        LoadingPanel.instance.ShowSmall(false);
+        RequestHelper.sendRequest(ConfigUrl.gift_get, (data) =>
+        {
+            LoadingPanel.instance.Hide();
+            Render();
+        });
+    }
+
+    void Render()
+    {
         string text = string.Empty;
         foreach (JSONNode gift in GameManager.instance.UserObj.Gifts.ByID)
         {
             text += Localization.Get(gift["type"].AsString) + " x" + Utils.NumberFormat(gift["count"].AsInt) + "\n";
         }
         GiftLabel.text = text.TrimEnd('\n');
+        CollectButton.isEnabled = GameManager.instance.UserObj.Gifts.ByID.Count > 0;
         PlayerPrefs.SetString("lastSeenGiftNotification", Utils.DateTimeNow().ToString());
         if (HomePanel.instance != null)
         {

@@ -10,6 +10,7 @@ public class ShopPanel : MonoBehaviour
 
     public GameObject Container;
     public GameObject Shops;
+    public GemShopContainer GemShop;
 
     void Awake()
     {
@@ -32,6 +33,8 @@ public class ShopPanel : MonoBehaviour
         {
             page.gameObject.SetActive(page.name == shop);
         }
+        if (shop == "GemShop")
+            GemShop.Show();
     }
 
     public void Hide()

@@ -13,6 +13,7 @@ public class HomeTests : GameTest
         Host.Start();
         GooglePlayGames.PlayGamesPlatform.Signed = false;
         GooglePlayGames.PlayGamesPlatform.SignInSucceeds = false;
+        GooglePlayBilling.Paid = false;
     }
 
     // Signs in as a guest with the sample player, its "user" and "game" parts overridden.
@@ -223,6 +224,39 @@ public class HomeTests : GameTest
         Assert.True(Visible("HomePanel(Clone)/Container") && !Visible("MenuPanel/Container"));
         Assert.Equal(3, Find("MenuPanel").GetComponent<UIPanel>().depth);
         Assert.Equal(0f, Navigation.instance.Container.GetComponent<UIWidget>().alpha);
+    }
+
+    [Theory]
+    [InlineData("{\"user\":{\"money\":{\"i_zeny\":15500},\"gifts\":[]}}", "", "15,500")]
+    [InlineData("{\"error\":\"No gifts\"}", "Zeny x500", "15,000")]
+    public void GiftCollectAppliesTheReplyOrShowsItsError(string reply, string list, string zeny)
+    {
+        Enter();
+        Reply("user/gift_get", reply);
+        Run("click GiftButton", "click CollectButton", "wait 0.2");
+        Assert.Contains("POST user/gift_get json={}", Server.GameServer.Log);
+        Assert.Equal(list, Text("GiftLabel"));
+        Assert.Equal(zeny, Text("ZenyLabel"));
+        Assert.Equal(list != "", Find("CollectButton").GetComponent<UIButton>().isEnabled);
+        Assert.Equal(list != "", Visible("MessageBoxPanel") && Text("MessageBoxPanel/Text") == "No gifts");
+        Assert.False(LoadingPanel.instance.isShowing);
+    }
+
+    [Fact]
+    public void GemShopPurchaseIsPreparedAndCreditedOnlyWhenTheStorePaid()
+    {
+        Enter();
+        Run("click Shop", "wait 0.2", "click BuyButton[1]", "wait 0.2");
+        Assert.Equal("60 Gems $4.99", Text("NameLabel[1]") + " " + Text("PriceLabel[1]"));
+        Assert.Contains("POST user/mobile_prepare/android/2 json={}", Server.GameServer.Log);
+        Assert.True(Visible("MessageBoxPanel") && Text("MessageBoxPanel/Text") != "");
+        Assert.DoesNotContain(Server.GameServer.Log, l => l.Contains("payment/"));
+        Assert.Equal("3", Text("GemLabel"));
+        GooglePlayBilling.Paid = true;
+        Run("click OKButton", "click BuyButton[1]", "wait 0.2");
+        Assert.Contains(Server.GameServer.Log, l => l.StartsWith("POST payment/google_play/gt@/7/gem_60/"));
+        Assert.Equal("13", Text("GemLabel"));
+        Assert.False(Visible("MessageBoxPanel") || LoadingPanel.instance.isShowing);
     }
 
     GameObject Widget(string name)
