@@ -87,6 +87,7 @@ namespace Host
         {
             MenuPanel menu = ui.GetComponentInChildren<MenuPanel>(true);
             Under(menu.Container, menu.Menu.transform);
+            Wire(Child(menu.Menu, "ArenaButton"), GameManager.instance, "LoadArenaPanel");
             HomeBackKey(menu.Container, ui.GetComponentInChildren<Navigation>(true), "BackButton");
             GiftPanel gift = ui.GetComponentInChildren<GiftPanel>(true);
             Under(gift.Container, gift.GiftLabel);

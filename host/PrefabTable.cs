@@ -102,6 +102,9 @@ namespace Host
                 case "ArenaExchangeRow":
                     ArenaExchangeRow(prefab.GetComponent<ArenaExchangeRow>());
                     break;
+                case "Main/ArenaPanel":
+                    Wire(Child(prefab, "FightButton"), prefab.GetComponent<ArenaPanel>(), "Fight");
+                    break;
                 case "Battle/DamageLabel":
                 case "Battle/LoseAnimation":
                 case "Battle/WinAnimation":

@@ -107,9 +107,11 @@ namespace Host
             PrefabTable.SpecialEventResultPanel(special);
             special.EventPoint.transform.SetParent(special.Container.transform, false);
             ArenaResultContainer arena = (ArenaResultContainer)Prefabs.AddFilled(Child(ui, "ArenaResultContainer"), typeof(ArenaResultContainer));
+            PrefabTable.ArenaResult(arena);
             foreach (GameObject hidden in new[] { battle.BattleTutorial.gameObject, battle.BattleArinPanel, battle.UnitRarityGetIcon, battle.DieDust, battle.MaxChain, battle.SpeedLine,
                 result.EventPoint, arena.Container, arena.RewardContainer, arena.GuestController.gameObject, arena.FireworkParticle })
                 hidden.SetActive(false);
+            Root("ParticleCameraForword").SetActive(true);
             ui.SetActive(true);
             return battle;
         }

@@ -32,6 +32,27 @@ public class ArenaPanel : MonoBehaviour
         OrbTimeLabel.text = Utils.timeToLongString(orb.FullTime, true, true);
     }
 
+    /// <summary>
+    /// The fight button: a fight costs an arena orb. With none left a message says so and nothing
+    /// is sent; otherwise arena/enter_tournament/ (the server spends the orb, its reply's user
+    /// holds those left), then the battle in "arena" mode, which ends on the arena result.
+    /// </summary>
+    public void Fight()
+    {
+        if (GameManager.instance.UserObj.ArenaOrb.Current <= 0)
+        {
+            MessageBoxPanel.instance.Show(Localization.Get("error_not_enough_arena_orb"));
+            return;
+        }
+        SoundManager.SFX.Play(SoundManager.SFX.OK);
+        LoadingPanel.instance.ShowSmall(false);
+        RequestHelper.sendRequest(ConfigUrl.ArenaEnter, data =>
+        {
+            GameManager.instance.BattleMode = "arena";
+            GameManager.instance.LoadBattle();
+        });
+    }
+
     public void Hide()
     {
         Destroy(gameObject);

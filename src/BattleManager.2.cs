@@ -141,6 +141,8 @@ public partial class BattleManager
     {
         JSONNode wave = CurrentWave <= aWaveData.Count ? aWaveData[CurrentWave - 1] : new JSONClass();
         enemyData = new JSONClass() { { "army", Army(wave["army"], 6) } };
+        // An arena opponent's wave names the slot of their own character (the arena result's guest).
+        if (wave["character_position"] != null) enemyData.Add("character_position", wave["character_position"]);
         BossIndex = wave["boss_index"] != null ? wave["boss_index"].AsInt : -1;
         CurrentTargetPosition = -1;
     }

@@ -122,10 +122,11 @@ public class GameManager : MonoBehaviour
     // the page it was started from), the home screen otherwise.
     void OnLevelWasLoaded(int level)
     {
+        // Each scene that draws particles in front of its UI (Main, a battle's result) has its own.
+        ParticleCameraForword = GameObject.Find("ParticleCameraForword");
         if (Application.loadedLevelName != "Main")
             return;
         UIRoot = GameObject.Find("UI Root");
-        ParticleCameraForword = GameObject.Find("ParticleCameraForword");
         // The battle's music stops with the battle.
         SoundManager.BGM.Play(SoundManager.BGM.Menu);
         switch (SceneController.instance.LevelArgument)
@@ -463,7 +464,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The arena page, where an arena fight comes back to.
+    /// The arena page: the menu page's entry opens it, and an arena fight comes back to it.
     /// </summary>
     public void LoadArenaPanel()
     {

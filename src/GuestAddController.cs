@@ -25,9 +25,10 @@ public class GuestAddController : MonoBehaviour
         guest.Avatar.Render(Border, RankBorder, LevelLabel);
     }
 
+    // A unit as the battle keeps it: hp as {current, max}.
     public void SetStat(JSONClass unit)
     {
-        HPLabel.text = Utils.NumberFormat(unit["hp"].AsInt);
+        HPLabel.text = Utils.NumberFormat(unit["hp"]["max"].AsInt);
         ATKLabel.text = Utils.NumberFormat(unit["atk"].AsInt);
         DEFLabel.text = Utils.NumberFormat(unit["def"].AsInt);
         RECLabel.text = Utils.NumberFormat(unit["rec"].AsInt);

@@ -19,8 +19,8 @@ public class ArenaTests : GameTest
 
     ArenaExchangeRow[] Rows { get { return ArenaPanel.instance.exchangeContainer.Grid.GetComponentsInChildren<ArenaExchangeRow>(); } }
 
-    // Back from an arena fight, scene Main opens on the arena page.
-    void OpenArena() { SceneController.instance.LoadLevel("Main", "arena"); Run("wait 1"); }
+    // The home screen's menu page, its arena entry.
+    void OpenArena() { Run("click MenuButton", "wait 1", "click ArenaButton", "wait 1"); }
 
     [Fact]
     public void RowsShowTheirRewardQuotaExpiryAndPriceAndLeaveExpiredOffersOut()
@@ -73,7 +73,7 @@ public class ArenaTests : GameTest
         Assert.StartsWith("28m ", Text("OrbTimeLabel"));
     }
 
-    // An object of the battle scene, woken as the scene is.
+    // An object of a scene, woken as the scene is.
     static T Add<T>(string name) where T : Component
     {
         GameObject go = new GameObject(name);
@@ -83,60 +83,68 @@ public class ArenaTests : GameTest
         return component;
     }
 
-    // The battle scene's pieces the arena result works with, as the battle leaves them.
-    ArenaResultContainer Battle(string guest)
+    // An arena fight from the arena page, played in auto mode; a target on the opponent's
+    // character (Enemy2, 1800 hp) leaves the other (Enemy1, atk 800) to win the fight for them.
+    ArenaResultContainer Fight(bool lose, string finish)
     {
-        Reply("arena/finish_fight", "{\"money\":300,\"arena_point\":15," + (guest == null ? "\"mmr\":-5,\"mile_reward\":1}" : "\"mmr\":0,\"mile_reward\":0,\"guest\":" + guest + "}"));
-        GameManager.instance.BattleMode = "arena";
-        BattleManager battle = Add<BattleManager>("BattleManager");
-        battle.enabled = false;
-        battle.ChargeBorders = new UISprite[0];
-        battle.IOProxy = new BattleIOProxyFake() { LuaVersion = 7 };
-        battle.DungeonEnterKey = "arena_enter_id";
-        battle.DungeonEnterID = "88";
-        battle.playerData = JSONNode.Parse("{\"army\":[{\"hp\":10}]}").AsObject;
-        battle.enemyDataFirstTime = JSONNode.Parse("{\"character_position\":1,\"army\":[{},{\"hp\":1200}]}").AsObject;
-        battle.aBattle.Add("turn");
-        ArenaResultContainer result = Add<ArenaResultContainer>("ArenaResult");
-        PrefabTable.ArenaResult(result);
-        return result;
+        Reply("arena/finish_fight", finish);
+        OpenArena();
+        Run("click FightButton", "wait 2");
+        if (lose) Run("click Enemy2");
+        Run("click AutoButton");
+        for (int i = 0; i < 400 && Find("LoseAnimation(Clone)") == null && !Server.GameServer.Log.Last().Contains("finish_fight"); i++) Run("wait 0.1");
+        return ArenaResultContainer.instance;
+    }
+
+    [Fact]
+    public void AFightWithNoOrbLeftIsRefusedAndSendsNothing()
+    {
+        U.ArenaOrb.Current = 0;
+        OpenArena();
+        Run("click FightButton", "wait 1");
+        Assert.Equal(Localization.Get("error_not_enough_arena_orb"), Text("MessageBoxPanel/Title"));
+        Assert.DoesNotContain(Server.GameServer.Log, l => l.StartsWith("POST arena/"));
+        Assert.NotNull(ArenaPanel.instance);
     }
 
     [Fact]
     public void ALossReportsOnceShowsTheResultAndAClickAfterASecondGoesToTheArenaPage()
     {
-        ArenaResultContainer result = Battle(null);
-        Add<LoseAnimation>("LoseAnimation");
-        Run("click LoseAnimation");
+        ArenaResultContainer result = Fight(true, "{\"money\":300,\"arena_point\":15,\"mmr\":-5,\"mile_reward\":1}");
+        Assert.True(BattleManager.instance.isReviveProhibited);
+        Assert.False(GameOverPanel.instance.gameObject.activeSelf);
+        Run("click LoseAnimation(Clone)");
         result.Show("lose");
         Run("wait 0.1");
         Assert.Single(Server.GameServer.Log, l => l.StartsWith("POST arena/finish_fight/"));
-        Assert.Contains("POST arena/finish_fight/ json={\"arena_enter_id\":\"88\",\"result\":\"lose\",\"a_battle\":[\"turn\"],\"survived_army\":[{\"hp\":10}],\"lua_version\":\"7\"}", Server.GameServer.Log);
+        Assert.Contains(Server.GameServer.Log, l => l.StartsWith("POST arena/finish_fight/ json={\"arena_enter_id\":\"88\",\"result\":\"lose\",\"a_battle\":[{\"turn\":1,"));
         Assert.Equal(new[] { "+300", "+15", "-5" }, new[] { result.ZenyLabel.text, result.ArenaPointLabel.text, result.MMRLabel.text });
         Assert.Equal("Sparkler", result.RewardLabel.text);
-        Run("click ArenaResult/Container");
+        Run("click ArenaResultContainer/Container");
         Assert.Null(ArenaPanel.instance);
-        Run("wait 1", "click ArenaResult/Container", "wait 1");
+        Run("wait 1", "click ArenaResultContainer/Container", "wait 1");
         Assert.NotNull(ArenaPanel.instance);
     }
 
     [Fact]
-    public void AWinShowsFireworksUnlocksAfterTwoSecondsAndOpensTheGuestWithTheEnemyStats()
+    public void AWinFromTheMenuShowsFireworksOpensTheGuestWithTheBattlesStatsAndAddGoesToTheArenaPage()
     {
-        ArenaResultContainer result = Battle("{\"id\":\"3003\",\"nick\":\"Rival\",\"time_lastaccess\":\"2026-01-01\",\"avatar\":{\"gender\":\"male\",\"race_id\":1,\"job_id\":1}}");
-        result.Show("win");
+        ArenaResultContainer result = Fight(false, System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/arena/finish_fight.json")));
+        Assert.Equal(new[] { "POST arena/enter_tournament/ json={}", "POST main/get_lua json={}", "POST arena/prepare_fight/1 json={\"dungeon_id\":" + U.CurrentDungeonID + ",\"team_id\":1}" },
+            Server.GameServer.Log.Skip(2).Take(3));
+        Assert.Equal("arena", GameManager.instance.BattleMode);
         Run("wait 1.6");
-        Assert.Equal("+0", result.MMRLabel.text);
+        Assert.Equal("+12", result.MMRLabel.text);
         Assert.Equal("1,000 Zeny", result.RewardLabel.text);
         Assert.Equal("zeny", result.RewardImage.spriteName);
         Assert.Equal(2, GameManager.instance.ParticleCameraForword.transform.childCount);
-        Run("click ArenaResult/Container");
+        Run("click ArenaResultContainer/Container");
         Assert.False(result.GuestController.gameObject.activeSelf);
-        Run("wait 0.5", "click ArenaResult/Container");
+        Run("wait 0.5", "click ArenaResultContainer/Container");
         Assert.Equal("Rival", result.GuestController.NameLabel.text);
-        Assert.Equal("1,200", result.GuestController.HPLabel.text);
+        Assert.Equal(new[] { "1,800", "250", "100" }, new[] { result.GuestController.HPLabel.text, result.GuestController.ATKLabel.text, result.GuestController.DEFLabel.text });
         Run("click AddButton", "wait 1");
         Assert.Contains("POST friend/invite/3003 json={}", Server.GameServer.Log);
-        Assert.NotNull(ArenaPanel.instance);
+        Assert.Equal(new[] { "2/5", "55" }, new[] { Text("OrbLabel"), Text("GemLabel") });
     }
 }
