@@ -26,6 +26,8 @@ namespace Host
             GameObject sendGift = FriendPage(container, "SendGiftSelectFriendContainer", typeof(SendGiftSelectFriend));
             GameObject gift = FriendPage(container, "RecieveGiftContainer", typeof(RecieveGiftContainer));
             GameObject invite = FriendPage(container, "InviteFriendContainer", typeof(InviteFriendContainer));
+            GameObject giftItem = FriendPage(container, "SendGiftSelectItemContainer", typeof(SendGiftSelectItem));
+            GameObject add = FriendPage(container, "AddFriendContainer", typeof(AddFriend));
             panel.friendList = list.GetComponent<FriendList>();
             panel.friendRequest = request.GetComponent<FriendRequest>();
             panel.sendGiftSelectFriend = sendGift.GetComponent<SendGiftSelectFriend>();
@@ -33,7 +35,7 @@ namespace Host
             panel.inviteFriendContainer = invite.GetComponent<InviteFriendContainer>();
 
             MenuScrollView badges = panel.menuScrollView;
-            string[] pages = { "FriendList", "FriendRequest", "RecieveGift", "InviteFriend" };
+            string[] pages = { "FriendList", "FriendRequest", "RecieveGift", "InviteFriend", "SendGiftSelectItem", "AddFriend" };
             foreach (string page in pages)
             {
                 UIButton button = (UIButton)Prefabs.AddFilled(Child(buttons, page + "Button"), typeof(UIButton));
@@ -52,6 +54,7 @@ namespace Host
             Under(container, gifts.WishlistSetContainer.transform);
             Add(gifts.WishlistSetContainer.transform, typeof(UIWidget));
             gifts.WishlistSetContainer.SetActive(false);
+            Add(gifts.WishlistSetContainer.transform, typeof(WishlistSet));
             gifts.Wishlist2DSprites = new UI2DSprite[3];
             gifts.WishlistSprites = new UISprite[3];
             for (int i = 0; i < 3; i++)
@@ -82,7 +85,13 @@ namespace Host
             Wire(invites.LeftButton.gameObject, invites, "PrevPage");
             Wire(invites.RightButton.gameObject, invites, "NextPage");
 
-            panel.Children = new[] { menu, list, request, sendGift, gift, gifts.WishlistSetContainer, invite };
+            Wire(Child(sendGift, "SendButton"), panel.sendGiftSelectFriend, "Send");
+            AddFriend adder = add.GetComponent<AddFriend>();
+            Under(adder.PlayerContainer, adder.Image, adder.Border, adder.LevelLabel, adder.FlagIcon, adder.InfoLabel);
+            Wire(Child(add, "SearchButton"), adder, "Search");
+            Wire(Child(adder.PlayerContainer, "InviteButton"), adder, "Invite");
+
+            panel.Children = new[] { menu, list, request, sendGift, gift, gifts.WishlistSetContainer, invite, giftItem, add };
         }
 
         // A sub-page: a widget under the container, hidden, carrying its script, filled.
@@ -111,6 +120,7 @@ namespace Host
             Child(row, "LevelLabel", typeof(UILabel));
             Child(row, "FlagIcon", typeof(UISprite));
             Child(row, "InfoLabel", typeof(UILabel));
+            Child(row, "Check").SetActive(false);
         }
     }
 }

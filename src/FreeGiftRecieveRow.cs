@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 /// <summary>
@@ -21,8 +20,7 @@ public class FreeGiftRecieveRow : MonoBehaviour
     public UILabel CountLabel;
 
     /// <summary>
-    /// The sender must be a friend (the sender lookups throw otherwise). Money shows the plain
-    /// sprite, an item its icon, as the wishlist slots do.
+    /// The sender must be a friend (the sender lookups throw otherwise).
     /// </summary>
     public void SetInfo(Friend.Gift gift)
     {
@@ -30,12 +28,6 @@ public class FreeGiftRecieveRow : MonoBehaviour
         avatar.Render(Border, LevelLabel);
         Image.sprite2D = IconManager.instance.Get(avatar.CodeName, "job");
         NameLabel.text = gift.SenderName;
-
-        JSONNode data = gift.GiftData.Data;
-        bool money = data["type"].AsString == "money";
-        GiftSprite.enabled = money;
-        GiftImage.enabled = !money;
-        GiftImage.sprite2D = money ? null : IconManager.instance.Get(new Item(0, data["id"].AsInt, data["count"].AsInt).Codename, "item");
-        CountLabel.text = "x" + data["count"].AsInt;
+        gift.GiftData.Render(GiftImage, GiftSprite, CountLabel);
     }
 }

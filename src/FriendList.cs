@@ -27,17 +27,23 @@ public class FriendList : MonoBehaviour
         {
             Utils.ClearGrid(Grid);
             foreach (Friend.Accepted friend in GameManager.instance.UserObj.OFriend.Friends.Values)
-            {
-                GameObject row = Instantiate(rowPrototype);
-                row.name = friend.ID.ToString();
-                Transform t = row.transform;
-                friend.Avatar.Render(t.FindChild("Border").GetComponent<UISprite>(), t.FindChild("LevelLabel").GetComponent<UILabel>());
-                t.FindChild("FlagIcon").GetComponent<UISprite>().spriteName = friend.CountryCode;
-                t.FindChild("InfoLabel").GetComponent<UILabel>().text = friend.NickName;
-                Grid.AddChild(t);
-            }
+                Grid.AddChild(Row(rowPrototype, friend).transform);
             Changed = false;
             Utils.DoNextFrame(Grid.Reposition);
         });
+    }
+
+    /// <summary>
+    /// A friend's row, named by the friend's id (the gift page's friend rows too).
+    /// </summary>
+    public static GameObject Row(GameObject rowPrototype, Friend.Accepted friend)
+    {
+        GameObject row = Instantiate(rowPrototype);
+        row.name = friend.ID.ToString();
+        Transform t = row.transform;
+        friend.Avatar.Render(t.FindChild("Border").GetComponent<UISprite>(), t.FindChild("LevelLabel").GetComponent<UILabel>());
+        t.FindChild("FlagIcon").GetComponent<UISprite>().spriteName = friend.CountryCode;
+        t.FindChild("InfoLabel").GetComponent<UILabel>().text = friend.NickName;
+        return row;
     }
 }

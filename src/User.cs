@@ -169,7 +169,12 @@ public class User
         }
         if (has("item")) OItem = new OItem(data["item"]);
         if (has("unit")) OUnit = new OUnit(data["unit"]);
-        if (has("wish_list")) WishList = Utils.ParseJSONToListInt(data["wish_list"].AsArray);
+        if (has("wish_list"))
+        {
+            WishList = Utils.ParseJSONToListInt(data["wish_list"].AsArray);
+            // The received-gift page redraws its wishlist slots when it shows next.
+            if (FriendPanel.instance != null) FriendPanel.instance.recieveGiftContainer.WishlistChanged = true;
+        }
         if (has("vip_effect")) vipEffect = data["vip_effect"];
     }
 

@@ -15,9 +15,12 @@ public class FriendTests : GameTest
         Reply("main/register", "{\"user_id\":\"1001\",\"register_time\":\"1765000000\",\"must_change_name\":false}");
         // No unit figures on the home screen: loading them a second time (coming back home) fails
         // in SpriteHelper, which is the home screen's part.
-        string init = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "user", "init_load.json"));
-        Reply("user/init_load", init.Replace("[\"null\",1,2,3,", "[\"null\",\"null\",\"null\",\"null\","));
+        init = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "user", "init_load.json"))
+            .Replace("[\"null\",1,2,3,", "[\"null\",\"null\",\"null\",\"null\",");
+        Reply("user/init_load", init);
     }
+
+    readonly string init;
 
     FriendPanel Panel { get { return FriendPanel.instance; } }
     Friend F { get { return GameManager.instance.UserObj.OFriend; } }
@@ -118,13 +121,84 @@ public class FriendTests : GameTest
         Assert.Equal("[\"fg1\"]", Panel.GiftRecieve.ToString());
         Assert.Equal("1", Text("FriendNotificationLabel"));
         Assert.False(Panel.menuScrollView.RecieveGiftNotice.activeSelf);
-        // The gift-sending page that fills GiftSent is not in the game's scripts: queued by hand.
-        Panel.GiftSent["2002"] = "1";
-        Run("click BackButton", "wait 1", "click BackButton", "wait 1");
+        Run("click BackButton", "wait 1", "click SendGiftSelectItemButton", "wait 1", "click Grid/1", "wait 1",
+            "click Grid/2002", "click SendButton", "wait 1", "click BackButton", "wait 1");
         string[] sent = Server.GameServer.Log.Where(l => l.StartsWith("POST friend/gift")).ToArray();
         Assert.Equal(new[] { "POST friend/gift_send json={\"2002\":\"1\"}", "POST friend/gift_accept json=[\"fg1\"]" }, sent);
         Assert.False(Panel.Container.activeSelf);
         Assert.Equal(0, Panel.GiftRecieve.Count + Panel.GiftSent.Count);
+    }
+
+    [Fact]
+    public void GiftGoesOnlyToCheckedFriendsWhoCanBeSentOne()
+    {
+        // 3003's reply holds no can_do_action: no gift may be sent to them.
+        Reply("user/init_load", init.Replace("\"a_friend\":[", "\"a_friend\":[" + FriendJson("3003") + ","));
+        Open("SendGiftSelectItemButton");
+        Assert.Equal("Select Item", Nav);
+        Assert.Equal(3, Rows("SendGiftSelectItemContainer/Grid"));
+        Assert.Equal("x2", Text("Grid/2/CountLabel"));
+        Run("click Grid/3", "wait 1");
+        Assert.Equal("Select Friends", Nav);
+        Assert.Equal(3, Panel.CurrentSelectedGiftID);
+        Assert.Equal(new[] { "2002" }, Find("SendGiftSelectFriendContainer/Grid").transform.Cast<Transform>().Select(t => t.name));
+        Run("click Grid/2002");
+        Assert.True(Visible("Grid/2002/Check"));
+        Run("click Grid/2002", "click SendButton", "wait 1");
+        Assert.Equal("Menu", Nav);
+        Assert.Equal(0, Panel.GiftSent.Count);
+        Run("click SendGiftSelectItemButton", "wait 1");
+        Assert.True(Visible("Grid/3/Check"));
+        Assert.False(Visible("Grid/2/Check"));
+    }
+
+    [Fact]
+    public void WishlistChoicePostsTheListAndTheSlotsRedrawFromTheReply()
+    {
+        Open("RecieveGiftButton");
+        Run("click WishlistButton", "wait 1");
+        Assert.Equal("Set Wishlist", Nav);
+        Assert.True(Visible("Grid/1/Check") && Visible("Grid/2/Check"));
+        Assert.False(Visible("Grid/3/Check"));
+        Run("click Grid/3", "wait 0.5");
+        Assert.Contains("POST friend/set_wish_list json=[1,2,3]", Server.GameServer.Log);
+        Assert.True(Visible("Grid/3/Check"));
+        Reply("friend/set_wish_list", "{\"user\":{\"wish_list\":[2]}}");
+        Run("click Grid/1", "wait 0.5");
+        Assert.Contains("POST friend/set_wish_list json=[2,3]", Server.GameServer.Log);
+        Assert.False(Visible("Grid/1/Check") || Visible("Grid/3/Check"));
+        Run("click BackButton", "wait 1");
+        RecieveGiftContainer gifts = Panel.recieveGiftContainer;
+        Assert.True(gifts.Wishlist2DSprites[0].enabled);
+        Assert.False(gifts.WishlistSprites[0].enabled || gifts.Wishlist2DSprites[1].enabled);
+    }
+
+    [Fact]
+    public void AddFriendSearchesShowsThePlayerAndInvitesThem()
+    {
+        Open("AddFriendButton");
+        Assert.Equal("Add Friends", Nav);
+        Run("type IDInput 5005", "click SearchButton", "wait 0.5");
+        Assert.Contains("POST user/search/5005 json={}", Server.GameServer.Log);
+        Assert.Equal("Kale", Text("PlayerContainer/InfoLabel"));
+        Assert.Equal("BR", Find("PlayerContainer/FlagIcon").GetComponent<UISprite>().spriteName);
+        Run("click InviteButton", "wait 0.5");
+        Assert.Contains("POST friend/invite/5005 json={}", Server.GameServer.Log);
+        Assert.False(Visible("PlayerContainer"));
+        Assert.True(F.hasInvited(5005));
+    }
+
+    [Theory]
+    [InlineData("", "0")]
+    [InlineData("404", "404")]
+    public void AnEmptyOrUnknownIdGetsTheRepliesMessageAndNoPlayer(string typed, string id)
+    {
+        Reply("user/search/" + id, "{\"error\":\"No player " + id + "\"}");
+        Open("AddFriendButton");
+        Run("type IDInput 5005", "click SearchButton", "wait 0.5", "type IDInput " + typed, "click SearchButton", "wait 0.5");
+        Assert.Contains("POST user/search/" + id + " json={}", Server.GameServer.Log);
+        Assert.Equal("No player " + id, Text("MessageBoxPanel/Text"));
+        Assert.False(Visible("PlayerContainer"));
     }
 
     [Fact]
