@@ -1,6 +1,6 @@
 // The town's prefabs: the town map with its buildings and houses, the home (inventory, sell,
-// fragment and bag pages), the fairy house, the alchemist, their rows and icons, and the over-cap
-// popup of scene Main.
+// fragment and bag pages, the fuse page), the fairy house, the alchemist, the blacksmith, the town
+// hall, the pearl and secret shops, their rows and icons, and the over-cap popup of scene Main.
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -42,6 +42,11 @@ namespace Host
             Under(map, town.SecretShopIcon.transform, town.BlacksmithNewIcon.transform, town.SecretShopNewIcon.transform);
             foreach (GameObject cursor in new[] { town.BlacksmithCursor1, town.BlacksmithCursor2, town.BlacksmithCursor3, town.BlacksmithCursor4 })
                 Under(map, Hidden(cursor).transform);
+            Wire(Child(map, "TownHallContainer"), town.townHall, "Show");
+            Wire(Child(map, "BlacksmithContainer"), town.blacksmith, "Show");
+            Wire(town.BlacksmithCursor1, town.blacksmith, "Show");
+            Wire(Child(map, "PearlShopContainer"), town.pearlShop, "Show");
+            Wire(town.SecretShopIcon, town.secretShop, "Show");
             town.NPCArray = new UISprite[0];
             foreach (UI2DSpriteAnimation animation in new[] { town.WellAnimation, town.PearlShopAnimation, town.BlacksmithAnimation, town.AlchemistAnimation })
             {
@@ -75,9 +80,36 @@ namespace Host
             town.bagContainer = town.home.BagContainer.GetComponent<BagContainer>();
             FairyHouse(town.fairyHouse);
             Alchemist(town.alchemist);
-            foreach (GameObject page in new[] { town.blacksmith.MainContainer, town.blacksmith.ListContainer })
+            Blacksmith(town.blacksmith);
+            TwoPages(town.townHall, town.townHall.MainContainer, town.townHall.UpgradeContainer, "UpgradeButton", "EnterUpgrade", town.townHall.UpgradeGrid);
+            TwoPages(town.pearlShop, town.pearlShop.MainContainer, town.pearlShop.ShopContainer, "ShopButton", "EnterShop", town.pearlShop.ShopGrid, town.pearlShop.PearlLabel);
+            SecretShopController secret = town.secretShop;
+            TwoPages(secret, secret.MainContainer, secret.ShopContainer, "ShopButton", "EnterShop", secret.ShopGrid);
+            Wire(Child(secret.ShopContainer, "RefreshButton"), secret, "Refresh");
+        }
+
+        static void Blacksmith(Blacksmith smith)
+        {
+            TwoPages(smith, smith.MainContainer, smith.ListContainer, "CreateButton", "EnterCreateList", smith.CraftTabs.transform, smith.ListGrid);
+            Wire(Child(smith.MainContainer, "EnhanceButton"), smith, "EnterEnhanceList");
+            Under(smith.CraftTabs, smith.NormalCraftButton);
+            Wire(smith.NormalCraftButton.gameObject, smith, "NormalCrafts");
+            Wire(Child(smith.CraftTabs, "SpecialCraftButton"), smith, "SpecialCrafts");
+            foreach (GameObject page in new[] { Hidden(smith.CreateContainer), Hidden(smith.EnhanceContainer) })
                 Add(page.transform, typeof(UIWidget));
-            Under(town.blacksmith.ListContainer, town.blacksmith.ListGrid);
+            Under(smith.CreateContainer, smith.NameLabel, smith.CostLabel, smith.ResultLabel, smith.CreateButton);
+            Wire(smith.CreateButton.gameObject, smith, "Create");
+            Under(smith.EnhanceContainer, smith.EnhanceLabel);
+            Wire(Child(smith.EnhanceContainer, "EnhanceButton"), smith, "Enhance");
+        }
+
+        // A building's main page with the button to its second page, and the second page's parts.
+        static void TwoPages(MonoBehaviour building, GameObject main, GameObject second, string button, string method, params Component[] parts)
+        {
+            foreach (GameObject page in new[] { main, Hidden(second) })
+                Add(page.transform, typeof(UIWidget));
+            Wire(Child(main, button), building, method);
+            Under(second, parts);
         }
 
         static void Home(Home home)
@@ -116,6 +148,9 @@ namespace Host
             Child(count, "OwnedLabel", typeof(UILabel));
             Child(count, "ProgressBar", typeof(UIProgressBar));
             Wire(Child(fragment, "ButtonCommit", typeof(BoxCollider)), home, "OnFuseFragment");
+            FuseController fuse = home.fuseController;
+            Add(Hidden(fuse.gameObject).transform, typeof(UIWidget));
+            Wire(Child(fuse.gameObject, "FuseButton"), fuse, "Fuse");
             Child(fragment, "ReasonLabel", typeof(UILabel));
 
             BagContainer bags = (BagContainer)Prefabs.AddFilled(Hidden(home.BagContainer), typeof(BagContainer));

@@ -148,10 +148,7 @@ public class Alchemist : MonoBehaviour
             SoundManager.SFX.Play(SoundManager.SFX.Cancel, false);
             return;
         }
-        SoundManager.SFX.Play(SoundManager.SFX.Collect);
-        GameManager.instance.UpdateMoney(GameManager.instance.UserObj.Money.Zeny - CurrentCraft["cost"].AsInt);
-        PostData.Add(CurrentCraft["id"].AsString);
-        ResultLabel.text = Localization.Get("you_get") + " " + NameLabel.text;
+        TownPanel.Craft(CurrentCraft, PostData, ResultLabel, NameLabel.text);
         RenderCreate();
     }
 }

@@ -682,6 +682,7 @@ public class Home : MonoBehaviour {
         Utils.Hide(InventoryContainer);
         Utils.Show(fuseController.gameObject);
         HeaderFooterPanel.instance.Hide();
+        TownPanel.instance.CurrentPageGameObject = fuseController.gameObject;
         // Uses the storage ID recorded by FragmentSelect; after FragmentUnselect it is -1.
         fuseController.PrepareFragment(GameManager.instance.UserObj.OItem.Item(this.SelectedStorageID).Data);
     }

@@ -142,6 +142,12 @@ public class Navigation : MonoBehaviour
     {
         if (town.BlockBackCollider.enabled)
             return;
+        // The fuse page, over a picked fragment, goes back to the fragment list.
+        if (town.CurrentPageGameObject == town.home.fuseController.gameObject)
+        {
+            town.Show(TownPanel.TownState.HOME_INVENTORY_FRAGMENT);
+            return;
+        }
         switch (town.CurrentState)
         {
             case TownPanel.TownState.MAIN:

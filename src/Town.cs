@@ -33,6 +33,8 @@ public class Town
     public bool isSecretShopUnlock;
     public bool isSecretShopNew;
     public bool isEnhanceNew;
+    /// <summary>The pearl shop's offers: id, item_id, count and the price in pearls.</summary>
+    public JSONArray PearlShop;
 
     public Town(JSONNode data)
     {
@@ -53,5 +55,6 @@ public class Town
         isSecretShopUnlock = data["secret_shop_unlock"].AsBool;
         isSecretShopNew = data["secret_shop_new"].AsBool;
         isEnhanceNew = data["enhance_new"].AsBool;
+        PearlShop = data["pearl_shop"].AsArray ?? new JSONArray();
     }
 }

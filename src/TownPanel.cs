@@ -651,6 +651,14 @@ public class TownPanel : MonoBehaviour
                     );
                 }
                 break;
+            case TownState.HOME_INVENTORY_FRAGMENT:
+                // Back from the fuse page: the fragment list again, drawn anew (a fuse spends
+                // fragments), in fragment mode with none picked, and the header the page hid.
+                PageController.instance.AnimateSubPageBackword(home.fuseController.gameObject, home.InventoryContainer,
+                    () => { HeaderFooterPanel.instance.Show(); home.RenderInventoryList(); home.OnClickButtonFragment(); home.FragmentUnselect(); },
+                    () => CurrentPageGameObject = home.InventoryContainer
+                );
+                break;
             case TownState.HOME_BAG:
                 // From inventory or sell, the previous state is restored first, so the recursive
                 // Show(HOME) sees it as BeforeState and takes the animated path rather than
@@ -834,6 +842,69 @@ public class TownPanel : MonoBehaviour
         pearlShop.Hide();
         secretShop.Hide();
         home.Hide();
+    }
+
+    /// <summary>
+    /// A building's main page opens over the town map (the building's own object shown first).
+    /// </summary>
+    public void ShowBuilding(GameObject building, GameObject page, TownState state)
+    {
+        Utils.Show(building);
+        SoundManager.SFX.Play(SoundManager.SFX.Menu, false);
+        ShowPage(TownContainer, page, state);
+    }
+
+    /// <summary>
+    /// A page slides in over the one before it, in its state with its title and the menu bar, and
+    /// becomes the page the back steps start from.
+    /// </summary>
+    public void ShowPage(GameObject from, GameObject page, TownState state)
+    {
+        PageController.instance.AnimateSubPageForword(from, page, () =>
+        {
+            Navigation.instance.GoTo();
+            CurrentState = state;
+            Navigation.instance.setLabel();
+            MenuBarController.instance.Show();
+        }, () => CurrentPageGameObject = page);
+    }
+
+    /// <summary>
+    /// One row of a building's list (prefab Main/Town/CraftRow, named by its id): a name and a
+    /// price; a tap runs onClick.
+    /// </summary>
+    public static void AddRow(UIGrid grid, string id, string name, int price, Action onClick)
+    {
+        GameObject row = Instantiate(Resources.Load<GameObject>("Main/Town/CraftRow"));
+        row.name = id;
+        row.transform.FindChild("NameLabel").GetComponent<UILabel>().text = name;
+        row.transform.FindChild("CostLabel").GetComponent<UILabel>().text = Utils.NumberFormat(price);
+        UIEventListener.Get(row).onClick = go => onClick();
+        grid.AddChild(row.transform);
+    }
+
+    /// <summary>
+    /// Whether the player has the price; short of it, the refusal (the error key's text) is shown.
+    /// </summary>
+    public static bool CanPay(int have, int price, string error)
+    {
+        if (have >= price)
+            return true;
+        SoundManager.SFX.Play(SoundManager.SFX.Cancel, false);
+        MessageBoxPanel.instance.Show(Localization.Get("error"), Localization.Get(error));
+        return false;
+    }
+
+    /// <summary>
+    /// A craft made (alchemist or blacksmith): its zeny paid at once and its id queued in postData
+    /// for town/craft; the result label names what was made.
+    /// </summary>
+    public static void Craft(JSONNode craft, JSONArray postData, UILabel result, string name)
+    {
+        SoundManager.SFX.Play(SoundManager.SFX.Collect);
+        GameManager.instance.UpdateMoney(GameManager.instance.UserObj.Money.Zeny - craft["cost"].AsInt);
+        postData.Add(craft["id"].AsString);
+        result.text = Localization.Get("you_get") + " " + name;
     }
 
     public void HouseEnter(GameObject House)

@@ -1,5 +1,6 @@
 // Issue 4: the town from the menu bar's Town button: buildings and pickups, houses, leaving, the
-// fairy house, the home inventory, bags and the over-cap popup.
+// fairy house, the home inventory, bags and the over-cap popup. Issue 15: the fuse page, the
+// blacksmith, the town hall, the pearl shop and the secret shop.
 using System;
 using System.IO;
 using System.Linq;
@@ -59,6 +60,9 @@ public class TownTests : GameTest
         Enter("\"13\":{\"codename\":\"mission_beginner_13\",\"complete\":false,\"recieve\":false},", "",
             "mission_beginner_14", mission);
         Assert.Equal(pointer, Visible("BlacksmithCursor1"));
+        if (!pointer) return;
+        Run("click BlacksmithCursor1", "wait 1");
+        Assert.Equal("Blacksmith", Nav);
     }
 
     [Fact]
@@ -255,5 +259,100 @@ public class TownTests : GameTest
         Run("click ButtonUnits");
         Assert.Equal("menu_unit_active", Sprite("Grid/Unit"));
         Assert.False(Visible("OverRay"));
+    }
+
+    [Fact]
+    public void FusePageFusesAndBackReturnsToTheFragmentsWithTheHeader()
+    {
+        Enter("\"item_id\":20,\"count\":4}", "\"item_id\":20,\"count\":12}");
+        Run("click HomeContainer", "wait 1", "click InventoryButton", "wait 1", "click ButtonFragment");
+        Tap(Icon(6));
+        Run("click FragmentBar/ButtonCommit", "click FuseButton", "wait 0.2");
+        Assert.Equal("POST unit/summon_fragment/20 json={}", Server.GameServer.Log.Last());
+        Assert.Equal("You got Poring!", Text("MessageBoxPanel/Text"));
+        Run("click OKButton", "click BackButton", "wait 1");
+        Assert.False(Visible("fuseController") || Visible("FragmentBar"));
+        Assert.True(Visible("HeaderFooterPanel") && Visible("InventoryContainer"));
+        Assert.Equal(TownPanel.TownState.HOME_INVENTORY_FRAGMENT, TownPanel.instance.CurrentState);
+        Assert.DoesNotContain(TownPanel.instance.home.InventoryItemIcons, i => i.ID == 20);
+        Tap(Icon(1));
+        Assert.False(Visible("FragmentBar"));
+        Run("click BackButton", "wait 1");
+        Assert.Equal("Home", Nav);
+    }
+
+    [Theory]
+    [InlineData(null, "11", "Create Equipment", 13800)]
+    [InlineData("SpecialCraftButton", "13", "Create Special Equipment", 6000)]
+    public void BlacksmithCraftsFromATabAndSendsTheCraftOnBack(string tab, string row, string title, int zeny)
+    {
+        Enter();
+        Run("click BlacksmithContainer", "wait 1");
+        Assert.Equal("POST town/enter_new_black_smith json={}", Server.GameServer.Log.Last());
+        Assert.False(GameManager.instance.TownObj.isEnhanceNew || TownPanel.instance.BlacksmithNewIcon.activeSelf);
+        Assert.Equal("Blacksmith", Nav);
+        Run("click MainContainer/CreateButton", "wait 1");
+        Assert.Equal("Equipment to Create", Nav);
+        if (tab != null) Run("click " + tab);
+        Assert.Equal(tab == null ? 2 : 1, Find("ListGrid").transform.childCount);
+        Run("click ListGrid/" + row, "wait 1", "click CreateContainer/CreateButton");
+        Assert.Equal(title, Nav);
+        Assert.Equal(zeny, U.Money.Zeny);
+        Run("click BackButton", "wait 1");
+        Assert.Equal("POST town/craft json=[\"" + row + "\"]", Server.GameServer.Log.Last());
+        Assert.Equal("Equipment to Create", Nav);
+        Assert.True(Visible("ListGrid/" + row));
+    }
+
+    [Fact]
+    public void BlacksmithEnhancesAnEquipmentAndShowsTheReply()
+    {
+        Enter();
+        Run("click BlacksmithContainer", "wait 1", "click EnhanceButton", "wait 1");
+        Assert.Equal("Enhance Equipment", Nav);
+        Assert.False(Visible("CraftTabs"));
+        Assert.Equal(new[] { 10, 11 }, Find("ListGrid").GetComponentsInChildren<ItemIcon>().Select(i => i.ID));
+        Run("click ListGrid/Item(Clone)", "wait 1");
+        Assert.Equal("Knife +2 (24)", Text("EnhanceLabel"));
+        Run("click EnhanceContainer/EnhanceButton", "wait 0.2");
+        Assert.Equal("POST item/enhance/3 json={}", Server.GameServer.Log.Last());
+        Assert.Equal("Knife +3 (26)", Text("EnhanceLabel"));
+        Run("click BackButton", "wait 1", "click BackButton", "wait 1");
+        Assert.Equal("Blacksmith", Nav);
+    }
+
+    [Theory]
+    [InlineData("TownHallContainer", "UpgradeButton", "Town Upgrade", "UpgradeGrid/mine", "Zeny", "UpgradeGrid/farm", "town/upgrade/farm", "UpgradeGrid/farm/NameLabel", "Farm Lv.3", "Town Hall")]
+    [InlineData("SecretShopIcon", "ShopButton", "Secret Shop", "ShopGrid/2", "Zeny", "ShopGrid/1", "town/secret_shop_buy/1", "StatusBar/ZenyLabel", "12,000", "Secret Shop")]
+    [InlineData("PearlShopContainer", "ShopButton", "Pearl Shop", "ShopGrid/2", "Pearls", "ShopGrid/1", "shop/buy_pearl_item/1", "PearlLabel", "15", "Pearl Shop")]
+    public void SecondPageRefusesWhatCannotBePaidAndSendsTheRest(string building, string button, string title, string dear, string money, string cheap, string post, string shown, string text, string main)
+    {
+        Enter();
+        Run("click " + building, "wait 1", "click " + button, "wait 1");
+        Assert.Equal(title, Nav);
+        int sent = Server.GameServer.Log.Count;
+        Run("click " + dear, "wait 0.2");
+        Assert.Equal("Not enough " + money, Text("MessageBoxPanel/Text"));
+        Assert.Equal(sent, Server.GameServer.Log.Count);
+        Run("click " + cheap, "wait 0.2");
+        Assert.Equal("POST " + post + " json={}", Server.GameServer.Log.Last());
+        Assert.Equal(text, Text(shown));
+        Run("click BackButton", "wait 1");
+        Assert.Equal(main, Nav);
+    }
+
+    [Fact]
+    public void SecretShopEnterClearsItsNewMarkAndRefreshShowsTheNewOffers()
+    {
+        Reply("town/enter", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies", "town", "enter.json")).Replace("\"secret_shop_new\":false", "\"secret_shop_new\":true"));
+        Enter();
+        Assert.True(Visible("SecretShopNewIcon"));
+        Run("click SecretShopIcon", "wait 1");
+        Assert.Equal("POST town/secret_shop_enter json={}", Server.GameServer.Log.Last());
+        Assert.False(GameManager.instance.TownObj.isSecretShopNew || TownPanel.instance.SecretShopNewIcon.activeSelf);
+        Run("click ShopButton", "wait 1", "click RefreshButton", "wait 0.2");
+        Assert.Equal("POST town/secret_shop_refresh json={}", Server.GameServer.Log.Last());
+        Assert.Equal("Red Potion x10", Text("ShopGrid/3/NameLabel"));
+        Assert.False(Visible("ShopGrid/1"));
     }
 }
