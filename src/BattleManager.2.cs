@@ -217,10 +217,18 @@ public partial class BattleManager
             {
                 EnemyUnits[i].SetShadow(shadow);
             }
-            yield return aSpriteHelper[side][i].DownloadAndCache(BundleUrl(side, u), UnitSheet, side == "p1", false, DamageClip, DeathClip, () => { });
+            yield return LoadSprites(aSpriteHelper[side][i], side, u);
         }
         _currentLoad++;
         LoadingProgress = LoadingProgressMax * _currentLoad / _maxLoad;
+    }
+
+    /// <summary>
+    /// Loads a unit's sprites from its bundle into its sprite, as the battle's units load.
+    /// </summary>
+    public IEnumerator LoadSprites(SpriteHelper sprite, string side, JSONNode unit)
+    {
+        yield return sprite.DownloadAndCache(BundleUrl(side, unit), UnitSheet, side == "p1", false, DamageClip, DeathClip, () => { });
     }
 
     /// <summary>

@@ -88,6 +88,10 @@ public class TutorialTests : GameTest
         Assert.Equal("Sound/BGM/Victory", Bgm());
         Assert.True(Visible("BattleTutorial/Container/WinAnimation(Clone)") && Visible("TapToContinueLabel"));
         Assert.Equal(Tutorial.Container.transform, Find("WinAnimation(Clone)").GetComponent<UIWidget>().topAnchor.target);
+        Run("click WinAnimation(Clone)", "wait 0.5");
+        Assert.False(Tutorial.gameObject.activeSelf);
+        Assert.True(Visible("Battle2Controller/Container/AttackButton"));
+        Assert.Equal("Sound/BGM/BattleBoss", Bgm());
     }
 
     string Text2D(string path) { return Find(path).GetComponent<UI2DSprite>().sprite2D.name; }
@@ -120,6 +124,8 @@ public class TutorialTests : GameTest
         Assert.Equal("Sound/BGM/BattleBoss", Bgm());
         Assert.Contains("beginner_quest_end_1_1_4", Firebase.Analytics.FirebaseAnalytics.Events);
         Assert.Equal("battle_shadow_big", Find("Battle2Controller/Container/Darklord/Shadow").GetComponent<UISprite>().spriteName);
+        Assert.Equal("character/novice_female.unity3d/idle", Text2D("Battle2Controller/Container/Novice/Sprite"));
+        Assert.Equal("unit/darklord.unity3d/idle", Text2D("Battle2Controller/Container/Darklord/Sprite"));
         Run("click Battle2Controller/Container/AttackButton", "wait 0.5");
         Assert.False(Visible("Battle2Controller/Container/AttackButton"));
         Assert.Equal(0.99f, Bar("DarklordHpBar"));
