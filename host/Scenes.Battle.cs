@@ -97,7 +97,8 @@ namespace Host
                 Wire(bm.AutoButton.gameObject, bm, "AutoButtonClick");
                 Child(screen, "CutSceneContainer", typeof(CutScene)).SetActive(false);
             });
-            Child(ui, "BattleMenuPanel", typeof(UIPanel), typeof(BattleMenuPanel));
+            GameObject menu = Child(ui, "BattleMenuPanel", typeof(UIPanel), typeof(BattleMenuPanel));
+            Wire(Child(menu, "GiveUpButton"), menu.GetComponent<BattleMenuPanel>(), "GiveUp");
             GameOverPanel gameOver = (GameOverPanel)Prefabs.AddFilled(Child(ui, "GameOverPanel", typeof(UIPanel)), typeof(GameOverPanel));
             Wire(Child(gameOver.gameObject, "YesButton"), gameOver, "Yes");
             Wire(Child(gameOver.gameObject, "NoButton"), gameOver, "No");

@@ -148,7 +148,8 @@ public class BattleIOProxyServer : IBattleIOProxy
                 url = ConfigUrl.DungeonRevive(DungeonLoseID);
                 break;
         }
-        RequestHelper.sendRequest(url, (JSONNode reply) => cb());
+        // A refused revive (e.g. not enough gems) brings the game-over prompt back after its message.
+        RequestHelper.sendRequest(url, (JSONNode reply) => cb(), null, GameOverPanel.instance.Show);
     }
 
     /// <summary>

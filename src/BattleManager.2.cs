@@ -248,8 +248,8 @@ public partial class BattleManager
     }
 
     /// <summary>
-    /// Bars, charge borders and card states from the army data: a charged unit (mp full) pulses, a
-    /// fallen one stays knocked out and blocked.
+    /// Bars, charge borders, status icons and card states from the army data: a charged unit (mp
+    /// full) pulses, a fallen one stays knocked out and blocked, a status that ran out loses its icon.
     /// </summary>
     void RefreshUnits()
     {
@@ -257,6 +257,11 @@ public partial class BattleManager
         {
             JSONNode u = playerData["army"][i];
             if (u.AsObject == null || u.AsObject.Count == 0) continue;
+            for (int s = AllyUnits[i].StatusGrid.transform.childCount - 1; s >= 0; s--)
+            {
+                string status = AllyUnits[i].StatusGrid.transform.GetChild(s).name;
+                if (u["aStatus"][status].Count == 0) AllyUnits[i].StatusRemove(status);
+            }
             DragableUnits[i].HPProgressBar.value = u["hp"]["current"].AsFloat / u["hp"]["max"].AsFloat;
             DragableUnits[i].SkillProgressBar.value = u["mp"]["max"].AsInt > 0 ? u["mp"]["current"].AsFloat / u["mp"]["max"].AsFloat : 0f;
             Utils.SetActive(ChargeBorders[i].gameObject, Charged(i));
@@ -280,15 +285,16 @@ public partial class BattleManager
 
     /// <summary>
     /// A tap on a fighter's card while the turn is open: with an item picked in the item panel the
-    /// item is used on it; a charged fighter orders (or cancels) its skill; another fighter guards
-    /// (or stops guarding) while its slot has a guard quota left.
+    /// item is used on it, unless the panel covers the card (the item can't go to it); a charged
+    /// fighter orders (or cancels) its skill; another fighter guards (or stops guarding) while its
+    /// slot has a guard quota left.
     /// </summary>
     public void UnitCommand(int position)
     {
         if (CurrentTurnState != TurnState.READY || DragableUnits[position].battleState == GlobalEnum.BattleState.KO) return;
         if (itemContainer.gameObject.activeSelf)
         {
-            if (itemContainer.CurrentIndex != -1) itemContainer.Use(position);
+            if (itemContainer.CurrentIndex != -1 && !DragableUnits[position].transform.FindChild("Overlay").gameObject.activeSelf) itemContainer.Use(position);
             return;
         }
         JSONArray skills = aAction["skill"].AsArray;
@@ -582,6 +588,15 @@ public partial class BattleManager
             if (isReviveProhibited) PlayLose();
             else GameOverPanel.instance.Show();
         });
+    }
+
+    /// <summary>
+    /// The battle menu's give-up: the loss goes to the server through the IOProxy as a lost fight's
+    /// does, and the battle ends as a loss, with no revive offered.
+    /// </summary>
+    public void GiveUp()
+    {
+        IOProxy.SendLoseRequest((JSONNode reply, string loseId) => PlayLose());
     }
 
     public void PlayLose()

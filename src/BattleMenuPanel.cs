@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The menu opened by the battle's menu button.
+/// The menu opened by the battle's menu button: its give-up button ends the battle as a loss.
 /// </summary>
 public class BattleMenuPanel : MonoBehaviour
 {
@@ -29,5 +29,11 @@ public class BattleMenuPanel : MonoBehaviour
     {
         isShowing = false;
         Utils.Hide(gameObject);
+    }
+
+    public void GiveUp()
+    {
+        Hide();
+        BattleManager.instance.GiveUp();
     }
 }

@@ -572,12 +572,12 @@ public class ItemContainer : MonoBehaviour
             BattleManager.instance.BattleTutorial.Show(5);
 
         var itemsDic = GameManager.instance.ItemData.ByID;
-        // CurrentIndex must point to a selected item. Position is the army index, while the action
-        // log stores Position - 1.
+        // CurrentIndex must point to a selected item. Position is the army index, which the action
+        // log stores as the target (-1 is the whole army's).
         var item = itemsDic[Inventory[CurrentIndex]["id"].AsInt.ToString()];
 
         // logger용 call reference 추가처리
-        BattleManager.instance.aAction["item"].Add(new JSONClass() {{"id", item.ID.ToString()}, {"target", (Position - 1).ToString()}});
+        BattleManager.instance.aAction["item"].Add(new JSONClass() {{"id", item.ID.ToString()}, {"target", Position.ToString()}});
 
         for (var i = 0; i < item.aEffect.Count; i++)
         {

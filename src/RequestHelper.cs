@@ -24,10 +24,18 @@ public class RequestHelper
 
     public static void sendRequest(string url, Action<JSONNode> callback, JSONClass postData)
     {
-        GameManager.instance.StartCoroutine(send(url, callback, postData));
+        sendRequest(url, callback, postData, null);
     }
 
-    static IEnumerator send(string url, Action<JSONNode> callback, JSONClass postData)
+    /// <summary>
+    /// onError runs when the player closes the message box of an error reply.
+    /// </summary>
+    public static void sendRequest(string url, Action<JSONNode> callback, JSONClass postData, Action onError)
+    {
+        GameManager.instance.StartCoroutine(send(url, callback, postData, onError));
+    }
+
+    static IEnumerator send(string url, Action<JSONNode> callback, JSONClass postData, Action onError)
     {
         WWWForm form = new WWWForm();
         if (postData == null)
@@ -56,7 +64,7 @@ public class RequestHelper
         if (!string.IsNullOrEmpty(error))
         {
             LoadingPanel.instance.Hide();
-            MessageBoxPanel.instance.Show(Localization.Get("error"), error);
+            MessageBoxPanel.instance.Show(Localization.Get("error"), error, MessageBoxPanel.Type.OK, onError);
             yield break;
         }
 

@@ -164,7 +164,10 @@ public class BattleTests : GameTest
         Assert.Contains("UseItem 0", events);
         Assert.Equal(900, Battle.playerData["army"][0]["hp"]["current"].AsInt);
         Assert.Equal("x2", Text("Item1/CountLabel"));
-        Assert.Equal("{\"id\":\"1\",\"target\":\"-1\"}", Battle.aAction["item"][0].ToString());
+        Assert.Equal("{\"id\":\"1\",\"target\":\"0\"}", Battle.aAction["item"][0].ToString());
+        Run("click PlayerUnitControl_1");
+        Assert.Equal("x2", Text("Item1/CountLabel"));
+        Assert.Equal(1, Battle.aAction["item"].Count);
         Run("click Item2", "click PlayerUnitControl_2", "click Item2", "click PlayerUnitControl_1");
         Assert.Equal("x0", Text("Item2/CountLabel"));
         Assert.True(Visible("Item2/Overlay"));
@@ -187,10 +190,15 @@ public class BattleTests : GameTest
         Assert.Contains("SelectItem -1", events);
     }
 
+    void StrongEnemy()
+    {
+        Reply("dungeon/enter", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/dungeon/enter.json")).Replace("\"atk\":80,\"def\":60,\"hp\":300", "\"atk\":9000,\"def\":60,\"hp\":30000"));
+    }
+
     [Fact]
     public void LossAsksTheServerThenReviveOrTheLoseAnimationBackToMain()
     {
-        Reply("dungeon/enter", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/dungeon/enter.json")).Replace("\"atk\":80,\"def\":60,\"hp\":300", "\"atk\":9000,\"def\":60,\"hp\":30000"));
+        StrongEnemy();
         Enter("quest");
         Turn();
         Turn();
@@ -209,6 +217,56 @@ public class BattleTests : GameTest
         Run("click LoseAnimation(Clone)", "wait 0.5");
         Assert.Equal("Main", Engine.LoadedScene);
         Assert.Equal("quest", SceneController.instance.LevelArgument);
+    }
+
+    [Fact]
+    public void ARefusedReviveBringsThePromptBackAfterItsMessage()
+    {
+        StrongEnemy();
+        Reply("dungeon/revive", "{\"error\":\"Not enough gems\"}");
+        Enter("quest");
+        Turn();
+        Turn();
+        Run("click YesButton", "wait 1");
+        Assert.Equal("Not enough gems", Text("MessageBoxPanel/Text"));
+        Assert.False(Visible("GameOverPanel"));
+        Run("click OKButton");
+        Assert.True(Visible("GameOverPanel"));
+        Assert.Equal(0, Battle.playerData["army"][0]["hp"]["current"].AsInt);
+    }
+
+    [Fact]
+    public void TheMenusGiveUpPostsTheLossAndEndsTheBattleBackToItsPage()
+    {
+        Enter("quest");
+        Run("click MenuButton", "click GiveUpButton", "wait 0.5");
+        Assert.Contains("POST dungeon/lose/ json={\"dungeon_enter_id\":\"501\"}", Server.GameServer.Log);
+        Assert.False(Visible("BattleMenuPanel") || Visible("GameOverPanel") || Visible("AttackButton"));
+        Run("click LoseAnimation(Clone)", "wait 0.5");
+        Assert.Equal("Main", Engine.LoadedScene);
+        Assert.Equal("quest", SceneController.instance.LevelArgument);
+        Assert.Equal("lose", GameManager.instance.LastBattleResult);
+    }
+
+    [Fact]
+    public void AnItemsBuffAndRegenActWhileTheirTurnsLastThenTheIconGoes()
+    {
+        string load = System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/user/init_load.json");
+        Reply("user/init_load", System.IO.File.ReadAllText(load).Replace("{\"id\":2,\"target\":\"one\",\"stat\":\"mp\",\"count\":30}",
+            "{\"id\":3,\"target\":\"one\",\"stat\":\"atk\",\"percent\":50,\"turn\":2},{\"id\":3,\"target\":\"one\",\"stat\":\"hp\",\"percent\":10,\"turn\":2}"));
+        Enter("quest");
+        Battle.playerData["army"][0]["hp"]["current"].AsInt = 500;
+        Run("click ItemButton", "click Item2", "click PlayerUnitControl_1", "click CloseButton");
+        Assert.True(Visible("Ally1/StatusGrid/buff_atk"));
+        Turn();
+        Assert.Equal(420, Battle.aBattle[0]["log"][0]["damage"].AsInt);
+        Assert.Equal(590, Battle.playerData["army"][0]["hp"]["current"].AsInt);
+        Assert.Equal(1, Battle.playerData["army"][0]["aStatus"]["buff_atk"][0]["turn"]["current"].AsInt);
+        Assert.True(Visible("Ally1/StatusGrid/buff_atk"));
+        Turn();
+        Assert.Equal(405, Battle.aBattle[1]["log"][0]["damage"].AsInt);
+        Assert.Equal(0, Battle.playerData["army"][0]["aStatus"].Count);
+        Assert.False(Visible("Ally1/StatusGrid/buff_atk") || Visible("Ally1/StatusGrid/regen_hp"));
     }
 
     [Fact]
