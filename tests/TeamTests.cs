@@ -92,6 +92,19 @@ public class TeamTests : GameTest
         Assert.False(Visible("Remove(Clone)"));
     }
 
+    // The reserve's tap runs the select twice; the second run's clear comes after the first run's
+    // icons, as the loads it waits on finish in the order asked.
+    [Fact]
+    public void AReserveTappedFirstListsEachUnitOnce()
+    {
+        Open();
+        Run("click Reserve0", "wait 0.5");
+        Transform grid = TeamPanel.instance.TeamSelect.UnitGrid.transform;
+        Assert.Equal(U.OUnit.Units.Count + 1, grid.childCount);
+        Assert.Equal(U.OUnit.Units.Count, grid.GetComponentsInChildren<UnitIcon>().Length);
+        Assert.True(Visible("Remove(Clone)"));
+    }
+
     [Fact]
     public void BeginnerMissionElevenMovesTheCursorThenSavesAtFourFamilies()
     {

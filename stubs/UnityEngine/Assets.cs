@@ -161,9 +161,9 @@ namespace UnityEngine
             return o;
         }
 
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path) }; }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path), readyFrame = Engine.QueueLoad() }; }
 
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
+        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path), readyFrame = Engine.QueueLoad() }; }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }

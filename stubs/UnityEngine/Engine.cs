@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly List<Scheduled> scheduled = new List<Scheduled>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static string pendingScene;
+        static int lastLoadFrame;
 
         // Builds the root objects of a scene by name; the host hands in its scene table.
         public static Action<string> SceneBuilder;
@@ -47,10 +48,19 @@ namespace UnityEngine
             scheduled.Clear();
             Errors.Clear();
             pendingScene = null;
+            lastLoadFrame = 0;
             LoadedScene = null;
             Time.Reset();
             Input.Reset();
             Prefabs.Clear();
+        }
+
+        // As Unity's queue of asynchronous loads, they finish one after another in the order asked,
+        // a frame each: the frame at which a load asked now is done.
+        internal static int QueueLoad()
+        {
+            lastLoadFrame = Math.Max(lastLoadFrame, Time.frameCount) + 1;
+            return lastLoadFrame;
         }
 
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
@@ -423,7 +433,8 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone = true;
+        internal int readyFrame;
+        public bool isDone { get { return Time.frameCount >= readyFrame; } }
         public float progress { get { return isDone ? 1f : 0f; } }
     }
 }
