@@ -150,6 +150,11 @@ public class GameManager : MonoBehaviour
                 LoadHomePanel();
                 break;
         }
+        // A won special-event stage plays the unseen post-cutscene that
+        // SpecialEventController.Cutscene stored at its entry.
+        int postCutscene = PlayerPrefs.GetInt("event_post_cutscene_id");
+        if (SceneController.instance.LevelArgument == "event_sp" && LastBattleResult == "win" && postCutscene > 0)
+            Loader.plotPanel(HeaderFooterPanel.instance.gameObject, () => PlotPanel.instance.InitEvent(postCutscene));
     }
 
     /// <summary>

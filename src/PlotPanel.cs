@@ -634,6 +634,15 @@ public class PlotPanel : MonoBehaviour
                 SoundManager.BGM.RestoreClip();
                 return;
             }
+            else if (ID == PlayerPrefs.GetInt("event_post_cutscene_id"))
+            {
+                // The post-cutscene played on the return from the won stage ends there; its key
+                // is cleared.
+                PlayerPrefs.SetInt("event_post_cutscene_id", 0);
+                Hide();
+                SoundManager.BGM.RestoreClip();
+                return;
+            }
             else if (Navigation.instance.Current == Navigation.GamePage.Vortex)
             {
                 SoundManager.BGM.Pause();

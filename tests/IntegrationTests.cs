@@ -52,6 +52,20 @@ public class IntegrationTests : GameTest
     }
 
     [Fact]
+    public void ASpecialEventWinPlaysTheStagesUnseenPostCutsceneBackOnTheVortexPage()
+    {
+        Run("click DimensionButton", "wait 1", "click SpecialEvent", "wait 1.5", "click 301", "wait 1", "click StartButton", "wait 2", "click ButtonSkip", "wait 3",
+            "click AutoButton", "wait 40", "click SpecialEventResultPanel/Container/Background", "wait 3");
+        Assert.True(Posted("POST event_sp/get_cutscene/502 json={}"));
+        Run("click ButtonSkip", "wait 3");
+        Assert.True(Posted("POST event_sp/complete_cutscene/502 json={}"));
+        Assert.Null(PlotPanel.instance);
+        Assert.NotNull(VortexPanel.instance);
+        Assert.Single(Server.GameServer.Log, l => l.StartsWith("POST event_sp/enter"));
+        Assert.Equal(0, PlayerPrefs.GetInt("event_post_cutscene_id"));
+    }
+
+    [Fact]
     public void TheTeamScreenOverPreparationStepsBackToItWithTheEditedTeam()
     {
         Run("click QuestButton", "wait 1", "click QuestPanel(Clone)/Grid/5", "wait 0.5", "click TeamButton", "wait 0.5", "click Slot1", "wait 0.5");
