@@ -103,5 +103,11 @@ namespace Host
             Child(ui, "ContainerExcludeMenu", typeof(UIWidget)).tag = "ContainerExcludeMenu";
             Child(ui, "SizeReferenceContainer", typeof(UIWidget)).tag = "SizeReferenceContainer";
         }
+
+        // A pop-up that home loads by name and src has no script for: its close button removes it.
+        static void HomePopup(GameObject popup)
+        {
+            UIEventListener.Get(Child(popup, "PopupCloseButton", typeof(UIButton))).onClick = button => UnityEngine.Object.Destroy(button.transform.parent.gameObject);
+        }
     }
 }

@@ -55,7 +55,7 @@ namespace Host
         {
             Child(icon.RedCircleNumber, "Label", typeof(UILabel));
             Add(icon.BondActivate.transform, typeof(UI2DSprite));
-            Utils.Hide(icon.Cursor, icon.SelectingBorder, icon.RedCircleNumber, icon.BaseLogo, icon.WarningLabel.gameObject, icon.BondActivate);
+            Utils.Hide(icon.Cursor, icon.SelectingBorder, icon.RedCircleNumber, icon.BaseLogo, icon.WarningLabel.gameObject, icon.BondActivate, icon.PartyLogo, icon.FavoriteLogo);
         }
 
         static void BuildCharacterIcon(CharacterIcon icon)

@@ -113,6 +113,16 @@ namespace Host
                 case "Main/GemShopRow":
                     GemShopRow(prefab.GetComponent<GemShopRow>());
                     break;
+                case "Main/LoginBonusPanel":
+                case "Main/PopupAdPanel":
+                case "Main/PopupOfferPanel":
+                case "Main/PopupDealPanel":
+                case "Main/ReviewPanel":
+                case "Main/PopupApEventPanel":
+                case "Main/ApWarningPanel":
+                case "Main/EmblemPanel":
+                    HomePopup(prefab);
+                    break;
             }
         }
 
