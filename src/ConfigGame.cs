@@ -413,12 +413,13 @@ public class ConfigGame : MonoBehaviour {
             yield return www;
 
 
-            // A strict comparison keeps the earlier mirror when two take the same time.
-            if(Time.time - startTime < fastestTime){
+            // A strict comparison keeps the earlier mirror when two take the same time; a mirror
+            // whose request failed is never kept.
+            if(string.IsNullOrEmpty(www.error) && Time.time - startTime < fastestTime){
                 fastestTime = Time.time - startTime;
                 assetUrl = baseUrl;
             }
-           
+            www.Dispose();
 
             yield return null;
         }

@@ -295,9 +295,8 @@ public class Friend {
         // skipped silently.
         Dictionary<string, Accepted> ret = new Dictionary<string, Accepted>();
 
-        // data.AsArray is evaluated on every pass of the loop. Unlike the other builders, this one
-        // only handles an array reply.
-        for (int i = 0; i < data.AsArray.Count; i++) {
+        // Like the other builders, this one takes an array or an object of keyed entries.
+        for (int i = 0; i < data.Count; i++) {
             try {
                 Accepted obj = new Accepted(data[i]);
                 ret.Add(data[i]["id"], obj);

@@ -578,8 +578,8 @@ public class HomePanel : MonoBehaviour
 					}
 				}
 
-				// The badge shows only when the best equipped rarity exceeds the best new rarity.
-				if (charEmblemRarity > newEmblemRarity)
+				// The badge shows only when the best new rarity exceeds the best equipped rarity.
+				if (newEmblemRarity > charEmblemRarity)
 				{
 					emblemNotification = true;
 				}

@@ -112,8 +112,8 @@ public static class ItemHelper
 
     /// <summary>
     /// Runs one bundle download, then tries every requested codename against that bundle. Codenames
-    /// the bundle does not contain give a null asset and are left out, so cb may get an empty
-    /// dictionary.
+    /// the bundle does not contain give a null asset and are left out, as all are when the download
+    /// failed, so cb may get an empty dictionary.
     /// </summary>
     public static IEnumerator DownloadBundle(string url, List<string> aCodename, Action<Dictionary<string, Sprite>> cb) {
         WWW www = null;
@@ -126,6 +126,7 @@ public static class ItemHelper
         Dictionary<string, Sprite> Sprites = new Dictionary<string, Sprite>();
         foreach (var codename in aCodename)
         {
+            if (www.assetBundle == null) break;
             // sprite를 꺼내서 붙여줌.
             var Request = www.assetBundle.LoadAssetAsync<Sprite>(codename);
             yield return Request;

@@ -281,8 +281,7 @@ public class PageController : MonoBehaviour {
         Utils.Show(To);
 
         for (i = 0; i < From.Length; i++) {
-            // Destroyed entries are skipped while animating, but the final reset loop below does
-            // not skip them.
+            // Destroyed entries are skipped while animating, and by the final reset loop below.
             if(From[i])
             {
                 _tweenPositionFrom[i] = TweenPosition.Begin(From[i], AnimationTime, new Vector3(offset, From[i].transform.localPosition.y));
@@ -328,6 +327,7 @@ public class PageController : MonoBehaviour {
         }
 
         for (i = 0; i < From.Length; i++) {
+            if (!From[i]) continue;
             _tweenPositionFrom[i] = TweenPosition.Begin(From[i], 0f, new Vector3(0, From[i].transform.localPosition.y));
             Utils.Hide(From[i]);
         }

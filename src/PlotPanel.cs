@@ -259,14 +259,15 @@ public class PlotPanel : MonoBehaviour
             if (!String.IsNullOrEmpty(item["BG"].AsString))
             {
                 // "cave_ice_hot" needs two bundles: the plain cave_ice background plus the hot
-                // overlay that RenderHotAnimate fades in on the CG layer, so both are queued here.
+                // overlay that RenderHotAnimate fades in on the CG layer, so both are queued here,
+                // under the names Render looks them up by.
                 if (item["BG"].AsString == "cave_ice_hot")
                 {
                     url = "cutscene/bg/cave_ice";
-                    BundleMapperAdd(url, "cave_ice", item["BG"].AsString);
+                    BundleMapperAdd(url, "cave_ice", "cave_ice");
 
                     url = "cutscene/bg/cave_ice_hot";
-                    BundleMapperAdd(url, "cave_ice_hot", item["BG"].AsString);
+                    BundleMapperAdd(url, "cave_ice_hot", "hot_animate");
                 }
                 else
                 {
@@ -1907,7 +1908,7 @@ public class PlotPanel : MonoBehaviour
                         emotion = j["emotion"];
                         actor.CurrentEmotion = emotion;
                     }
-                    else
+                    else if (!isSpeaker)
                     {
                         speakerName = charName;
                     }

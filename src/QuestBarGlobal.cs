@@ -107,15 +107,15 @@ public class QuestBarGlobal : MonoBehaviour {
 		}else {
 			Utils.Hide(IconClear);
 			Utils.Show(IconNew);
+			// The bonus image is shown only when the stage's bonus has a sprite.
 			try {
   				BonusImage.spriteName = GetBonusSpriteName(data["bonus"]["type"].AsString);
+				Utils.Show(BonusImage.gameObject);
   			} catch (Exception ex) {
+				Utils.Hide(BonusImage.gameObject);
   				Debug.LogException(ex);
   				Utils.SendErrorToServer(ex.Message, null, null, "", null, "");
   			}
-			
-			// The bonus image is shown even if the sprite lookup failed.
-			Utils.Show(BonusImage.gameObject);
 		}
 	}
 
@@ -145,12 +145,12 @@ public class QuestBarGlobal : MonoBehaviour {
 			Utils.Show(IconNew);
 			try {
   				BonusImage.spriteName = GetBonusSpriteName(data["bonus"]["type"].AsString);
+				Utils.Show(BonusImage.gameObject);
   			} catch (Exception ex) {
+				Utils.Hide(BonusImage.gameObject);
   				Debug.LogException(ex);
   				Utils.SendErrorToServer(ex.Message, null, null, "", null, "");
   			}
-			
-			Utils.Show(BonusImage.gameObject);
 		}
 	}
 	

@@ -56,6 +56,7 @@ public class Resource
     public float ZenyMin;
     public float ZenyMax;
     public float StardustMin;
+    public float StardustMax;
     public FairyState Fairy;
 
     /// <summary>place is the building's name ("farm", "forest", "mine", "river").</summary>
@@ -75,6 +76,7 @@ public class Resource
         ZenyMin = data["zeny_min"].AsFloat;
         ZenyMax = data["zeny_max"].AsFloat;
         StardustMin = data["stardust_min"].AsFloat;
+        StardustMax = data["stardust_max"].AsFloat;
         Fairy = new FairyState()
         {
             CanGive = data["fairy"]["can_give"].AsBool,

@@ -1080,8 +1080,8 @@ public class TownPanel : MonoBehaviour
                     }
                     break;
                 case ResourceType.STARDUST:
-                    // The range divisor uses ZenyMax together with StardustMin.
-                    int stargemCount = 2 + Mathf.CeilToInt((resource.Materials[_currentKey].Count - resource.StardustMin) / ((resource.ZenyMax - resource.StardustMin) / 5f));
+                    // The same count over the stardust range.
+                    int stargemCount = 2 + Mathf.CeilToInt((resource.Materials[_currentKey].Count - resource.StardustMin) / ((resource.StardustMax - resource.StardustMin) / 5f));
                     Utils.DoNextSecs(0.6f, () => UpdateKarmaCollect(resource, _currentKey));
                     for (int i = 0; i < stargemCount; i++)
                     {

@@ -174,8 +174,8 @@ public class VortexQuestContainer : MonoBehaviour {
 			}
 		}
 		// The tutorial cursor appears only while exactly one beginner mission remains and it is
-		// the incomplete mission_beginner_12.
-		if (GameManager.instance.UserObj.Mission.HasKey("beginner") && GameManager.instance.UserObj.Mission["beginner"].Count == 1)
+		// the incomplete mission_beginner_12, and only over a listed duel.
+		if (lowestAPQuest != null && GameManager.instance.UserObj.Mission.HasKey("beginner") && GameManager.instance.UserObj.Mission["beginner"].Count == 1)
 		{
 			JSONClass mission = GameManager.instance.UserObj.Mission["beginner"].AsObject.FirstValue.AsObject;
 			if (mission["codename"].AsString == "mission_beginner_12" && !mission["complete"].AsBool)

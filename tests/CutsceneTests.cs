@@ -189,6 +189,29 @@ public class CutsceneTests : GameTest
         Assert.Equal("ui/arin-hair.unity3d/arin-hair", Find("left/Part3").GetComponent<UI2DSprite>().sprite2D.name);
     }
 
+    [Fact]
+    public void TheHotCaveShowsThePlainCaveUnderTheHotOverlay()
+    {
+        Script("dungeon/get_cutscene/3", Chat("Hot.").Replace("\"BG\":\"town\"", "\"BG\":\"cave_ice_hot\""));
+        Login(AllDone);
+        Play(3);
+        Assert.Equal("ui/cave_ice.unity3d/cave_ice", Find("PlotPanel(Clone)/BG").GetComponent<UI2DSprite>().sprite2D.name);
+        Assert.Equal("ui/cave_ice_hot.unity3d/cave_ice_hot", Find("PlotPanel(Clone)/CG").GetComponent<UI2DSprite>().sprite2D.name);
+    }
+
+    // The figure in the right slot plays arin (the game's table names her for its first emotion
+    // entry); she speaks there, and a narrator's line after hers leaves her parts.
+    [Fact]
+    public void ASpeakerFollowedByAnotherKeepsHerParts()
+    {
+        Script("dungeon/get_cutscene/3", "{\"Type\":\"chat\",\"BG\":\"town\",\"CG\":\"null\",\"BGM\":\"normal\",\"speaker\":[{\"name\":\"arin\",\"position\":\"right\",\"emotion\":\"smile\"},"
+            + "{\"name\":\"null\",\"position\":\"center\",\"emotion\":\"normal\"}]," + Cast + ",\"text\":\"Two voices.\"}");
+        Login(AllDone);
+        GameManager.instance.GameData.ActorID["2"] = new GameStruct.ActorInfo() { Codename = "arin" };
+        Play(3);
+        Assert.Equal("ui/arin-face_smile.unity3d/arin-face_smile", Find("right/Part2").GetComponent<UI2DSprite>().sprite2D.name);
+    }
+
     [Theory]
     [InlineData(99)]
     [InlineData(100)]

@@ -300,6 +300,8 @@ public class FriendTests : GameTest
         Assert.Equal("Lv. 15", level.text);
         Assert.Equal("border_wind", border.spriteName);
         Assert.Null(f.Friends["2002"].Avatar.WeaponID);
+        // The friends may come as an object of keyed entries, as the other lists may.
+        Assert.Equal(new[] { "2002" }, new Friend(JSONNode.Parse("{\"a_friend\":{\"2002\":" + FriendJson("2002") + "}}")).Friends.Keys);
     }
 
     string FriendJson(string id)

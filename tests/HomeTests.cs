@@ -85,6 +85,15 @@ public class HomeTests : GameTest
     }
 
     [Theory]
+    [InlineData("1 1 3 4 5", "2", true)]
+    [InlineData("1 3 4 5 6", "1", false)]
+    public void WithFiveEmblemsTheBadgeShowsForARarerNewOne(string worn, string fresh, bool badge)
+    {
+        Enter("{\"emblem\":[\"" + worn.Replace(" ", "\",\"") + "\"],\"new_emblem\":[\"" + fresh + "\"]}");
+        Assert.Equal(badge, Visible("EmblemNotification"));
+    }
+
+    [Theory]
     [InlineData(8, 0, 5, true)]
     [InlineData(8, 20, 5, false)]
     [InlineData(16, 0, 5, false)]
