@@ -16,7 +16,7 @@ public class ButtonUnitFavorite : MonoBehaviour {
         // The server's reply, not the tapped state, decides the flag, so local data follows
         // whatever the server settled on.
         GameManager.instance.UserObj.OUnit.Unit(this.UnitStorageID).IsFavorite = data["favorite"].AsBool;
-        gameObject.GetComponent<UISprite>().spriteName = data["favorite"].AsBool ? "unit_fav_yes" : "unit_fave_no";
+        gameObject.GetComponent<UISprite>().spriteName = data["favorite"].AsBool ? "unit_fav_yes" : "unit_fav_no";
         LoadingPanel.instance.Hide();
     }
 }

@@ -356,6 +356,8 @@ public class ItemContainer : MonoBehaviour
             {
                 // logger용 call reference 추가처리
                 BattleManager.instance.aAction["item"].Add(new JSONClass() {{"id", item.ID.ToString()}, {"target", "-1"}});
+                // A single-target item picked before is dropped, so -1 is broadcast below.
+                CurrentIndex = -1;
 
                 SoundManager.SFX.Play(SoundManager.SFX.OK);
 
@@ -410,12 +412,6 @@ public class ItemContainer : MonoBehaviour
                                     }
                                 }
 
-
-                            // 아이템 개수 무조건 차감 구문
-                            // all, element만 지원함
-                            UsedCountAdd(item.ID);
-
-                            Inventory[index]["count"].AsInt -= 1; // update item count
                             break;
 
                         case 3: // BuffEffect
@@ -487,14 +483,15 @@ public class ItemContainer : MonoBehaviour
                                     }
                             }
 
-                            // 아이템 개수 무조건 차감 구문
-                            // all, element만 지원함
-                            UsedCountAdd(item.ID);
-
-                            Inventory[index]["count"].AsInt -= 1; // update item count
                             break;
                     }
                 }
+
+                // 아이템 개수 무조건 차감 구문
+                // all, element만 지원함: one item and one use a tap, whatever its effects.
+                UsedCountAdd(item.ID);
+
+                Inventory[index]["count"].AsInt -= 1; // update item count
             }
             else
             {

@@ -29,9 +29,9 @@ public class ParticleSpriteSheetAnimation : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		int frame = Mathf.FloorToInt((Time.time - startTime) * fps);
-        // Cycle count from the frame index; with 16 cells, frames 1 to 16 give 1 and frame 17
+        // Cycle count from the frame index; with 16 cells, frames 0 to 15 give 1 and frame 16
         // gives 2, so updates stop after circle full cycles.
-        currentCircle = Mathf.CeilToInt((float)frame / (uvX * uvY));
+        currentCircle = frame / (uvX * uvY) + 1;
         if (currentCircle <= circle) {
             if (frame % (uvX * uvY) != currentIndex)
             {

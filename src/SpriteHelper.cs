@@ -148,9 +148,8 @@ public class SpriteHelper : MonoBehaviour
             yield return Utils.WWWClean(www);
             if (HeaderFooterPanel.instance != null)
             {
-                // Add throws on a duplicate key, so a second load of the same bundle reaching here
-                // would fail after the download.
-                HeaderFooterPanel.instance.LoadedIdleSprites.Add(bundleUrl, sprites.ToArray());
+                // Two loads of the same bundle that ran together both store it; the later one wins.
+                HeaderFooterPanel.instance.LoadedIdleSprites[bundleUrl] = sprites.ToArray();
             }
         }
 

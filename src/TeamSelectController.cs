@@ -15,6 +15,7 @@ public class TeamSelectController : MonoBehaviour {
     public GameObject Container;
     public GameObject TeamContainer;
     private bool Rendered;
+    private bool Rendering;
     private GameObject UnitIconPrototype;
     private GameObject RemoveIconPrototype;
 
@@ -25,6 +26,11 @@ public class TeamSelectController : MonoBehaviour {
     }
 
     private IEnumerator Render(Action cb) {
+        // A render waits for the one before it, so two never build the list together.
+        while (Rendering) {
+            yield return null;
+        }
+        Rendering = true;
         var UnitList = GameManager.instance.UserObj.OUnit.Sorted;
         // Team cost without the slot being changed, so each candidate is checked as if it took
         // that slot. For example, with 40 for the rest of the team, a MaxCost of 50 and a unit
@@ -52,9 +58,9 @@ public class TeamSelectController : MonoBehaviour {
             }
         }
 
-        // The first render builds every icon. Later renders reuse them in order and only rewrite
-        // their contents.
-        if (!Rendered) {
+        // The first render builds every icon, and so does one with more units than icons. Later
+        // renders reuse them in order and only rewrite their contents.
+        if (!Rendered || UnitIcons.Count < UnitList.Count) {
             if (!UnitIconPrototype || !RemoveIconPrototype) {
                 ResourceRequest reqeustRemoveIcon = Resources.LoadAsync<GameObject>("Remove");
                 ResourceRequest requestUnitIcon = Resources.LoadAsync<GameObject>("Unit");
@@ -113,6 +119,7 @@ public class TeamSelectController : MonoBehaviour {
                     Utils.Hide(UnitIcons[i].gameObject);
                 } else {
                     UnitIcon Info = UnitIcons[i];
+                    Utils.Show(Info.gameObject);
                     Info.setLabel(UnitList[i].Name + " Lv." + UnitList[i].Level);
                     Info.setBorder(UnitList[i].Element);
                     Info.setInfo(UnitList[i]);
@@ -147,6 +154,7 @@ public class TeamSelectController : MonoBehaviour {
         UnitGrid.Reposition();
         // Waits one frame after Reposition before handing control back.
         yield return null;
+        Rendering = false;
         cb();
     }
 
@@ -271,6 +279,11 @@ public class TeamSelectController : MonoBehaviour {
 
     private void Paint() {
         BottomText.text = GameManager.instance.SortBy.Label();
+    }
+
+    // A render stopped with the object is not waited for.
+    private void OnDisable() {
+        Rendering = false;
     }
 
     private void OnDestroy() {

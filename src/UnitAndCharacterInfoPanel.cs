@@ -51,7 +51,7 @@ public class UnitAndCharacterInfoPanel : MonoBehaviour
         if (owned)
         {
             Favorite.UnitStorageID = unit.StorageID;
-            Favorite.GetComponent<UISprite>().spriteName = unit.IsFavorite ? "unit_fav_yes" : "unit_fave_no";
+            Favorite.GetComponent<UISprite>().spriteName = unit.IsFavorite ? "unit_fav_yes" : "unit_fav_no";
         }
         string id = unit.ID.ToString();
         Utils.SetActive(QuestGem.gameObject, units.Quests.ContainsKey(id));

@@ -244,12 +244,14 @@ public class BattleTestWaitForDeadP2 : UnityEngine.MonoBehaviour {
     }
 
     /// <summary>
-    /// Only a matching position passes; the listener is removed after the first "P2Dead" event
-    /// either way.
+    /// Only a matching position passes, another fails; the listener is removed after the first
+    /// "P2Dead" event either way.
     /// </summary>
     void Assert(int position) {
         if (position == ExpectedDeadPostion) {
             IntegrationTest.Pass();
+        } else {
+            IntegrationTest.Fail("Wrong position dead. Expected : " + ExpectedDeadPostion + " Result: " + position);
         }
         Messenger.RemoveListener<int>("P2Dead", Assert);
     }

@@ -180,7 +180,8 @@ public class BattleTests : GameTest
     public void AWholeArmyItemAppliesAtOnceAndCountsAsOneUse()
     {
         string load = System.IO.Path.Combine(System.AppContext.BaseDirectory, "replies/user/init_load.json");
-        Reply("user/init_load", System.IO.File.ReadAllText(load).Replace("\"target\":\"one\",\"stat\":\"mp\"", "\"target\":\"all\",\"stat\":\"mp\""));
+        Reply("user/init_load", System.IO.File.ReadAllText(load).Replace("\"target\":\"one\",\"stat\":\"mp\",\"count\":30}",
+            "\"target\":\"all\",\"stat\":\"mp\",\"count\":30},{\"id\":2,\"target\":\"all\",\"stat\":\"hp\",\"count\":50}"));
         Enter("quest");
         Run("click ItemButton", "click Item2");
         Assert.Equal(30, Battle.playerData["army"][0]["mp"]["current"].AsInt);

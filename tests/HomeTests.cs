@@ -84,6 +84,16 @@ public class HomeTests : GameTest
         if (ids.Contains(' ')) Assert.Equal("2", Text("BeginnerMissionNotificationLabel"));
     }
 
+    [Fact]
+    public void TwoUnitsOfOneKindInTheTeamBothStand()
+    {
+        JsonNode unit = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "replies/user/init_load.json")))["user"]["unit"];
+        unit["teams"][0]["team_unit_storage_id"] = JsonNode.Parse("[\"null\",2,6,3,\"null\",\"null\",\"null\"]");
+        Enter("{\"unit\":" + unit.ToJsonString() + "}");
+        Assert.Equal("unit/poring.unity3d/info", Find("Unit1").GetComponent<UI2DSprite>().sprite2D.name);
+        Assert.Equal("unit/poring.unity3d/info", Find("Unit2").GetComponent<UI2DSprite>().sprite2D.name);
+    }
+
     [Theory]
     [InlineData("1 1 3 4 5", "2", true)]
     [InlineData("1 3 4 5 6", "1", false)]

@@ -105,6 +105,26 @@ public class TeamTests : GameTest
         Assert.True(Visible("Remove(Clone)"));
     }
 
+    // Units lost and gained between two openings of the list: each owned unit has one shown icon.
+    [Fact]
+    public void TheUnitSelectListsTheUnitsOwnedEachTimeItOpens()
+    {
+        Open();
+        Transform grid = TeamPanel.instance.TeamSelect.UnitGrid.transform;
+        System.Func<int> shown = () => grid.GetComponentsInChildren<UnitIcon>(true).Count(icon => icon.gameObject.activeSelf);
+        Run("click Slot4", "wait 0.5", "click BackButton");
+        Unit sold = U.OUnit.Units["6"];
+        U.OUnit.Units.Remove("6");
+        Run("click Slot4", "wait 0.5", "click BackButton");
+        Assert.Equal(5, shown());
+        U.OUnit.Units["6"] = sold;
+        Run("click Slot4", "wait 0.5", "click BackButton");
+        Assert.Equal(6, shown());
+        U.OUnit.Units["7"] = new Unit(JSONNode.Parse("{\"storage_id\":7,\"unit_id\":30,\"level\":1,\"exp\":0}"));
+        Run("click Slot4", "wait 0.5");
+        Assert.Equal(7, shown());
+    }
+
     [Fact]
     public void BeginnerMissionElevenMovesTheCursorThenSavesAtFourFamilies()
     {

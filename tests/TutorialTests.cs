@@ -183,9 +183,10 @@ public class TutorialTests : GameTest
         Messenger.Broadcast("P2Dead", 0);
         Run("send TestRunner Run WaitForReserveP1", "wait 0.1");
         Messenger.Broadcast("P1ReserveJoined", 1);
-        Assert.Equal(2, IntegrationTest.Results.Count);
+        Assert.Equal(3, IntegrationTest.Results.Count);
         Assert.StartsWith("fail: Wrong position dead. Expected : 0 Result: 2", IntegrationTest.Results[0]);
-        Assert.StartsWith("fail: Incorrect expected reserve position", IntegrationTest.Results[1]);
+        Assert.StartsWith("fail: Wrong position dead. Expected : 0 Result: 3", IntegrationTest.Results[1]);
+        Assert.StartsWith("fail: Incorrect expected reserve position", IntegrationTest.Results[2]);
         IntegrationTest.Results.Clear();
         Run("send TestRunner Run WaitForEvent");
         Messenger.Broadcast("AttackButtonFadeIn");

@@ -161,7 +161,7 @@ public class UnitTests : GameTest
         Open();
         Run("click Unit(Clone)[0]", "click Favorite", "wait 0.2");
         Assert.Contains("POST unit/toggle_favorite/6 json={}", Server.GameServer.Log);
-        Assert.Equal("unit_fave_no", Find("Favorite").GetComponent<UISprite>().spriteName);
+        Assert.Equal("unit_fav_no", Find("Favorite").GetComponent<UISprite>().spriteName);
         Run("click CloseButton", "wait 0.2");
         Assert.False(Part("Unit(Clone)[0]", "FavoriteLogo").activeSelf);
     }
