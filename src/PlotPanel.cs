@@ -1751,7 +1751,7 @@ public class PlotPanel : MonoBehaviour
     void SetMessage(JSONNode data)
     {
         int SpeakerCount = 0;
-        StringBuilderConcat SpeakerName = (StringBuilderConcat)new StringBuilder();
+        StringBuilderConcat SpeakerName = new StringBuilder();
         foreach (JSONNode i in data["speaker"].AsArray)
         {
             string temp = i["name"].AsString;
@@ -1788,7 +1788,7 @@ public class PlotPanel : MonoBehaviour
             case "null":
             case "":
                 SpeakerImage.sprite2D = null;
-                SpeakerName = (StringBuilderConcat)new StringBuilder();
+                SpeakerName = new StringBuilder();
                 break;
             case "bahamut":
             case "villager":
@@ -1863,7 +1863,7 @@ public class PlotPanel : MonoBehaviour
         // A joint "imp,ifrit" line is shown only as "Imp".
         if (SpeakerName.ToLower() == "imp,ifrit")
         {
-            SpeakerName = (StringBuilderConcat)new StringBuilder("Imp");
+            SpeakerName = new StringBuilder("Imp");
         }
         SpeakerLabel.text = Utils.UpperCaseFirst(SpeakerName.ToString(), ' ', false);
         Message.text = data["text"].AsString.Replace("[name]", GameManager.instance.UserObj.Name).Replace("[Name]", GameManager.instance.UserObj.Name);;
