@@ -1711,7 +1711,6 @@ public class PlotPanel : MonoBehaviour
         InitPositionMapper();
         Transform AttackerTransform = Characters[PositionMapper[Attacker]];
         Transform DefenderTransform = Characters[PositionMapper[Defender]];
-        Vector3 oldPosition = DefenderTransform.localPosition;
 
         // The attacker dashes to the defender's x in 0.1 seconds and tweens back. The hit is
         // applied when the dash arrives.
