@@ -702,7 +702,7 @@ public class PlotPanel : MonoBehaviour
         Destroy(EyeFx.GetComponent<TweenAlpha>());
         Utils.DoNextSecs(1, () =>
         {
-            FaceEyeCb();
+            FadeEyeCb();
         });
         
     }
@@ -710,7 +710,7 @@ public class PlotPanel : MonoBehaviour
     /// <summary>
     /// The eye effect fades from 1 to 0 over 2 seconds and then ends the cutscene.
     /// </summary>
-    void FaceEyeCb()
+    void FadeEyeCb()
     {
         instance.EyeFx.AddComponent<TweenAlpha>().style = UITweener.Style.Once;
         TweenAlpha alpha = instance.EyeFx.GetComponent<TweenAlpha>();
