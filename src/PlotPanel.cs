@@ -1753,12 +1753,12 @@ public class PlotPanel : MonoBehaviour
         StringBuilderConcat SpeakerName = new StringBuilder();
         foreach (JSONNode i in data["speaker"].AsArray)
         {
-            string temp = i["name"].AsString;
-            if (GameManager.instance.GameData.CharacterName.ContainsKey(temp.ToLower()))
+            string name = i["name"].AsString;
+            if (GameManager.instance.GameData.CharacterName.ContainsKey(name.ToLower()))
             {
-                SpeakerName += GameManager.instance.GameData.CharacterName[temp.ToLower()];
+                SpeakerName += GameManager.instance.GameData.CharacterName[name.ToLower()];
             }
-            else if(temp.ToLower()=="me")
+            else if(name.ToLower()=="me")
             {
                 SpeakerName += GameManager.instance.UserObj.Name;
             }
@@ -1836,14 +1836,14 @@ public class PlotPanel : MonoBehaviour
                 else
                 {
                     string SpeakerCodename = data["unit"][data["speaker"][0]["position"].AsString].AsString;
-                    UnitData? temp = GameManager.instance.UnitData.getCodename(SpeakerCodename);
-                    if (temp.HasValue)
+                    UnitData? SpeakerUnit = GameManager.instance.UnitData.getCodename(SpeakerCodename);
+                    if (SpeakerUnit.HasValue)
                     {
-                        string TempStr = temp.Value.Name.ToLower().Replace(" ", "_") + "_icon";
-                        if (Sprites.ContainsKey(TempStr))
+                        string UnitSpriteName = SpeakerUnit.Value.Name.ToLower().Replace(" ", "_") + "_icon";
+                        if (Sprites.ContainsKey(UnitSpriteName))
                         {
                             FoundSprite = true;
-                            SpeakerImage.sprite2D = Sprites[TempStr];
+                            SpeakerImage.sprite2D = Sprites[UnitSpriteName];
                             SpeakerImage.depth = SpeakerBorder.depth - 1;
                             SpeakerImage.SetAnchor(SpeakerImage.parent.gameObject);
                         }
