@@ -308,17 +308,17 @@ public class PlotPanel : MonoBehaviour
                         if (string.IsNullOrEmpty(Codename))
                             Codename = GameManager.instance.GameData.ActorID[ActorStatic.GetEmotionArray(CodenameByUnit)[0]].Codename;
 
-                        foreach (var b in GameManager.instance.GameData.ActorSpriteList(Codename))
+                        foreach (var part in GameManager.instance.GameData.ActorSpriteList(Codename))
                         {
                             url = "characters/character_sprite/" + Codename;
-                            BundleMapperAdd(url, Codename + "-" + b, Codename + "-" + b);
+                            BundleMapperAdd(url, Codename + "-" + part, Codename + "-" + part);
                         }
 
-                        foreach (var b in ActorStatic.GetEmotionArray(Codename))
+                        foreach (var emotion in ActorStatic.GetEmotionArray(Codename))
                         {
-                            var c = ActorStatic.Get(Codename, b)["Item2"];
-                            url = "cutscene/img_character/images/" + c;
-                            BundleMapperAdd(url, c, c);
+                            var image = ActorStatic.Get(Codename, emotion)["Item2"];
+                            url = "cutscene/img_character/images/" + image;
+                            BundleMapperAdd(url, image, image);
                         }
                     }
                 }
@@ -331,9 +331,9 @@ public class PlotPanel : MonoBehaviour
         {
             var SearchItem = item.Value;
 
-            foreach (var o in SearchItem)
+            foreach (var codename in SearchItem)
             {
-                yield return StartCoroutine(imageHelper.LoadImageSprite(o, s => AddSpriteToSprites(s, item.Key), ImageHelper.ImageLoadType.UI));
+                yield return StartCoroutine(imageHelper.LoadImageSprite(codename, s => AddSpriteToSprites(s, item.Key), ImageHelper.ImageLoadType.UI));
             }
         }
 
