@@ -176,11 +176,11 @@ public static class StringBuilderExtension
     public static bool StartsWith(this StringBuilder sb, string value, int startIndex, bool ignoreCase)
     {
         int valLen = value.Length;
-        int test = startIndex + valLen;
+        int endIndex = startIndex + valLen;
 
         if (!ignoreCase)
         {
-            for (int index = startIndex; index < test; index++)
+            for (int index = startIndex; index < endIndex; index++)
             {
                 if (sb[index] != value[index - startIndex])
                 {
@@ -190,7 +190,7 @@ public static class StringBuilderExtension
         }
         else
         {
-            for (int index = startIndex; index < test; index++)
+            for (int index = startIndex; index < endIndex; index++)
             {
                 if (Char.ToLower(sb[index]) != Char.ToLower(value[index - startIndex]))
                 {
