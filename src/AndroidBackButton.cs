@@ -27,9 +27,9 @@ public class AndroidBackButton : MonoBehaviour {
 			for(int i = 0 ; i < onEsc.parameters.Length ; i++){
 				// Delegate parameter slots beyond the length of Parameters are set to null.
 				if(Parameters.Length > i){
-					onEsc.parameters[i] = new EventDelegate.Parameter((object)Parameters[i]);
+					onEsc.parameters[i] = new EventDelegate.Parameter(Parameters[i]);
 				}else{
-					onEsc.parameters[i] = new EventDelegate.Parameter((object)null);
+					onEsc.parameters[i] = new EventDelegate.Parameter(null);
 				}
 			}
 		}
