@@ -233,8 +233,8 @@ public class ConfigGame : MonoBehaviour {
         AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-		AndroidJavaClass obj_javaClass = new AndroidJavaClass("com.brarenix.warriortalesfantasy.RootActivity");
-		obj_javaClass.CallStatic("launchActivity", activity);
+		AndroidJavaClass rootActivityClass = new AndroidJavaClass("com.brarenix.warriortalesfantasy.RootActivity");
+		rootActivityClass.CallStatic("launchActivity", activity);
     }
 
     /// <summary>
@@ -267,61 +267,61 @@ public class ConfigGame : MonoBehaviour {
     /// always returns an MD5 hash.
     /// </summary>
     string generateDeviceUniqueIdentifier(bool oldBehavior) {
-        string str = string.Empty;
+        string identifier = string.Empty;
 
         AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaClass obj_javaClass = new AndroidJavaClass("android.content.Context");
-        string TELEPHONY_SERVICE = obj_javaClass.GetStatic<string>("TELEPHONY_SERVICE");
-        AndroidJavaObject telephony_manageer = activity.Call<AndroidJavaObject>("getSystemService",TELEPHONY_SERVICE);
+        AndroidJavaClass contextClass = new AndroidJavaClass("android.content.Context");
+        string TELEPHONY_SERVICE = contextClass.GetStatic<string>("TELEPHONY_SERVICE");
+        AndroidJavaObject telephonyManager = activity.Call<AndroidJavaObject>("getSystemService",TELEPHONY_SERVICE);
 
         bool exceptionOccurred = false;
         try {
-            str = telephony_manageer.Call<string>("getDeviceId");
+            identifier = telephonyManager.Call<string>("getDeviceId");
         }catch (Exception) {
             exceptionOccurred = true;
         }
 
-        if(str == null) {
-            str = string.Empty;
+        if(identifier == null) {
+            identifier = string.Empty;
         }
 
         // With oldBehavior the secure settings id is used only when the device id call worked but
         // returned empty; without it, only when that call threw.
-        if(exceptionOccurred && oldBehavior == false || !exceptionOccurred && str == string.Empty && oldBehavior == true) {
+        if(exceptionOccurred && oldBehavior == false || !exceptionOccurred && identifier == string.Empty && oldBehavior == true) {
             AndroidJavaClass SettingSecure_javaClass = new AndroidJavaClass("android.provider.Settings$Secure");
             string ANDROID_ID = SettingSecure_javaClass.GetStatic<string>("ANDROID_ID");
             AndroidJavaObject ContentResolver = activity.Call<AndroidJavaObject>("getContentResolver");
-            str = SettingSecure_javaClass.CallStatic<string>("getString",ContentResolver,ANDROID_ID);
+            identifier = SettingSecure_javaClass.CallStatic<string>("getString",ContentResolver,ANDROID_ID);
 
-            if(str == null) {
-                str = string.Empty;
+            if(identifier == null) {
+                identifier = string.Empty;
             }
         }
 
         // If the MAC file cannot be read, the all-zero string stands in and its colons-free form
         // is hashed.
-        if(str == string.Empty) {
-            string str2 = "00000000000000000000000000000000";
+        if(identifier == string.Empty) {
+            string macAddress = "00000000000000000000000000000000";
             try{
                 StreamReader streamReader = new StreamReader("/sys/class/net/wlan0/address");
-                str2 = streamReader.ReadLine();
+                macAddress = streamReader.ReadLine();
                 streamReader.Close();
             }catch (Exception){
             }
-            str = str2.Replace(":",string.Empty);
+            identifier = macAddress.Replace(":",string.Empty);
         }
     
-        str = getMd5Hash(str);
+        identifier = getMd5Hash(identifier);
 
         // Known placeholder hashes are replaced by the hash of a random 33-character string, so
         // that device gets a fresh identifier.
-        if(str == "00000000000000000000000000000000" || str == "cd9e459ea708a948d5c2f5a6ca8838cf"){
-            str = getMd5Hash(getRandomString(33));
+        if(identifier == "00000000000000000000000000000000" || identifier == "cd9e459ea708a948d5c2f5a6ca8838cf"){
+            identifier = getMd5Hash(getRandomString(33));
         }
 
-        return str;
+        return identifier;
     }
 
     /// <summary>
@@ -329,7 +329,6 @@ public class ConfigGame : MonoBehaviour {
     /// allowedChars.
     /// </summary>
     string getRandomString(int charAmount) {
-        string ua;
         string allowedChars = "abcdefghijklmnopqrstuvwxyz0123456789";
 
         string rString = string.Empty;
@@ -344,14 +343,14 @@ public class ConfigGame : MonoBehaviour {
     /// fallback would differ each time.
     /// </summary>
     void switchDevice() {
-        string str = PlayerPrefs.GetString("myDeviceUniqueIdentifier",string.Empty);
+        string identifier = PlayerPrefs.GetString("myDeviceUniqueIdentifier",string.Empty);
 
-        if(string.IsNullOrEmpty(str)) {
-            str = generateDeviceUniqueIdentifier(true);
-            PlayerPrefs.SetString("myDeviceUniqueIdentifier",str);
+        if(string.IsNullOrEmpty(identifier)) {
+            identifier = generateDeviceUniqueIdentifier(true);
+            PlayerPrefs.SetString("myDeviceUniqueIdentifier",identifier);
         }
 
-        deviceID = str;
+        deviceID = identifier;
         deviceType = "android";
     }
 
