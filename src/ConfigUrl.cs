@@ -357,7 +357,7 @@ public class ConfigUrl : MonoBehaviour {
     {
         // The language is inserted into the {0} slot, for example "en" gives
         // "user/set_language/en".
-        return String.Format(PathSetLanguage, new string[] { lang });
+        return String.Format(PathSetLanguage, lang);
     }
 
     public static string GetCutscene(string id)
@@ -487,10 +487,7 @@ public class ConfigUrl : MonoBehaviour {
     /// string form.
     /// </summary>
     public static string summon_element(GlobalEnum.Element element, string summonType) {
-        string str = PathSummonElement;
-        string text = str;
-        str = text + "/" + GlobalEnum.ElementExtensions.AsString(element) + "/" + summonType;
-        return str;
+        return PathSummonElement + "/" + GlobalEnum.ElementExtensions.AsString(element) + "/" + summonType;
     }
 
     public static string summon_event() {
