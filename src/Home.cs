@@ -118,7 +118,7 @@ public class Home : MonoBehaviour {
 			RequestHelper.sendRequest(
 				ConfigUrl.TownCraft, 
 				(data) => {
-					SendRequesTownCraftCompleted ();
+					SendRequestTownCraftCompleted ();
 				}, 
 				pData
 			);
@@ -126,7 +126,7 @@ public class Home : MonoBehaviour {
 
         Utils.Hide(this.gameObject, this.BagContainer);
     }
-	void SendRequesTownCraftCompleted()
+	void SendRequestTownCraftCompleted()
 	{
 		PostData = new JSONArray ();
 		LoadingPanel.instance.Hide ();
@@ -185,20 +185,18 @@ public class Home : MonoBehaviour {
         InventoryItemIcons = new List<ItemIcon>();
         // Icons are built from the item prototype, which loads asynchronously in Start. Rendering
         // before that load has finished instantiates a null asset.
-        List<Item> its = GameManager.instance.UserObj.OItem.SortBy(SortBy);
-        foreach (Item item in its)
+        foreach (Item item in GameManager.instance.UserObj.OItem.SortBy(SortBy))
         { 
-            GameObject itemIcon = (GameObject)GameObject.Instantiate(this.itemIconPrototype);
+            GameObject itemIcon = GameObject.Instantiate(this.itemIconPrototype);
             itemIcon.GetComponent<UIDragScrollView>().scrollView = InventoryScrollView;
             // Collider size is set in code so every icon has the same 120 unit touch area in the
             // grid.
             itemIcon.GetComponent<BoxCollider>().size = Vector3.one * 120f;
-            ItemIcon component = (ItemIcon)itemIcon.GetComponent<ItemIcon>();
+            ItemIcon component = itemIcon.GetComponent<ItemIcon>();
             InventoryItemIcons.Add(component);
             component.SetInfo(item);
 			component.SetImage(IconManager.instance.Get(item.Codename, "item"));
-            Transform trans = itemIcon.transform;
-            InventoryGrid.AddChild(trans);
+            InventoryGrid.AddChild(itemIcon.transform);
         }
         InventoryScrollView.ResetPosition();
         UpdateInventoryListScrollView();
