@@ -227,9 +227,7 @@ public class HomePanel : MonoBehaviour
 	/// </summary>
 	public void GameCenterShow()
 	{
-		bool loginStatus = false;
-
-		loginStatus = GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated();
+		bool loginStatus = GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated();
 		
 		if (loginStatus)
 		{
@@ -451,8 +449,6 @@ public class HomePanel : MonoBehaviour
 			yield return null;
 		}
 
-		float height = GameManager.instance.getGridScaleY;
-
 		// Skipped while a plot panel exists, so no second cutscene or tutorial redirect starts
 		// over it.
 		if (PlotPanel.instance == null)
@@ -558,10 +554,10 @@ public class HomePanel : MonoBehaviour
 				{
 					if (GameManager.instance.UserObj.OItem.Items.ContainsKey(GameManager.instance.UserObj.NewEmblem[i]))
 					{
-						int temp = GameManager.instance.UserObj.OItem.Items[GameManager.instance.UserObj.NewEmblem[i]].Data.Rarity;
-						if (temp > newEmblemRarity)
+						int rarity = GameManager.instance.UserObj.OItem.Items[GameManager.instance.UserObj.NewEmblem[i]].Data.Rarity;
+						if (rarity > newEmblemRarity)
 						{
-							newEmblemRarity = temp;
+							newEmblemRarity = rarity;
 						}
 					}
 				}
@@ -570,10 +566,10 @@ public class HomePanel : MonoBehaviour
 				{
 					if (GameManager.instance.UserObj.OItem.Items.ContainsKey(GameManager.instance.UserObj.Emblem[i].AsString))
 					{
-						int temp = GameManager.instance.UserObj.OItem.Items[GameManager.instance.UserObj.Emblem[i].AsString].Data.Rarity;
-						if (temp > charEmblemRarity)
+						int rarity = GameManager.instance.UserObj.OItem.Items[GameManager.instance.UserObj.Emblem[i].AsString].Data.Rarity;
+						if (rarity > charEmblemRarity)
 						{
-							charEmblemRarity = temp;
+							charEmblemRarity = rarity;
 						}
 					}
 				}
@@ -680,12 +676,12 @@ public class HomePanel : MonoBehaviour
 		}
 		else
 		{
-			string s = "30d Deal: " + Localization.Get("var_days_left", GameManager.instance.UserObj.DealLeft);
+			string message = "30d Deal: " + Localization.Get("var_days_left", GameManager.instance.UserObj.DealLeft);
 			if (GameManager.instance.UserObj.DealLeft <= 3)
 			{
 				MessageBoxPanel.instance.Show(
 					string.Empty,
-					s + "\n" + Localization.Get("extend_deal_question"),
+					message + "\n" + Localization.Get("extend_deal_question"),
 					MessageBoxPanel.Type.YesNo,
 					ShopPanel.instance.Show
 				);
@@ -694,7 +690,7 @@ public class HomePanel : MonoBehaviour
 			{
 				MessageBoxPanel.instance.Show(
 					string.Empty,
-					s
+					message
 				);
 			}
 		}
@@ -712,14 +708,14 @@ public class HomePanel : MonoBehaviour
 
 	public void EventButtonClick()
 	{
-		GameObject doa = EventButton.FindChild("Description").gameObject;
-		doa.SetActive(!doa.activeSelf);
+		GameObject description = EventButton.FindChild("Description").gameObject;
+		description.SetActive(!description.activeSelf);
 
 		// 현재 보고있는 이벤트의 ID가, 사용자가 보았던 이벤트 ID보다 최신 이벤트면 ture
 		bool newEvent = GameManager.instance.GameData.Event.ThreeDayEventNew;
 		EventButton.FindChild("Notification").gameObject.SetActive(newEvent);
 
-		if (doa.activeSelf)
+		if (description.activeSelf)
 		{
 			if (newEvent)
 			{
@@ -737,21 +733,19 @@ public class HomePanel : MonoBehaviour
 
 	public void AnniversaryButtonClick()
 	{
-		Utils.InstantiateEasy(gameObject, "Main/GamePopupFull", delegate(GameObject prefab) {
-			GameObject	GamePopupFull	= prefab;
-
-			prefab.transform.parent	= GameManager.instance.UIRoot.transform;
-			GamePopupFull Full			= prefab.GetComponent<GamePopupFull>();
-			GameObject Container		= Full.Container;
+		Utils.InstantiateEasy(gameObject, "Main/GamePopupFull", delegate(GameObject popup) {
+			popup.transform.parent	= GameManager.instance.UIRoot.transform;
+			GamePopupFull Full			= popup.GetComponent<GamePopupFull>();
+			GameObject popupContainer	= Full.Container;
 			GameObject SizeReference	= GameObject.FindGameObjectWithTag("SizeReferenceContainer");
 			Full.TitleBar.GetComponent<UISprite>().SetAnchor(SizeReference);
-			Container.GetComponent<UIWidget>().SetAnchor(SizeReference, -2, 0, 2, 0);
-			Container.transform.localScale = Vector3.one;
+			popupContainer.GetComponent<UIWidget>().SetAnchor(SizeReference, -2, 0, 2, 0);
+			popupContainer.transform.localScale = Vector3.one;
 
 			SoundManager.SFX.Play(SoundManager.SFX.OK);
 			Full.Show(GlobalEnum.GamePopupFullState.LUCKY_ANNIVERSARY_DETAIL, delegate() {
 				SoundManager.SFX.Play(SoundManager.SFX.Cancel);
-				Destroy(GamePopupFull);
+				Destroy(popup);
 				Navigation.instance.BackButton();
 			});
 		});
