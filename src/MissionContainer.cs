@@ -96,7 +96,6 @@ public class MissionContainer : MonoBehaviour {
 		Utils.ClearGrid(Grid);
 		foreach (string missionID in GameManager.instance.UserObj.Mission["daily"].AsObject.Keys)
 		{
-			JSONClass mission			= GameManager.instance.UserObj.Mission["daily"][missionID].AsObject;
 			GameObject newItem			= Instantiate(MissionItemPrototype);
 
 			Grid.AddChild(newItem.transform);
@@ -120,7 +119,6 @@ public class MissionContainer : MonoBehaviour {
 		Utils.ClearGrid(Grid);
 		foreach (string missionID in GameManager.instance.UserObj.Mission["weekly"].AsObject.Keys)
 		{
-			JSONClass mission			= GameManager.instance.UserObj.Mission["weekly"][missionID].AsObject;
 			GameObject newItem			= Instantiate(MissionItemPrototype);
 
 			Grid.AddChild(newItem.transform);
@@ -142,7 +140,6 @@ public class MissionContainer : MonoBehaviour {
 		Utils.ClearGrid(Grid);
 		foreach (string missionID in GameManager.instance.UserObj.Mission["monthly"].AsObject.Keys)
 		{
-			JSONClass mission			= GameManager.instance.UserObj.Mission["monthly"][missionID].AsObject;
 			GameObject newItem			= Instantiate(MissionItemPrototype);
 
 			Grid.AddChild(newItem.transform);
@@ -163,7 +160,6 @@ public class MissionContainer : MonoBehaviour {
 		int count = 0;
 		foreach (string missionID in GameManager.instance.UserObj.Mission[current].AsObject.Keys)
 		{
-			JSONClass mission = GameManager.instance.UserObj.Mission[current][missionID].AsObject;
 			Transform child = Grid.GetChild(count++);
 
 			child.GetComponent<MissionItem>().Init(current, missionID);
