@@ -49,13 +49,10 @@ public class PageController : MonoBehaviour {
 
         NextPage.GetComponent<UIPanel>().depth = 3;
 
-        float waitTime = 0f;
-        
         // Spins every frame until PageLoadCompleted sets the flag; without that call, input stays
         // blocked forever.
         while (!PageLoaded)
         {
-            waitTime += Time.deltaTime;
             yield return null;
         }
         if (CurrentPage)
@@ -156,8 +153,6 @@ public class PageController : MonoBehaviour {
 
         Transform FromTransform = From.transform;
         Transform ToTransform = To.transform;
-
-        float tempX = FromTransform.localPosition.x;
 
         LoadingPanel.instance.Block(true);
         int offset;
