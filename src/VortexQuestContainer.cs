@@ -73,7 +73,7 @@ public class VortexQuestContainer : MonoBehaviour {
 				// Bars for stages the user has not unlocked are skipped, so a group with nothing
 				// unlocked shows only the empty bar.
 				if (GameManager.instance.UserObj.Event.Unlock.Contain(eventBarID)) {
-					GameObject Item = (GameObject)Instantiate(requestVortexQuestItem.asset as GameObject);
+					GameObject Item = Instantiate(requestVortexQuestItem.asset as GameObject);
 					QuestTable.AddChild(Item.transform);
 					QuestBarGlobal vortexQuestItem = Item.GetComponent<QuestBarGlobal>();
 					vortexQuestItem.RenderByEventID(int.Parse(eventBarID),eventGroupData.Data[GameManager.instance.lastEventKey][eventBarID]);
@@ -83,7 +83,7 @@ public class VortexQuestContainer : MonoBehaviour {
 			}
 			
 			// The empty bar is always added last, after every stage bar.
-			GameObject Empty = (GameObject)Instantiate(requestEmptyQuestBar.asset as GameObject);
+			GameObject Empty = Instantiate(requestEmptyQuestBar.asset as GameObject);
 			QuestTable.AddChild(Empty.transform);
 			
 			// Reposition waits one frame so the table measures the newly added children before the
@@ -160,7 +160,7 @@ public class VortexQuestContainer : MonoBehaviour {
 			foreach (string x in UnitDuel.Keys) {
 				if (GameManager.instance.UserObj.OUnit.Quests[x].CurrentTier == i)
 				{
-					GameObject Bar = (GameObject)Instantiate(requestUnitQuestBar.asset as GameObject);
+					GameObject Bar = Instantiate(requestUnitQuestBar.asset as GameObject);
 					QuestTable.AddChild(Bar.transform);
 					QuestBarGlobal unitQuestBar = Bar.GetComponent<QuestBarGlobal>();
 					unitQuestBar.RenderByUnitID(x, UnitDuel[x].AsBool);
@@ -194,7 +194,7 @@ public class VortexQuestContainer : MonoBehaviour {
 			}
 		}
 		
-		GameObject Empty = (GameObject)Instantiate(requestEmptyQuestBar.asset as GameObject);
+		GameObject Empty = Instantiate(requestEmptyQuestBar.asset as GameObject);
 		QuestTable.AddChild(Empty.transform);
 		
 		Utils.DoNextFrame(()=>{
@@ -300,7 +300,7 @@ public class VortexQuestContainer : MonoBehaviour {
 		Unlock.Sort();
 		Unlock.Reverse();
 		Unlock.ForEach((x) => {
-			GameObject Item = (GameObject)Instantiate(requestVortexQuestItemPrototype.asset as GameObject);
+			GameObject Item = Instantiate(requestVortexQuestItemPrototype.asset as GameObject);
 			// The bar reads its stage ID back from this name through int.Parse, so the name must
 			// be the numeric id.
 			Item.name = x;
@@ -311,7 +311,7 @@ public class VortexQuestContainer : MonoBehaviour {
 			QuestTable.AddChild(Item.transform);
 		});
 
-		GameObject Empty = (GameObject)Instantiate(requestEmptyQuestBar.asset as GameObject);
+		GameObject Empty = Instantiate(requestEmptyQuestBar.asset as GameObject);
 		QuestTable.AddChild(Empty.transform);
 
 		Utils.DoNextFrame(() => {
@@ -352,7 +352,7 @@ public class VortexQuestContainer : MonoBehaviour {
 		
 		Unlock.Reverse();
 		Unlock.ForEach((x) => {
-			GameObject Item = (GameObject)Instantiate(requestVortexQuestItemPrototype.asset as GameObject);
+			GameObject Item = Instantiate(requestVortexQuestItemPrototype.asset as GameObject);
 			Item.name = x;
 			QuestBarGlobal vortexQuestItem = Item.GetComponent<QuestBarGlobal>();
 			vortexQuestItem.RenderEventSP(data["dungeon"]["data"][x], Complete.Contains(x));
@@ -360,7 +360,7 @@ public class VortexQuestContainer : MonoBehaviour {
 			QuestTable.AddChild(Item.transform);
 		});
 
-		GameObject Empty = (GameObject)Instantiate(requestEmptyQuestBar.asset as GameObject);
+		GameObject Empty = Instantiate(requestEmptyQuestBar.asset as GameObject);
 		QuestTable.AddChild(Empty.transform);
 
 		Utils.DoNextFrame(() => {
