@@ -32,18 +32,18 @@ public class FriendRequest : MonoBehaviour {
 
                 foreach(Friend.Request Request in GameManager.instance.UserObj.OFriend.Requests)
                 {
-                    GameObject obj = GameObject.Instantiate(rowPrototype) as GameObject;
-                    FriendRequestRow friendRequestRow = obj.GetComponent<FriendRequestRow>();
+                    GameObject row = GameObject.Instantiate(rowPrototype);
+                    FriendRequestRow friendRequestRow = row.GetComponent<FriendRequestRow>();
                     friendRequestRow.SetInfo(Request, "request");
-                    this.Grid.AddChild(obj.transform);
+                    this.Grid.AddChild(row.transform);
                 }
 
                 foreach(Friend.Request Request in GameManager.instance.UserObj.OFriend.Invites)
                 {
-                    GameObject obj = GameObject.Instantiate(rowPrototype) as GameObject;
-                    FriendRequestRow friendRequestRow = obj.GetComponent<FriendRequestRow>();
+                    GameObject row = GameObject.Instantiate(rowPrototype);
+                    FriendRequestRow friendRequestRow = row.GetComponent<FriendRequestRow>();
                     friendRequestRow.SetInfo(Request, "invite");
-                    this.Grid.AddChild(obj.transform);
+                    this.Grid.AddChild(row.transform);
                 }
 
                 this.Changed = false;

@@ -191,15 +191,15 @@ public class InviteFriendContainer : MonoBehaviour {
 
         foreach (var data in friendList)
         {
-			var obj = GameObject.Instantiate(RowPrototype) as GameObject;
-            FriendInviteMini mini = obj.GetComponent<FriendInviteMini>();
+			var row = GameObject.Instantiate(RowPrototype);
+            FriendInviteMini mini = row.GetComponent<FriendInviteMini>();
 
             mini.Render(data, data["key"].AsInt);
 
-			var widget = obj.GetComponent<UIWidget> ();				
+			var widget = row.GetComponent<UIWidget> ();				
 			widget.SetDimensions (Width, Height);
 
-			Grid.AddChild(obj.transform);
+			Grid.AddChild(row.transform);
 		}
 
 		Grid.Reposition();

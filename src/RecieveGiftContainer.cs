@@ -66,12 +66,12 @@ public class RecieveGiftContainer : MonoBehaviour {
                     // A gift is listed only while its sender is in the friend list. Row names are
                     // set to gift IDs, which RecieveAll reads back.
                     if (GameManager.instance.UserObj.OFriend.Friends.ContainsKey(gift.SenderID.ToString())) {
-                        GameObject obj = GameObject.Instantiate(FreeGiftRecieveRowPrototype) as GameObject;
-                        obj.name = gift.ID;
-                        FreeGiftRecieveRow freeGiftRecieveRow = obj.GetComponent<FreeGiftRecieveRow>();
+                        GameObject row = GameObject.Instantiate(FreeGiftRecieveRowPrototype);
+                        row.name = gift.ID;
+                        FreeGiftRecieveRow freeGiftRecieveRow = row.GetComponent<FreeGiftRecieveRow>();
                         freeGiftRecieveRow.recieveGiftContainer = this;
                         freeGiftRecieveRow.SetInfo(gift);
-                        this.Grid.AddChild(obj.transform);
+                        this.Grid.AddChild(row.transform);
                     }
                 }
 
