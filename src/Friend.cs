@@ -57,9 +57,9 @@ public class Friend {
             JobID = data["job_id"].AsInt;
             JobLevel = data["level"].AsInt;
             JobSkillLevel = data["skill_level"].AsInt;
-            EnhanceLevel = (int)data["enhance_level"].AsInt;
-            WeaponEnhanceLevel = (int)data["weapon_enhance_level"].AsInt;
-            ArmorEnhanceLevel = (int)data["armor_enhance_level"].AsInt;
+            EnhanceLevel = data["enhance_level"].AsInt;
+            WeaponEnhanceLevel = data["weapon_enhance_level"].AsInt;
+            ArmorEnhanceLevel = data["armor_enhance_level"].AsInt;
             LastRankBorder = data["border"].AsInt;
 
             // The server sends a missing item as the text "null", and ToString keeps the quotes.
