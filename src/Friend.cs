@@ -280,11 +280,11 @@ public class Friend {
     /// Friends is keyed by the id string as received. A lookup from a long matches only if the
     /// server's text equals long.ToString().
     /// </summary>
-    public Friend.Accepted GetFriend(string x) {
-        if (Friends.ContainsKey(x))
-            return Friends[x];
+    public Friend.Accepted GetFriend(string id) {
+        if (Friends.ContainsKey(id))
+            return Friends[id];
         else
-            throw new UnityEngine.UnityException("Cannot find friend id:" + x);
+            throw new UnityEngine.UnityException("Cannot find friend id:" + id);
     }
 
     /// <summary>Inits the accept.</summary>
@@ -298,8 +298,8 @@ public class Friend {
         // Like the other builders, this one takes an array or an object of keyed entries.
         for (int i = 0; i < data.Count; i++) {
             try {
-                Accepted obj = new Accepted(data[i]);
-                ret.Add(data[i]["id"], obj);
+                Accepted friend = new Accepted(data[i]);
+                ret.Add(data[i]["id"], friend);
             } catch {
 
             }
