@@ -168,12 +168,12 @@ public class ArenaExchangeRow : MonoBehaviour
             LoadingPanel.instance.ShowSmall(false);
             RequestHelper.sendRequest(ConfigUrl.ArenaExchange(Data.ID), (data) =>
             {
-                ArenaExchageCompleted();
+                ArenaExchangeCompleted();
             });
         }
     }
 
-    private void ArenaExchageCompleted()
+    private void ArenaExchangeCompleted()
     {
         // The whole exchange list is redrawn so every row picks up the new gem balance and buy
         // counts.

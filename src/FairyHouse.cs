@@ -95,7 +95,7 @@ public class FairyHouse : MonoBehaviour {
 
             RequestHelper.sendRequest(ConfigUrl.TownGiftShopLeave,
                 (data) => {
-                    SendRequesTownGiftShopLeaveCompleted();
+                    SendRequestTownGiftShopLeaveCompleted();
                 },
                 new JSONClass() {
                     {"json", PostData.ToString()}
@@ -110,7 +110,7 @@ public class FairyHouse : MonoBehaviour {
     /// PostData is reset only when the request succeeds. If a later leave happens before the reply,
     /// it sends the same gifts again.
     /// </summary>
-    void SendRequesTownGiftShopLeaveCompleted() {
+    void SendRequestTownGiftShopLeaveCompleted() {
         PostData = new JSONClass();
 
         LoadingPanel.instance.Hide();

@@ -429,10 +429,10 @@ public class TownPanel : MonoBehaviour
 
     private void ShowPearlShopAnimation()
     {
-        Utils.DoNextSecs(UnityEngine.Random.Range(3f, 5f), () => PlayPeartShopAnimation());
+        Utils.DoNextSecs(UnityEngine.Random.Range(3f, 5f), () => PlayPearlShopAnimation());
     }
 
-    private void PlayPeartShopAnimation()
+    private void PlayPearlShopAnimation()
     {
         if (instance != null)
         {
