@@ -60,15 +60,15 @@ public class InventoryController : MonoBehaviour {
 			
 			List<Item> InventoryList = GameManager.instance.UserObj.OItem.SortBy(SortBy);
 			
-			foreach(Item obj in InventoryList) {
+			foreach(Item item in InventoryList) {
 				GameObject _object = Instantiate(Resources.Load("Item")) as GameObject;
 				
 				_object.GetComponent<BoxCollider>().size = new Vector3(120,120,0);
 				
 				ItemIcon _icon = _object.GetComponent<ItemIcon>();
 				
-				_icon.SetInfo(obj);
-				_icon.SetImage(IconManager.instance.Get(obj.Codename, "item"));
+				_icon.SetInfo(item);
+				_icon.SetImage(IconManager.instance.Get(item.Codename, "item"));
 				
 				_object.AddComponent<UIDragScrollView>().scrollView = ScrollView;
 				var _transform = _object.transform;
@@ -81,17 +81,17 @@ public class InventoryController : MonoBehaviour {
 		}
 		else {
 			List<Item> InventoryList = GameManager.instance.UserObj.OItem.SortBy(SortBy);	
-			Transform Child = Grid.transform;
+			Transform GridTransform = Grid.transform;
 			
 			var i = 0;
 
-			foreach(Item obj in InventoryList)
+			foreach(Item item in InventoryList)
 			{
-				ItemIcon _icon = Child.GetChild(i++).GetComponent<ItemIcon>();
+				ItemIcon _icon = GridTransform.GetChild(i++).GetComponent<ItemIcon>();
 				
-				_icon.SetInfo(obj);
+				_icon.SetInfo(item);
 				
-				_icon.SetImage(IconManager.instance.Get(obj.Codename, "item"));
+				_icon.SetImage(IconManager.instance.Get(item.Codename, "item"));
 			}
 		}
 	}
@@ -176,8 +176,8 @@ public class InventoryController : MonoBehaviour {
 	public void ButtonSellCommit() {
 		SoundManager.SFX.Play(SoundManager.SFX.OK);
 
-		foreach(int obj in SellItems.Keys) {
-			switch(GameManager.instance.UserObj.OItem.Item(obj).Type) {
+		foreach(int storageID in SellItems.Keys) {
+			switch(GameManager.instance.UserObj.OItem.Item(storageID).Type) {
 				case ItemType.WEAPON:
 				case ItemType.ARMOR:
 				case ItemType.PET:
@@ -235,11 +235,11 @@ public class InventoryController : MonoBehaviour {
 		}
 	}
 	
-	private void ShowAmountScroll(Item obj) {
+	private void ShowAmountScroll(Item item) {
 		
 		Utils.Show(SellBar.transform.FindChild("AmountScroll").gameObject, SellBar.transform.FindChild("AmountLabel").gameObject);
 		
-		CurrentSell = obj;
+		CurrentSell = item;
 	
 		UISlider scroll = SellBar.transform.FindChild("AmountScroll").GetComponent<UISlider>();	
 		// Starting at 1.0 matches the full count already stored for this item.
@@ -266,10 +266,10 @@ public class InventoryController : MonoBehaviour {
 		get {
 			int _Total = 0;
 			
-			foreach(int obj in SellItems.Keys) {
+			foreach(int storageID in SellItems.Keys) {
 				// The price is SellPrice times the chosen amount; a price of 10 with 3 chosen adds
 				// 30.
-				_Total += GameManager.instance.UserObj.OItem.Item(obj).Data.SellPrice * SellItems[obj];
+				_Total += GameManager.instance.UserObj.OItem.Item(storageID).Data.SellPrice * SellItems[storageID];
 			}			
 			return _Total;
 		}
