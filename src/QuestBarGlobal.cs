@@ -1,7 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
 using System;
-using Respond = SimpleJSON.JSONClass;
 
 /// <summary>
 /// One selectable stage bar of the quest lists (prefab Quest/QuestBarGlobal): an event stage, a
@@ -183,7 +182,7 @@ public class QuestBarGlobal : MonoBehaviour {
 	public void RenderByUnitID (string id, bool isNew) {
 		UnitID = id;
 		DungeonType = PreparePanel.DungeonType.UNIT_QUEST;
-		UnitData Unit = GameManager.instance.UnitData.@get(id);
+		UnitData Unit = GameManager.instance.UnitData.get(id);
 		// Quest cost, battle count and tier limit come from the config row keyed by the unit's
 		// rarity.
 		ConfigUnitQuest Config = GameManager.instance.GameData.Unit.UnitQuest[Unit.Rarity.ToString()];
@@ -235,7 +234,7 @@ public class QuestBarGlobal : MonoBehaviour {
 				break;
 			case "unit":
 				// Unit rewards with rarity above 3 get the SSR icon.
-				if(GameManager.instance.UnitData.@get(Reward["id"]).Rarity > 3) {
+				if(GameManager.instance.UnitData.get(Reward["id"]).Rarity > 3) {
 					BonusImage.spriteName = "unit_ssr_75x75";
 				}
 				else {
