@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSON;
 using GlobalEnum;
-using Enumerable = System.Linq.Enumerable;
 
 public class InventoryController : MonoBehaviour {
 	
