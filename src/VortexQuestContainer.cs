@@ -157,14 +157,14 @@ public class VortexQuestContainer : MonoBehaviour {
 		// Walks tiers 5 down to 0 so the highest-tier duels are listed first; a quest whose tier
 		// is outside 0..5 gets no bar.
 		for (int i = 5; i >= 0; i--) {
-			foreach (string x in UnitDuel.Keys) {
-				if (GameManager.instance.UserObj.OUnit.Quests[x].CurrentTier == i)
+			foreach (string unitID in UnitDuel.Keys) {
+				if (GameManager.instance.UserObj.OUnit.Quests[unitID].CurrentTier == i)
 				{
 					GameObject Bar = Instantiate(requestUnitQuestBar.asset as GameObject);
 					QuestTable.AddChild(Bar.transform);
 					QuestBarGlobal unitQuestBar = Bar.GetComponent<QuestBarGlobal>();
-					unitQuestBar.RenderByUnitID(x, UnitDuel[x].AsBool);
-					unitQuestBar.SetBossImage(IconManager.instance.Get(GameManager.instance.UnitData.get(x).CodeName, "unit"));
+					unitQuestBar.RenderByUnitID(unitID, UnitDuel[unitID].AsBool);
+					unitQuestBar.SetBossImage(IconManager.instance.Get(GameManager.instance.UnitData.get(unitID).CodeName, "unit"));
 
 					// Tracks the bar whose AP label parses lowest; a tie keeps the first one
 					// found, which is the higher tier.
