@@ -145,12 +145,12 @@ public class InviteFriendContainer : MonoBehaviour {
 
 		// Cells are sized to the panel in grid units: two columns, with as many 70-unit rows as
 		// fit. A panel 700 high gives 10 rows of 70 and a perPage of 20.
-		float ScramWidth = ScrollView.panel.width / GameManager.instance.getGridScaleY;
-		float ScramHeight = ScrollView.panel.height / GameManager.instance.getGridScaleY;
+		float PanelWidth = ScrollView.panel.width / GameManager.instance.getGridScaleY;
+		float PanelHeight = ScrollView.panel.height / GameManager.instance.getGridScaleY;
 
-		this.Grid.cellWidth = ScramWidth / 2;
-		this.Grid.maxPerLine = Mathf.FloorToInt(ScramHeight / 70);
-		this.Grid.cellHeight = ScramHeight / this.Grid.maxPerLine;
+		this.Grid.cellWidth = PanelWidth / 2;
+		this.Grid.maxPerLine = Mathf.FloorToInt(PanelHeight / 70);
+		this.Grid.cellHeight = PanelHeight / this.Grid.maxPerLine;
 		this.perPage =  this.Grid.maxPerLine * 2;
 
 		// Pages are 1-based. Page 2 at 20 per page covers indices 20 to 39, capped at the list
