@@ -258,29 +258,29 @@ public class FairyHouse : MonoBehaviour {
 
         string[] Fairies = { "Farm", "River", "Forest", "Mine" };
         foreach(string Name in Fairies) {
-            Resource BattleResource = null;
+            Resource TownResource = null;
             switch (Name) {
                 case "Farm":
-                    BattleResource = GameManager.instance.TownObj.Farm;
+                    TownResource = GameManager.instance.TownObj.Farm;
                     break;
                 case "River":
-                    BattleResource = GameManager.instance.TownObj.River;
+                    TownResource = GameManager.instance.TownObj.River;
                     break;
                 case "Forest":
-                    BattleResource = GameManager.instance.TownObj.Forest;
+                    TownResource = GameManager.instance.TownObj.Forest;
                     break;
                 case "Mine":
-                    BattleResource = GameManager.instance.TownObj.Mine;
+                    TownResource = GameManager.instance.TownObj.Mine;
                     break;
             }
 
-            if (BattleResource != null) {
+            if (TownResource != null) {
                 Transform CurrentFairy = BodyContainer.FindChild(Name + "Container");
                 UIButton giveButton = CurrentFairy.FindChild("Button").GetComponent<UIButton>();
 
                 // A fairy can be given a gift only once, because Send clears CanGive, and only if
                 // the player can still afford the chosen gift.
-                if (BattleResource.Fairy.CanGive && GameManager.instance.FairyGiftData.ByID[CurrentGiftID].Price <= GameManager.instance.UserObj.Money.Karma) {
+                if (TownResource.Fairy.CanGive && GameManager.instance.FairyGiftData.ByID[CurrentGiftID].Price <= GameManager.instance.UserObj.Money.Karma) {
                     giveButton.SetState(UIButtonColor.State.Normal, true);
                     giveButton.GetComponent<BoxCollider>().enabled = true;
                 } else {
@@ -291,28 +291,28 @@ public class FairyHouse : MonoBehaviour {
                 UISprite Fairy = CurrentFairy.FindChild("ImageEarring").GetComponent<UISprite>();
                 // Day is zero-based and sprite suffixes start at 1. For example, Day 0 maps to
                 // "thumb_farm_1".
-                Fairy.spriteName = "thumb_" + Name.ToLower() + "_" + ((int)BattleResource.Fairy.Data.Day + 1);
+                Fairy.spriteName = "thumb_" + Name.ToLower() + "_" + ((int)TownResource.Fairy.Data.Day + 1);
 
                 // Each full 100 points fills one more heart, up to five at 500. Hearts are only
                 // ever filled here and never reset to empty, so they rely on Point never going
                 // down.
-                if (BattleResource.Fairy.Point >= 100) {
+                if (TownResource.Fairy.Point >= 100) {
                     CurrentFairy.FindChild("Heart1").GetComponent<UISprite>().spriteName = "gift_fairy_heart";
                 }
 
-                if (BattleResource.Fairy.Point >= 200) {
+                if (TownResource.Fairy.Point >= 200) {
                     CurrentFairy.FindChild("Heart2").GetComponent<UISprite>().spriteName = "gift_fairy_heart";
                 }
 
-                if (BattleResource.Fairy.Point >= 300) {
+                if (TownResource.Fairy.Point >= 300) {
                     CurrentFairy.FindChild("Heart3").GetComponent<UISprite>().spriteName = "gift_fairy_heart";
                 }
 
-                if (BattleResource.Fairy.Point >= 400) {
+                if (TownResource.Fairy.Point >= 400) {
                     CurrentFairy.FindChild("Heart4").GetComponent<UISprite>().spriteName = "gift_fairy_heart";
                 }
 
-                if (BattleResource.Fairy.Point >= 500) {
+                if (TownResource.Fairy.Point >= 500) {
                     CurrentFairy.FindChild("Heart5").GetComponent<UISprite>().spriteName = "gift_fairy_heart";
                 }                
             }
