@@ -251,10 +251,9 @@ public class FairyHouse : MonoBehaviour {
         
         UILabel HeaderLabel = FairyListContainer.transform.FindChild("HeaderLabel").GetComponent<UILabel>();
         string note = Localization.Get("select_fairy_to_gift");
-        string space = " ";
 
         FairyGift Gift = GameManager.instance.FairyGiftData.ByID[CurrentGiftID];
-        HeaderLabel.text = note + space + Gift.Name;
+        HeaderLabel.text = note + " " + Gift.Name;
 
         string[] Fairies = { "Farm", "River", "Forest", "Mine" };
         foreach(string Name in Fairies) {
