@@ -74,7 +74,7 @@ public class BagContainer : MonoBehaviour
 			var key = (i+1).ToString();
 
 			// For each slot
-			for(int j = 0; j < 5; j++)
+			for(int j = 0; j < OItem.Bag.SlotCount; j++)
 			{
 				// Slot children must be named "Slot1" to "Slot5"; a missing one gives null and the
 				// next calls throw.
