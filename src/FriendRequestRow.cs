@@ -43,8 +43,8 @@ public class FriendRequestRow : MonoBehaviour {
             Utils.Hide( this.AcceptButton );
 		}
 
-		Character c = new Character (this.RequestData.Avatar.Gender, this.RequestData.Avatar.RaceID, this.RequestData.Avatar.JobID);
-		this.Image.sprite2D = IconManager.instance.Get (c.CodeName, "job");
+		Character character = new Character (this.RequestData.Avatar.Gender, this.RequestData.Avatar.RaceID, this.RequestData.Avatar.JobID);
+		this.Image.sprite2D = IconManager.instance.Get (character.CodeName, "job");
     }
 
     /// <summary>
