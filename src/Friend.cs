@@ -57,9 +57,9 @@ public class Friend {
             JobID = data["job_id"].AsInt;
             JobLevel = data["level"].AsInt;
             JobSkillLevel = data["skill_level"].AsInt;
-            EnhanceLevel = (int)data["enhance_level"].AsInt;
-            WeaponEnhanceLevel = (int)data["weapon_enhance_level"].AsInt;
-            ArmorEnhanceLevel = (int)data["armor_enhance_level"].AsInt;
+            EnhanceLevel = data["enhance_level"].AsInt;
+            WeaponEnhanceLevel = data["weapon_enhance_level"].AsInt;
+            ArmorEnhanceLevel = data["armor_enhance_level"].AsInt;
             LastRankBorder = data["border"].AsInt;
 
             // The server sends a missing item as the text "null", and ToString keeps the quotes.
@@ -280,11 +280,11 @@ public class Friend {
     /// Friends is keyed by the id string as received. A lookup from a long matches only if the
     /// server's text equals long.ToString().
     /// </summary>
-    public Friend.Accepted GetFriend(string x) {
-        if (Friends.ContainsKey(x))
-            return Friends[x];
+    public Friend.Accepted GetFriend(string id) {
+        if (Friends.ContainsKey(id))
+            return Friends[id];
         else
-            throw new UnityEngine.UnityException("Cannot find friend id:" + x);
+            throw new UnityEngine.UnityException("Cannot find friend id:" + id);
     }
 
     /// <summary>Inits the accept.</summary>
@@ -298,8 +298,8 @@ public class Friend {
         // Like the other builders, this one takes an array or an object of keyed entries.
         for (int i = 0; i < data.Count; i++) {
             try {
-                Accepted obj = new Accepted(data[i]);
-                ret.Add(data[i]["id"], obj);
+                Accepted friend = new Accepted(data[i]);
+                ret.Add(data[i]["id"], friend);
             } catch {
 
             }
