@@ -1,4 +1,4 @@
-// Stand-in for Unity Test Tools' IntegrationTest: the BattleTest* scripts (index.cs) report their
+// Stand-in for Unity Test Tools' IntegrationTest: the BattleTest* scripts report their
 // outcome here. Each pass or fail prints one line ("IntegrationTest: pass",
 // "IntegrationTest: fail <reason>") and is kept in Results ("pass", "fail: <reason>") in order.
 using System;
