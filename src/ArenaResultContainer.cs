@@ -34,8 +34,6 @@ public class ArenaResultContainer : UnityEngine.MonoBehaviour {
 
     private bool isShowing;
 
-    public ArenaResultContainer() { }
-
     private void Awake() {
         instance = this;
         UIEventListener.Get(Container).onClick = delegate (UnityEngine.GameObject _object) { OnContainerClick(); };

@@ -17,8 +17,6 @@ public class AttackButton : UnityEngine.MonoBehaviour {
 
     private float FadeTime = 0.25f;
 
-    public AttackButton() { }
-
     private void Start() {
         Button = gameObject.GetComponent<UIButton>();
     }

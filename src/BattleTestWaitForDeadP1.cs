@@ -1,8 +1,6 @@
 public class BattleTestWaitForDeadP1 : UnityEngine.MonoBehaviour {
     public int ExpectedDeadPostion;
 
-    public BattleTestWaitForDeadP1() { }
-
     void Start() {
         Messenger.AddListener<int>("P1Dead", Assert);
     }

@@ -1,8 +1,6 @@
 public class BattleTestWaitForDeadP2 : UnityEngine.MonoBehaviour {
     public int ExpectedDeadPostion;
 
-    public BattleTestWaitForDeadP2() { }
-
     void Start() {                 
         Messenger.AddListener<int>("P2Dead", Assert);
     }

@@ -9,8 +9,6 @@ public class BattleTestWaitForEvent : UnityEngine.MonoBehaviour {
 
     private int Count;
 
-    public BattleTestWaitForEvent() { }
-
     /// <summary>
     /// Params must match the signature the event is broadcast with, or the listener never fires; it
     /// is read again on removal, so it must not change while the listener is registered.

@@ -1,8 +1,6 @@
 public class BattleTestWaitForReserveP1 : UnityEngine.MonoBehaviour {
     public int ExpectedReservedPostion;
 
-    public BattleTestWaitForReserveP1() { }
-
     void Start() {                
         Messenger.AddListener<int>("P1ReserveJoined", Assert);
     }
