@@ -47,7 +47,7 @@ public class TutorialBattle1Controller : TutorialBattleController
 	/// </summary>
 	[HideInInspector]public int CurrentStep;
 
-	GameObject ChargeParicleObj;
+	GameObject ChargeParticleObj;
 
 	public void Init()
 	{
@@ -279,8 +279,8 @@ public class TutorialBattle1Controller : TutorialBattleController
 		animate (Novice, "charge");
 		// Keeps a handle on the spawned charge particle so Attack4 can destroy it when the skill
 		// fires.
-		Novice.GetComponent<AllyUnit>().ParticleSet (ChargeParticle, Vector2.zero, delegate(GameObject chargeParicleObj) {
-			ChargeParicleObj = chargeParicleObj;
+		Novice.GetComponent<AllyUnit>().ParticleSet (ChargeParticle, Vector2.zero, delegate(GameObject chargeParticleObj) {
+			ChargeParticleObj = chargeParticleObj;
 		}, false);
 	}
 
@@ -295,7 +295,7 @@ public class TutorialBattle1Controller : TutorialBattleController
 		NoviceDragableUnit.CanClick = false;
 
 		CutSceneController.Show (NoviceSkill1, NoviceSkill2, 1, 0);
-		Destroy (ChargeParicleObj);
+		Destroy (ChargeParticleObj);
 		// Waits 0.55 s so the skill cutscene plays before the hit lands.
 		Utils.DoNextSecs (0.55f, delegate {
 			attack (Novice, NoviceSwingClip, NoviceHitClip, null, 
