@@ -383,32 +383,32 @@ public partial class BattleManager : MonoBehaviour
 		// up the same as the base effect. AddIfNotExist keeps any entry already in a table, so an
 		// explicit variant such as "Slash09_teal_all_p1" at (-175, 0) wins over its base's (175,
 		// 0). A base name missing from a table gives its variants nothing there.
-		foreach (string particlePostFix in P1P2Particle)
+		foreach (string baseName in P1P2Particle)
 		{
-			if (ParticleOffset.ContainsKey(particlePostFix))
+			if (ParticleOffset.ContainsKey(baseName))
 			{
-				Utils.AddIfNotExist(ParticleOffset, particlePostFix + "_p1", ParticleOffset[particlePostFix]);
-				Utils.AddIfNotExist(ParticleOffset, particlePostFix + "_p2", ParticleOffset[particlePostFix]);
+				Utils.AddIfNotExist(ParticleOffset, baseName + "_p1", ParticleOffset[baseName]);
+				Utils.AddIfNotExist(ParticleOffset, baseName + "_p2", ParticleOffset[baseName]);
 			}
-			if (ParticleDelay.ContainsKey(particlePostFix))
+			if (ParticleDelay.ContainsKey(baseName))
 			{
-				Utils.AddIfNotExist(ParticleDelay, particlePostFix + "_p1", ParticleDelay[particlePostFix]);
-				Utils.AddIfNotExist(ParticleDelay, particlePostFix + "_p2", ParticleDelay[particlePostFix]);
+				Utils.AddIfNotExist(ParticleDelay, baseName + "_p1", ParticleDelay[baseName]);
+				Utils.AddIfNotExist(ParticleDelay, baseName + "_p2", ParticleDelay[baseName]);
 			}
-			if (SelfParticle.Contains(particlePostFix))
+			if (SelfParticle.Contains(baseName))
 			{
-				Utils.AddIfNotExist(SelfParticle, particlePostFix + "_p1");
-				Utils.AddIfNotExist(SelfParticle, particlePostFix + "_p2");
+				Utils.AddIfNotExist(SelfParticle, baseName + "_p1");
+				Utils.AddIfNotExist(SelfParticle, baseName + "_p2");
 			}
-			if (SingleTimeParticle.Contains(particlePostFix))
+			if (SingleTimeParticle.Contains(baseName))
 			{
-				Utils.AddIfNotExist(SingleTimeParticle, particlePostFix + "_p1");
-				Utils.AddIfNotExist(SingleTimeParticle, particlePostFix + "_p2");
+				Utils.AddIfNotExist(SingleTimeParticle, baseName + "_p1");
+				Utils.AddIfNotExist(SingleTimeParticle, baseName + "_p2");
 			}
-			if (GroundParticle.Contains(particlePostFix))
+			if (GroundParticle.Contains(baseName))
 			{
-				Utils.AddIfNotExist(GroundParticle, particlePostFix + "_p1");
-				Utils.AddIfNotExist(GroundParticle, particlePostFix + "_p2");
+				Utils.AddIfNotExist(GroundParticle, baseName + "_p1");
+				Utils.AddIfNotExist(GroundParticle, baseName + "_p2");
 			}
 		}
 		// Each of the five guard slots starts with a quota of 1.
