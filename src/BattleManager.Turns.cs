@@ -534,7 +534,7 @@ public partial class BattleManager
     /// </summary>
     public void LabelSet(Transform unit, string text, string theme)
     {
-        GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Battle/DamageLabel"));
+        GameObject go = Instantiate(Resources.Load<GameObject>("Battle/DamageLabel"));
         go.transform.parent = unit;
         go.transform.localPosition = new Vector3(0f, 60f);
         UILabel label = go.GetComponent<UILabel>();

@@ -525,7 +525,7 @@ public class ItemContainer : MonoBehaviour
             Destroy(Selector);
         }
 
-        Selector = Instantiate(item.FindChild("Overlay").gameObject) as GameObject;
+        Selector = Instantiate(item.FindChild("Overlay").gameObject);
         Selector.name = "Selecting";
         Selector.transform.parent = item;
         Utils.Show(Selector);
