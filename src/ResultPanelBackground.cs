@@ -5,7 +5,6 @@ using System;
 public class ResultPanelBackground : MonoBehaviour {
 
 	public static ResultPanelBackground instance;
-	static Dictionary<string, int> switchMap;
 
 	void Awake () {
 		instance = this;
