@@ -24,7 +24,7 @@ public class Team
             }
             else
             {
-                TeamUnitStorageID.Add((int)data["team_unit_storage_id"][i].AsInt);
+                TeamUnitStorageID.Add(data["team_unit_storage_id"][i].AsInt);
             }
         }
     }

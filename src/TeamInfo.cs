@@ -109,7 +109,7 @@ public class TeamInfo : MonoBehaviour
         {
             if (info.TeamUnitStorageID[i] != null)
             {
-                yield return StartCoroutine(((ImageHelper)Units[i].gameObject.GetComponent<ImageHelper>()).DownloadAndCache("unit/" + GameManager.instance.UserObj.OUnit.Unit((int)info.TeamUnitStorageID[i]).Data.CodeName + ".unity3d", new List<string>() { "thumbnail" }, Units[i].gameObject, (cb) => { }));
+                yield return StartCoroutine(Units[i].gameObject.GetComponent<ImageHelper>().DownloadAndCache("unit/" + GameManager.instance.UserObj.OUnit.Unit((int)info.TeamUnitStorageID[i]).Data.CodeName + ".unity3d", new List<string>() { "thumbnail" }, Units[i].gameObject, (cb) => { }));
             }
         }
 

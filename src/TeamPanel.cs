@@ -207,12 +207,12 @@ public class TeamPanel : MonoBehaviour
 
     public void OnPressUnit(UnitIcon icon)
     {
-        GameManager.instance.LoadUnitInfo((int)icon.StorageID);
+        GameManager.instance.LoadUnitInfo(icon.StorageID);
     }
 
     public void OnPressUnitReserve(UnitReserve icon)
     {
-        GameManager.instance.LoadUnitInfo((int)icon.StorageID);
+        GameManager.instance.LoadUnitInfo(icon.StorageID);
     }
 
     /// <summary>
