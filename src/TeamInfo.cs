@@ -36,7 +36,6 @@ public class TeamInfo : MonoBehaviour
 
     public void SetBond(Team team)
     {
-        OUnit unit = GameManager.instance.UserObj.OUnit;
         TeamID = team.TeamID;
         // Only bond overlays change here; icons must already hold unit data, so SetInfo or
         // SetQuestPrepare should run first.
