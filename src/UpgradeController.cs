@@ -115,7 +115,7 @@ public class UpgradeController : MonoBehaviour
 		FusedLevel = LevelBefore;
 		// The base cost per material is 100 per base level, so a level 12 base adds 1200 for each
 		// material before the material's own level.
-		BaseCost = (int)baseUnit.Level * 100;
+		BaseCost = baseUnit.Level * 100;
 
 		//skill add
 		EnhanceUnit();
@@ -141,7 +141,7 @@ public class UpgradeController : MonoBehaviour
 		LevelBefore = character.CurrentJob.Level;
 		FusedLevel = LevelBefore;
 		// The same 100 per level rule applies, using the current job level of the character.
-		BaseCost = (int)LevelBefore * 100;
+		BaseCost = LevelBefore * 100;
 
 		//skill add
 		EnhanceCharacter();
@@ -505,11 +505,11 @@ public class UpgradeController : MonoBehaviour
         // (1200 + 500) * 0.8 = 1360.
         if (GameManager.instance.GameData.Event.ThreeDayEventID == 3)
         {
-            Cost += Mathf.RoundToInt((BaseCost + (int)current.Level * 100) * 0.8f); // day3 event
+            Cost += Mathf.RoundToInt((BaseCost + current.Level * 100) * 0.8f); // day3 event
         }
         else
         {
-            Cost += BaseCost + (int)current.Level * 100;
+            Cost += BaseCost + current.Level * 100;
         }
 
 		baseUnit.setExp(ExpBar, ExpAdd);
@@ -551,11 +551,11 @@ public class UpgradeController : MonoBehaviour
 
         if (GameManager.instance.GameData.Event.ThreeDayEventID == 3)
         {
-            Cost += Mathf.RoundToInt((BaseCost + (int)current.Level * 100) * 0.8f); // day3 event
+            Cost += Mathf.RoundToInt((BaseCost + current.Level * 100) * 0.8f); // day3 event
         }
         else
         {
-            Cost += BaseCost + (int)current.Level * 100;
+            Cost += BaseCost + current.Level * 100;
         }
 
 		UpgradeButton.isEnabled = GameManager.instance.UserObj.Money.Zeny >= CalVIPDiscount(Cost);
@@ -593,11 +593,11 @@ public class UpgradeController : MonoBehaviour
 
             if (GameManager.instance.GameData.Event.ThreeDayEventID == 3)
             {
-                Cost -= Mathf.RoundToInt((BaseCost + (int)OU.Units[UnitPanel.instance.Checker[number].ToString()].Level * 100) * 0.8f); // day3 event
+                Cost -= Mathf.RoundToInt((BaseCost + OU.Units[UnitPanel.instance.Checker[number].ToString()].Level * 100) * 0.8f); // day3 event
             }
             else
             {
-                Cost -= BaseCost + (int)OU.Units[UnitPanel.instance.Checker[number].ToString()].Level * 100;
+                Cost -= BaseCost + OU.Units[UnitPanel.instance.Checker[number].ToString()].Level * 100;
             }
 
 				// The checker and UpgradeUnits are trimmed together so their indices stay matched.
@@ -635,11 +635,11 @@ public class UpgradeController : MonoBehaviour
 
                 if (GameManager.instance.GameData.Event.ThreeDayEventID == 3)
                 {
-                    Cost -= Mathf.RoundToInt((BaseCost + (int)OU.Units[UnitPanel.instance.Checker[number - 1].ToString()].Level * 100) * 0.8f); // day3 event
+                    Cost -= Mathf.RoundToInt((BaseCost + OU.Units[UnitPanel.instance.Checker[number - 1].ToString()].Level * 100) * 0.8f); // day3 event
                 }
                 else
                 {
-                    Cost -= BaseCost + (int)OU.Units[UnitPanel.instance.Checker[number - 1].ToString()].Level * 100;
+                    Cost -= BaseCost + OU.Units[UnitPanel.instance.Checker[number - 1].ToString()].Level * 100;
                 }
 
 				UnitPanel.instance.Checker.RemoveAt(number - 1);
