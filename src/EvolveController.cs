@@ -74,9 +74,9 @@ public class EvolveController : MonoBehaviour {
 			if (m.Type == GlobalEnum.MaterialType.UNIT) {
 				icon.Found(
 					m.ID,
-					GameManager.instance.UserObj.OUnit.CountID((int)m.ID),
+					GameManager.instance.UserObj.OUnit.CountID(m.ID),
 					NewUnit.TotalEvoMaterial[m.ID],
-					BaseUnit.ID == (int)m.ID
+					BaseUnit.ID == m.ID
 				);
 				UnitPanel.instance.Checker.Add(m.ID);
 				UnitData material = GameManager.instance.UnitData.ByID[m.ID.ToString()];
@@ -129,15 +129,15 @@ public class EvolveController : MonoBehaviour {
 			case GlobalEnum.MaterialType.UNIT :
 				
 				// Requir Units
-				int MaterialUserCount = GameManager.instance.UserObj.OUnit.CountID((int)Materials[i].ID);
+				int MaterialUserCount = GameManager.instance.UserObj.OUnit.CountID(Materials[i].ID);
 				// The selected base unit is itself one of the owned copies counted here, so it is
 				// taken off when it is also listed as a material; evolving cannot consume itself.
-				if (Materials[i].ID == (int)BaseUnit.ID) {
+				if (Materials[i].ID == BaseUnit.ID) {
 					MaterialUserCount -= 1;
 				}
 				// TotalEvoMaterial holds the summed requirement per material ID, so a material
 				// listed twice is compared against its full total on each pass.
-				if (MaterialUserCount < (int)NewUnit.TotalEvoMaterial[Materials[i].ID]) {
+				if (MaterialUserCount < NewUnit.TotalEvoMaterial[Materials[i].ID]) {
 					return false;
 				}
 				break;
@@ -258,7 +258,7 @@ public class EvolveController : MonoBehaviour {
 	
 	private void LoadUnitFuseCompleted(JSONNode data) {
 		UnitPanel.instance.UnitFuse.ResultData = data;
-		if (GameManager.instance.UserObj.OUnit.mountedToTeam((int)BaseUnit.StorageID)) {
+		if (GameManager.instance.UserObj.OUnit.mountedToTeam(BaseUnit.StorageID)) {
 			UnitPanel.instance.TeamRefresh = true;
 		}
 	}
@@ -267,7 +267,7 @@ public class EvolveController : MonoBehaviour {
 		if (MaterialIconScript[int.Parse(materialObj.name)].CurrentState == MaterialIcon.MaterialState.KNOWN
 			&& NewUnit.EvolveMaterial[int.Parse(materialObj.name)].Type == GlobalEnum.MaterialType.UNIT) {
 			
-			UnitData instance = (UnitData) NewUnit.EvolveMaterial[int.Parse(materialObj.name)].Data;
+			UnitData instance = NewUnit.EvolveMaterial[int.Parse(materialObj.name)].Data;
 			// For base units above rarity 2, a suggestion is only shown once the material unit has
 			// been unlocked.
 			if (this.BaseUnit.Data.Rarity > 2 && !GameManager.instance.UserObj.OUnit.Unlocks.ContainsKey(instance.ID.ToString())) {
