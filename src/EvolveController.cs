@@ -267,14 +267,14 @@ public class EvolveController : MonoBehaviour {
 		if (MaterialIconScript[int.Parse(materialObj.name)].CurrentState == MaterialIcon.MaterialState.KNOWN
 			&& NewUnit.EvolveMaterial[int.Parse(materialObj.name)].Type == GlobalEnum.MaterialType.UNIT) {
 			
-			UnitData instance = NewUnit.EvolveMaterial[int.Parse(materialObj.name)].Data;
+			UnitData material = NewUnit.EvolveMaterial[int.Parse(materialObj.name)].Data;
 			// For base units above rarity 2, a suggestion is only shown once the material unit has
 			// been unlocked.
-			if (this.BaseUnit.Data.Rarity > 2 && !GameManager.instance.UserObj.OUnit.Unlocks.ContainsKey(instance.ID.ToString())) {
+			if (this.BaseUnit.Data.Rarity > 2 && !GameManager.instance.UserObj.OUnit.Unlocks.ContainsKey(material.ID.ToString())) {
 				return;
 			}
-			string dungeonDrop		= GameManager.instance.UserObj.SuggestDungeonDropUnit(instance);
-			string eventDrop		= GameManager.instance.UserObj.SuggestEventDropUnit(instance);
+			string dungeonDrop		= GameManager.instance.UserObj.SuggestDungeonDropUnit(material);
+			string eventDrop		= GameManager.instance.UserObj.SuggestEventDropUnit(material);
 			string suggestWay 		= (
 				dungeonDrop == string.Empty ? string.Empty : 
 				"[ef4623][b]" + dungeonDrop + "[/b][-]")
