@@ -27,7 +27,7 @@ public class AwakeController : MonoBehaviour {
 		// Each icon's warning is cleared first so flags from an earlier screen never linger; only
 		// the first matching rule sets a warning.
 		for (int i = 0; i < units.Length; i++) {
-			UnitIcon icon = (UnitIcon)units[i].GetComponent<UnitIcon>();
+			UnitIcon icon = units[i].GetComponent<UnitIcon>();
 			icon.unsetWarning();
 			if (GameManager.instance.UserObj.OUnit.Unit(icon.StorageID).Data.Type == GlobalEnum.UnitType.MATERIAL) {
 				icon.setWarning("warning_material_unit");
@@ -39,7 +39,7 @@ public class AwakeController : MonoBehaviour {
 		}
 
 		// The first child of the unit grid is the character icon, which is always flagged here.
-		CharacterIcon characterIcon = ((Transform)UnitPanel.instance.UnitController.UnitGrid.GetChild(0)).GetComponent<CharacterIcon>();
+		CharacterIcon characterIcon = UnitPanel.instance.UnitController.UnitGrid.GetChild(0).GetComponent<CharacterIcon>();
 		characterIcon.UnSetWarning();
 		characterIcon.SetWarning("warning_character");
 	}

@@ -12,7 +12,7 @@ public class UnitAcquiredContainer : MonoBehaviour {
 		// its rarity.
 		foreach (var item in BattleManager.instance.CurrentUnits.List) {
 			for (int i = 0; i < item.Count; i++) {
-				Transform t = ((GameObject)Instantiate(Tmp)).transform;
+				Transform t = Instantiate(Tmp).transform;
 				int rarity = GameManager.instance.UnitData.get(item.ID).Rarity;
 				t.GetComponent<UnitIcon>().setUnknowStar(rarity);
 				Grid.AddChild(t);

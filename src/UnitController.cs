@@ -91,7 +91,7 @@ public class UnitController : MonoBehaviour {
 			List<Unit> UnitList = GameManager.instance.UserObj.OUnit.Sorted;
 			// 아이콘 생성
 			UnitIcon = new GameObject[ GameManager.instance.UserObj.OUnit.Units.Count ];
-			GameObject Character = GameObject.Instantiate(CharacterIconPrototype) as GameObject;
+			GameObject Character = GameObject.Instantiate(CharacterIconPrototype);
 			CharIcon = Character.GetComponent<CharacterIcon>();
 			CharIcon.CanClick = true;
 			CharIcon.SetBorder();
@@ -102,7 +102,7 @@ public class UnitController : MonoBehaviour {
 			Character.transform.localScale = Vector3.one;
 
 			for(int i = 0; i < GameManager.instance.UserObj.OUnit.Units.Count; i++) {
-				UnitIcon[i] = GameObject.Instantiate(UnitIconPrototype) as GameObject;
+				UnitIcon[i] = GameObject.Instantiate(UnitIconPrototype);
 				UnitIcon Info = UnitIcon[i].GetComponent<UnitIcon>();
 				Info.setBorder(UnitList[i].Element);
 				Info.setInfo(UnitList[i]);
