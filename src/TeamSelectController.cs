@@ -62,12 +62,12 @@ public class TeamSelectController : MonoBehaviour {
         // renders reuse them in order and only rewrite their contents.
         if (!Rendered || UnitIcons.Count < UnitList.Count) {
             if (!UnitIconPrototype || !RemoveIconPrototype) {
-                ResourceRequest reqeustRemoveIcon = Resources.LoadAsync<GameObject>("Remove");
+                ResourceRequest requestRemoveIcon = Resources.LoadAsync<GameObject>("Remove");
                 ResourceRequest requestUnitIcon = Resources.LoadAsync<GameObject>("Unit");
                 // Both loads are started before either is awaited, so they run together.
-                yield return reqeustRemoveIcon;
+                yield return requestRemoveIcon;
                 yield return requestUnitIcon;
-                RemoveIconPrototype = reqeustRemoveIcon.asset as GameObject;
+                RemoveIconPrototype = requestRemoveIcon.asset as GameObject;
                 UnitIconPrototype = requestUnitIcon.asset as GameObject;
             }
 
