@@ -198,7 +198,7 @@ public class UnitController : MonoBehaviour {
 			}
 	}
 
-	public void EnableAllBuntton() {
+	public void EnableAllButton() {
 		for (int i = 0; i < Command.Length; i++) {
 			Command[i].GetComponent<UIButton>().isEnabled = true;
 		}

@@ -228,7 +228,7 @@ public class UnitPanel : MonoBehaviour
             case UnitStage.NORMAL:
                 InitChecker();
                 Navigation.instance.GoTo(Navigation.GamePage.Unit);
-                UnitController.EnableAllBuntton();
+                UnitController.EnableAllButton();
                 UnitController.Show(() =>
                 {
                     UnitUpgrade.HideAllCursor();
