@@ -144,7 +144,7 @@ public class TeamPanel : MonoBehaviour
         }
     }
 
-    public void UnitReservClick(UnitReserve icon)
+    public void UnitReserveClick(UnitReserve icon)
     {
         switch (currentState)
         {

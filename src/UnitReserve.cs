@@ -50,7 +50,7 @@ public class UnitReserve : MonoBehaviour
             return;
         }
         if (TeamPanel.instance != null)
-            TeamPanel.instance.UnitReservClick(this);
+            TeamPanel.instance.UnitReserveClick(this);
         else
             UnitThumbnailSlotSelect.OpenUnitSelect(Position);
     }
