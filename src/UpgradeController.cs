@@ -692,7 +692,6 @@ public class UpgradeController : MonoBehaviour
 		get
 		{
 			bool found = false;
-            bool ignore = true;
 			
 			//Skill add
 			for (int i = 1; i < UpgradeUnits.Count; i++)
@@ -702,7 +701,7 @@ public class UpgradeController : MonoBehaviour
 				{
 					continue;
 				}
-                found |= ignore;
+                found = true;
 			}
 			return found;
 		}
@@ -717,7 +716,6 @@ public class UpgradeController : MonoBehaviour
 		get
 		{
 			bool found = false;
-			bool ignore = true;
 
 			//Skill add
 			for (int i = 0; i < UpgradeUnits.Count; i++)
@@ -726,7 +724,7 @@ public class UpgradeController : MonoBehaviour
 				{
 					continue;
 				}
-				found |= ignore;
+				found = true;
 			}
 			return found;
 		}
