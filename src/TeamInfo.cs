@@ -36,7 +36,6 @@ public class TeamInfo : MonoBehaviour
 
     public void SetBond(Team team)
     {
-        OUnit unit = GameManager.instance.UserObj.OUnit;
         TeamID = team.TeamID;
         // Only bond overlays change here; icons must already hold unit data, so SetInfo or
         // SetQuestPrepare should run first.
@@ -109,7 +108,7 @@ public class TeamInfo : MonoBehaviour
         {
             if (info.TeamUnitStorageID[i] != null)
             {
-                yield return StartCoroutine(((ImageHelper)Units[i].gameObject.GetComponent<ImageHelper>()).DownloadAndCache("unit/" + GameManager.instance.UserObj.OUnit.Unit((int)info.TeamUnitStorageID[i]).Data.CodeName + ".unity3d", new List<string>() { "thumbnail" }, Units[i].gameObject, (cb) => { }));
+                yield return StartCoroutine(Units[i].gameObject.GetComponent<ImageHelper>().DownloadAndCache("unit/" + GameManager.instance.UserObj.OUnit.Unit((int)info.TeamUnitStorageID[i]).Data.CodeName + ".unity3d", new List<string>() { "thumbnail" }, Units[i].gameObject, (cb) => { }));
             }
         }
 
